@@ -1,0 +1,81 @@
+using Launcher.Core.Versioning;
+using SimpleJSON;
+using System;
+using System.Collections.Generic;
+using Version = Launcher.Core.Versioning.Version;
+
+namespace Launcher.Core
+{
+    /// <summary>
+    /// Update package description read from and written to JSON; Parse and ToJsonObject use the
+    /// same key names, so renaming one side breaks round trips.
+    /// </summary>
+    [Serializable]
+    public class PatchDefinition : IJsonSerializable
+    {
+        public Version From;
+        public Version To;
+        public string Hash;
+        public Int64 TotalSize;
+        public List<PatchDefinitionEntry> Entries;
+
+        public PatchDefinition()
+        {
+        }
+
+        public void Parse(JSONNode o)
+        {
+            // Missing keys leave the current field values untouched rather than resetting them.
+            if (o.HasKey("From")) From = new Version(o["From"].Value);
+            if (o.HasKey("To")) To = new Version(o["To"].Value);
+            if (o.HasKey("Hash")) Hash = o["Hash"].Value;
+            if (o.HasKey("TotalSize")) TotalSize = o["TotalSize"].AsLong;
+            
+            // Entries is replaced on every Parse, even when the key is absent, so it is never null
+            // afterwards and never keeps entries from an earlier parse.
+            Entries = new List<PatchDefinitionEntry>();
+            if (o.HasKey("Entries"))
+            {
+                JSONArray a = o["Entries"].AsArray;
+                for (Int32 n = 0; n < a.Count; n++)
+                {
+                    JSONNode c = a[n];
+                    var entry = new PatchDefinitionEntry();
+                    entry.Parse(c);
+                    Entries.Add(entry);
+                }
+            }
+        }
+
+        public JSONNode ToJsonObject()
+        {
+            var stream = new JSONObject();
+            stream.Add("From", new JSONString(From.ToString()));
+            stream.Add("To", new JSONString(To.ToString()));
+            stream.Add("Hash", new JSONString(Hash));
+            // The size is written as a double, so values above 2^53 bytes lose precision when
+            // written.
+            stream.Add("TotalSize", new JSONNumber((double)TotalSize));
+
+            var entries = new JSONArray();
+            for (Int32 i = 0; i < Entries.Count; i++)
+            {
+                var entry = Entries[i];
+                entries.Add(entry.ToJsonObject());
+            }
+            stream.Add("Entries", entries);
+
+            return stream;
+        }
+
+        public string RenderToJsonString()
+        {
+            var stream = ToJsonObject();
+            var writer = new System.Text.StringBuilder();
+            // Indented output, two spaces per level.
+            stream.WriteToStringBuilder(writer, 2, 2, JSONTextMode.Indent);
+
+            return writer.ToString();
+        }
+    }
+}

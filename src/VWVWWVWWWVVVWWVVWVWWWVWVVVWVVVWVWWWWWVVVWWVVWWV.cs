@@ -1,0 +1,513 @@
+#pragma warning disable
+internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : VVWWWWWWVWVVWVVWWWWWWWVWWWWWVVWVWWWVWWVVVWWVWWV
+{
+    /// <summary>
+    /// Reading this runs the header load first, so the payload is filled before it is returned.
+    /// </summary>
+    public byte[] Content
+    {
+        get
+        {
+            // The header load returns early once its flag is set, so repeated reads do not re-seek
+            // the stream.
+            VVWVWWWVWVWWWWVWVVWVWWVWVWWVVVVWVVWVWWWWVVVVVWV();
+            return VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
+        }
+    }
+
+    /// <summary>
+    /// Same lazy pattern as Content: the header is parsed before the stored definition is returned.
+    /// </summary>
+    public WWWWWVVVWWVVVWVVVWWWVWWWWWWWVVVWVWVWVVVWWVVVWWW Definition
+    {
+        get
+        {
+            WVVVWVVVWWVVVWVVVVVWWWWWVVVWWVVVWVVVWWWVVWWVVVV();
+            return WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
+        }
+    }
+
+    /// <summary>
+    /// Walks the records that follow the header. Entry records go to onEntry as two Int64 values;
+    /// data records are streamed to onChunk in bounded pieces. A record cut short at the end of the
+    /// stream makes the BinaryReader throw EndOfStreamException.
+    /// </summary>
+    public void ProcessDefinitionStream(System.Action<byte[]> onChunk, System.Action<long, long> onEntry) 
+    {
+        // The length is captured once. The loop ends only when Position lands exactly on this
+        // value, so every record must end on that boundary.
+        var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+        // The header must be consumed before the loop so that Position sits on the first record.
+        WVVVWVVVWWVVVWVVVVVWWWWWVVVWWVVVWVVVWWWVVWWVVVV();
+        
+        while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
+        {
+            var envelopeType = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+
+            // Progress is reported after the type byte is read, so the position passed is one byte
+            // into the record.
+            WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+                "*",
+                WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
+                streamLength);
+
+            if (envelopeType == 72)
+            {
+                var propIndex = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var propLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+
+                onEntry(propIndex, propLength);
+            }
+            else if (envelopeType == 171)
+            {
+                var totalPropLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+
+                var currentPropLength = 1L;
+
+                while (currentPropLength < totalPropLength)
+                {
+                    var limit = System.Math.Min(totalPropLength - currentPropLength, 81L);
+                    var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
+                    if (bytesRead.Length == 0)
+                    {
+                        throw new System.IO.EndOfStreamException();
+                    }
+
+                    currentPropLength += bytesRead.Length;
+                    onChunk(bytesRead);
+                }
+            }
+        }
+    }
+    
+    /// <summary>
+    /// Same record walk as the other Process methods, but it runs after ReadHeader, which seeks to
+    /// the stream start.
+    /// </summary>
+    public void ProcessHeaderStream(System.Action<byte[]> onChunk, System.Action<long, long> onEntry) 
+    {
+        var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+        // ReadHeader seeks to offset 0, so this method works whatever the stream's current
+        // position is.
+        ReadHeader();
+        
+        while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
+        {
+            var envelopeType = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+
+            WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+                "+x \"",
+                WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
+                streamLength);
+                
+            if (envelopeType == 22)
+            {
+                var propIndex = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var propLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+
+                onEntry(propIndex, propLength);
+            }
+            else if (envelopeType == 74)
+            {
+                var totalPropLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+
+                var currentPropLength = 0L;
+
+                while (currentPropLength < totalPropLength)
+                {
+                    var limit = System.Math.Min(totalPropLength - currentPropLength, -199L);
+                    var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
+                    if (bytesRead.Length == 0)
+                    {
+                        throw new System.IO.EndOfStreamException();
+                    }
+
+                    currentPropLength += bytesRead.Length;
+                    onChunk(bytesRead);
+                }
+            }
+        }
+    }
+    
+    /// <summary>
+    /// Same record walk, with data records read in pieces of at most 129 bytes.
+    /// </summary>
+    public void ProcessArchiveStream(System.Action<byte[]> onChunk, System.Action<long, long> onEntry) 
+    {
+        var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+        VVVVWWVVWVWWVWVVWWVVWWVVVWWVVWWVVWWVWVWWWVWVWVW();
+        
+        while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
+        {
+            var envelopeType = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+
+            WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+                "ArchiveName",
+                WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
+                streamLength);
+                
+            if (envelopeType == 31)
+            {
+                var propIndex = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var propLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+
+                onEntry(propIndex, propLength);
+            }
+            else if (envelopeType == 192)
+            {
+                // The Int64 length counts only payload bytes. The reader sits on the first byte
+                // right after it.
+                var totalPropLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+
+                var currentPropLength = 0L;
+
+                while (currentPropLength < totalPropLength)
+                {
+                    // The piece size is the smaller of the remaining length and the cap. For a
+                    // length of 300, the pieces are 129, 129 and 42.
+                    var limit = System.Math.Min(totalPropLength - currentPropLength, 129L);
+                    // ReadBytes may return fewer bytes than asked for near the end of the stream,
+                    // so progress is counted from what was actually read.
+                    var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
+                    // An empty read means the stream ended mid-record. Throwing here stops the
+                    // loop from spinning forever without advancing.
+                    if (bytesRead.Length == 0)
+                    {
+                        throw new System.IO.EndOfStreamException();
+                    }
+
+                    // The count grows by the real byte count, so a short read just leads to
+                    // another iteration rather than lost data.
+                    currentPropLength += bytesRead.Length;
+                    onChunk(bytesRead);
+                }
+            }
+        }
+    }
+    
+    /// <summary>
+    /// Parses the fixed header in this order: marker, version byte, definition string, Int32
+    /// payload size, payload, then signature. Each step depends on the reader position left by the
+    /// one before, so the order cannot change.
+    /// </summary>
+    private void ReadHeader()
+    {
+        if (VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW == true)
+        {
+            return;
+        }
+
+        // The header always starts at offset 0, whatever position earlier reads left behind.
+        WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Seek(0, System.IO.SeekOrigin.Begin);
+
+        // The marker is read at the length of the expected constant and checked before anything
+        // else is parsed.
+        if (!VWVWWWWVVWWWVWWWVVVWVVVVWWWVVVVVVWVWWVWWVWVVVWW.WVWWWVWVWVVVVVWWVVWVWWVVWWVWWVVWVWVWWWVVWWWVWVW(WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.VWVWVVVVVVVVVWVVVWVWVWVVVWWVWWWWVVVWWVWWWWWWWWW.Length), VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.VWVWVVVVVVVVVWVVVWVWVWVVVWWVWWWWVVVWWVWWWWWWWWW))
+        {
+            throw new VWVWWVWVVWVVWWWVWWVVVWVWVWWWWVVWWVVVWVWVVWVWWWW("PatcherUpdaterSafeMode");
+        }
+
+        // Only version byte 1 is accepted. Any other value stops parsing before the
+        // variable-length fields are read.
+        if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != 1)
+        {
+            throw new VWVWWVWVVWVVWWWVWWVVVWVWVWWWWVVWWVVVWVWVVWVWWWW("0%");
+        }
+
+        // BinaryReader.ReadString reads a 7-bit-encoded length prefix followed by UTF-8 bytes.
+        var definitionText = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
+        WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = WVVWWVWVVVWWWVVVVVWWWVWVVWWWVWVVWVVWVWVVWVVWWVW.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(definitionText);
+        
+        // The payload size comes from the file, so it is checked against the remaining bytes
+        // before any buffer is allocated. A negative or oversized value would otherwise cause a
+        // huge allocation or a short read.
+        var size = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
+        if (size < 0 || size > WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length - WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position)
+        {
+            throw new System.IO.EndOfStreamException();
+        }
+        VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(size);
+        // The signature has a fixed length, taken from the expected constant, and sits right after
+        // the payload.
+        var signature = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV.Length);
+        if (VWVWWWWVVWWWVWWWVVVWVVVVWWWVVVVVVWVWWVWWVWVVVWW.WVWWVVWWVWWVWWWWVVVVWWWWVVVWWVVWVWWVWWWWVWVVVVW(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV, signature) == false)
+        {
+            throw new VWVWWVWVVWVVWWWVWWVVVWVWVWWWWVVWWVVVWVWVVWVWWWW("true");
+        }
+
+        VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = false;
+    }
+    
+    /// <summary>
+    /// Same header layout as ReadHeader, except that parsing starts at offset 1.
+    /// </summary>
+    private void ReadHeaderAtOffset()
+    {
+        if (VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW == true)
+        {
+            return;
+        }
+
+        // Skips one leading byte before the marker.
+        WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Seek(1, System.IO.SeekOrigin.Begin);
+
+        if (!VWVWWWWVVWWWVWWWVVVWVVVVWWWVVVVVVWVWWVWWVWVVVWW.WWVWWWVVVWVVWWWWWWVWWVVWVWVWVVWWVVWWWWWVVVVWWVV(WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.VWVWVVVVVVVVVWVVVWVWVWVVVWWVWWWWVVVWWVWWWWWWWWW.Length), VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.VWVWVVVVVVVVVWVVVWVWVWVVVWWVWWWWVVVWWVWWWWWWWWW))
+        {
+            throw new VWVWWVWVVWVVWWWVWWVVVWVWVWWWWVVWWVVVWVWVVWVWWWW("PatcherUpdaterSafeMode");
+        }
+
+        if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != 1)
+        {
+            throw new VWVWWVWVVWVVWWWVWWVVVWVWVWWWWVVWWVVVWVWVVWVWWWW("RelativePath");
+        }
+
+        var definitionText = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
+        WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = WVVWWVWVVVWWWVVVVVWWWVWVVWWWVWVVWVVWVWVVWVVWWVW.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(definitionText);
+        
+        // Same bounds check as in ReadHeader: the size must be between 0 and the number of bytes
+        // left in the stream.
+        var size = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
+        if (size < 0 || size > WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length - WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position)
+        {
+            throw new System.IO.EndOfStreamException();
+        }
+        VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(size);
+        var signature = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV.Length);
+        if (!VWVWWWWVVWWWVWWWVVVWVVVVWWWVVVVVVWVWWVWWVWVVVWW.VVWVWVVVVVWVVVWWWWVVVWVWVVWWWWWVVVWVWVVVVWVWVWW(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV, signature))
+        {
+            throw new VWVWWVWVVWVVWWWVWWVVVWVWVWWWWVVWWVVVWVWVVWVWWWW("null");
+        }
+
+        VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = false;
+    }
+    
+    /// <summary>
+    /// Same record walk, with data records read in pieces of at most 89 bytes.
+    /// </summary>
+    public void ProcessIndexStream(System.Action<byte[]> onChunk, System.Action<long, long> onEntry) 
+    {
+        var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+        VVWWWVWWVVVVWVWWVWWWVWVWVVWWWWWWWVVVWWVVWWVVWVV();
+        
+        while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
+        {
+            var envelopeType = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+
+            WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+                "\n\n",
+                WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
+                streamLength);
+                
+            if (envelopeType == -102)
+            {
+                var propIndex = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var propLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+
+                onEntry(propIndex, propLength);
+            }
+            else if (envelopeType == -30)
+            {
+                var totalPropLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+
+                var currentPropLength = 0L;
+
+                while (currentPropLength < totalPropLength)
+                {
+                    // For a length of 200, the pieces are 89, 89 and 22.
+                    var limit = System.Math.Min(totalPropLength - currentPropLength, 89L);
+                    var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
+                    if (bytesRead.Length == 0)
+                    {
+                        throw new System.IO.EndOfStreamException();
+                    }
+
+                    currentPropLength += bytesRead.Length;
+                    onChunk(bytesRead);
+                }
+            }
+        }
+    }
+    
+    /// <summary>
+    /// Same record walk, preceded by the header read that starts at offset 1.
+    /// </summary>
+    public void ProcessOffsetStream(System.Action<byte[]> onChunk, System.Action<long, long> onEntry) 
+    {
+        var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+        ReadHeaderAtOffset();
+        
+        while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
+        {
+            var envelopeType = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+
+            WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+                "D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\LauncherBase.cs",
+                WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
+                streamLength);
+                
+            if (envelopeType == 52)
+            {
+                var propIndex = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var propLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+
+                onEntry(propIndex, propLength);
+            }
+            else if (envelopeType == 157)
+            {
+                var totalPropLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+
+                var currentPropLength = 0L;
+
+                while (currentPropLength < totalPropLength)
+                {
+                    var limit = System.Math.Min(totalPropLength - currentPropLength, -41L);
+                    var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
+                    if (bytesRead.Length == 0)
+                    {
+                        throw new System.IO.EndOfStreamException();
+                    }
+
+                    currentPropLength += bytesRead.Length;
+                    onChunk(bytesRead);
+                }
+            }
+        }
+    }
+    
+    /// <summary>
+    /// Same record walk. The header load here also fills Content and Definition.
+    /// </summary>
+    public void ProcessContentStream(System.Action<byte[]> onChunk, System.Action<long, long> onEntry) 
+    {
+        var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+        VVWVWWWVWVWWWWVWVVWVWWVWVWWVVVVWVVWVWWWWVVVVVWV();
+        
+        while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
+        {
+            var envelopeType = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+
+            WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+                " - ",
+                WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
+                streamLength);
+                
+            if (envelopeType == 118)
+            {
+                var propIndex = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var propLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+
+                onEntry(propIndex, propLength);
+            }
+            else if (envelopeType == -104)
+            {
+                var totalPropLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+
+                var currentPropLength = 0L;
+
+                while (currentPropLength < totalPropLength)
+                {
+                    var limit = System.Math.Min(totalPropLength - currentPropLength, -5L);
+                    var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
+                    if (bytesRead.Length == 0)
+                    {
+                        throw new System.IO.EndOfStreamException();
+                    }
+
+                    currentPropLength += bytesRead.Length;
+                    onChunk(bytesRead);
+                }
+            }
+        }
+    }
+    
+    /// <summary>
+    /// Parses the header starting one byte past the current position instead of seeking to a fixed
+    /// offset. Callers must therefore leave the reader just before that skipped byte.
+    /// </summary>
+    private void ReadHeaderFromCurrent()
+    {
+        if (VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW == true)
+        {
+            return;
+        }
+
+        // Seek relative to Current, so the result depends on the position left by earlier reads.
+        WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Seek(1, System.IO.SeekOrigin.Current);
+
+        if (!VWVWWWWVVWWWVWWWVVVWVVVVWWWVVVVVVWVWWVWWVWVVVWW.VVVWWWVWWVWVVVVVWWVVVWWWVVVWWWWWVVWWWWWVWWVWWVW(WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.VWVWVVVVVVVVVWVVVWVWVWVVVWWVWWWWVVVWWVWWWWWWWWW.Length), VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.VWVWVVVVVVVVVWVVVWVWVWVVVWWVWWWWVVVWWVWWWWWWWWW))
+        {
+            throw new VWVWWVWVVWVVWWWVWWVVVWVWVWWWWVVWWVVVWVWVVWVWWWW("GetBuildDefinition");
+        }
+
+        if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != 1)
+        {
+            throw new VWVWWVWVVWVVWWWVWWVVVWVWVWWWWVVWWVVVWVWVVWVWWWW("Operation");
+        }
+
+        var definitionText = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
+        WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = WVVWWVWVVVWWWVVVVVWWWVWVVWWWVWVVWVVWVWVVWVVWWVW.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(definitionText);
+        
+        // Same bounds check on the payload size before it is allocated.
+        var size = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
+        if (size < 0 || size > WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length - WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position)
+        {
+            throw new System.IO.EndOfStreamException();
+        }
+        VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(size);
+        var signature = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV.Length);
+        if (!VWVWWWWVVWWWVWWWVVVWVVVVWWWVVVVVVWVWWVWWVWVVVWW.WVVVVVVVVWWWWVVWVVWWVWWWWVWVVWVWVVWVVWVVVWVWWWW(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV, signature))
+        {
+            throw new VWVWWVWVVWVVWWWVWWVVVWVWVWWWWVVWWVVVWVWVVWVWWWW("Operation");
+        }
+
+        // Setting the flag makes later calls return at the top without touching the stream, so the
+        // header is parsed only once per instance.
+        VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = true;
+    }
+
+    /// <summary>
+    /// Same record walk, with data records read in pieces of at most 12 bytes.
+    /// </summary>
+    public void ProcessPatchesStream(System.Action<byte[]> onChunk, System.Action<long, long> onEntry) 
+    {
+        var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+        WWVWWVVVVVVVWWWWWVWWWWWVVVWVWVWVWVVVVWVVVWWVWVW();
+        
+        while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
+        {
+            var envelopeType = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+
+            WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+                "GetPatchesIndex",
+                WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
+                streamLength);
+                
+            if (envelopeType == -124)
+            {
+                var propIndex = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var propLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+
+                onEntry(propIndex, propLength);
+            }
+            else if (envelopeType == -158)
+            {
+                var totalPropLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+
+                var currentPropLength = 1L;
+
+                while (currentPropLength < totalPropLength)
+                {
+                    var limit = System.Math.Min(totalPropLength - currentPropLength, 12L);
+                    var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
+                    if (bytesRead.Length == 0)
+                    {
+                        throw new System.IO.EndOfStreamException();
+                    }
+
+                    currentPropLength += bytesRead.Length;
+                    onChunk(bytesRead);
+                }
+            }
+        }
+    }
+}
