@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Launcher.Launcher.Scripts.UI
+{
+    public class Dialog : MonoBehaviour
+    {
+    }
+}
