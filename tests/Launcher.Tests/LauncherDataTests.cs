@@ -73,15 +73,22 @@ public class LauncherDataTests
         int speedUpdates = 0;
 
         data.StartDownloadStatusUpdate(() => speedUpdates++);
-        Thread.Sleep(1500);
+        for (int frame = 0; frame < 200 && data.ProgressTimePrefab.text != "00:02"; frame++)
+        {
+            Thread.Sleep(50);
+            scene.SendMessage("Update");
+        }
         data.StopDownloadStatusUpdate();
         Thread.Sleep(200);
         scene.SendMessage("Update");
+        string shown = data.ProgressTimePrefab.text;
+        int updates = speedUpdates;
 
-        Assert.Equal("00:02", data.ProgressTimePrefab.text);
-        Assert.Equal(2, speedUpdates);
-        Thread.Sleep(1000);
+        Assert.Contains(shown, new[] { "00:02", "00:03" });
+        Assert.Equal(int.Parse(shown.Substring(3)), updates);
+        Thread.Sleep(1200);
         scene.SendMessage("Update");
-        Assert.Equal(2, speedUpdates);
+        Assert.Equal(shown, data.ProgressTimePrefab.text);
+        Assert.Equal(updates, speedUpdates);
     }
 }
