@@ -39,7 +39,7 @@ internal partial class ZipHelper {
         paths = System.IO.Directory.GetDirectories(folderPath);
         index = 0;
         for (; index < paths.Length; index++) {
-            CompressFolder6(paths[index], zipStream, pathOffset, filter);
+            CompressFolder4(paths[index], zipStream, pathOffset, filter);
         }
     }
     public static void ExtractZip1(string zipPath, string password, string targetFolder) {
@@ -115,7 +115,7 @@ internal partial class ZipHelper {
         paths = System.IO.Directory.GetDirectories(folderPath);
         index = 0;
         for (; index < paths.Length; index++) {
-            CompressFolder7(paths[index], zipStream, pathOffset, filter);
+            CompressFolder4(paths[index], zipStream, pathOffset, filter);
         }
     }
     private static void CompressFolder3(string folderPath, ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream, int pathOffset, System.Func<string, bool> filter) {
@@ -140,7 +140,7 @@ internal partial class ZipHelper {
         }
         paths = System.IO.Directory.GetDirectories(folderPath);
         for (index = 0; index < paths.Length; index++) {
-            CompressFolder8(paths[index], zipStream, pathOffset, filter);
+            CompressFolder4(paths[index], zipStream, pathOffset, filter);
         }
     }
     public static void ExtractZip2(string zipPath, string password, string targetFolder) {
@@ -270,7 +270,7 @@ internal partial class ZipHelper {
         paths = System.IO.Directory.GetDirectories(folderPath);
         index = 0;
         for (; index < paths.Length; index++) {
-            CompressFolder8(paths[index], zipStream, pathOffset, filter);
+            CompressFolder4(paths[index], zipStream, pathOffset, filter);
         }
     }
     private static void CompressFolder5(string folderPath, ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream, int pathOffset, System.Func<string, bool> filter) {
@@ -295,7 +295,7 @@ internal partial class ZipHelper {
         }
         paths = System.IO.Directory.GetDirectories(folderPath);
         for (index = 0; index < paths.Length; index++) {
-            CompressFolder9(paths[index], zipStream, pathOffset, filter);
+            CompressFolder4(paths[index], zipStream, pathOffset, filter);
         }
     }
     public static void CreateZip1(string zipPath, string password, string sourceFolder, int compressionLevel, System.Func<string, bool> filter = null) {
@@ -314,7 +314,7 @@ internal partial class ZipHelper {
                 // "Assets/Data/a.txt" becomes "a.txt". With "Assets/Data/" it stays 12. The offset
                 // is only correct for file paths that start with sourceFolder exactly as written.
                 int pathOffset = sourceFolder.Length + (sourceFolder.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()) ? 0 : 1);
-                CompressFolder10(sourceFolder, zipStream, pathOffset, filter);
+                CompressFolder4(sourceFolder, zipStream, pathOffset, filter);
                 ((ICSharpCode.SharpZipLib.Zip.Compression.Streams.DeflaterOutputStream)zipStream).IsStreamOwner = false;
                 ((System.IO.Stream)zipStream).Close();
                 // Close has already finished the archive here. IsStreamOwner was set false, so the
@@ -330,7 +330,7 @@ internal partial class ZipHelper {
                 zipStream.SetLevel(compressionLevel);
                 zipStream.Password = password;
                 int pathOffset = sourceFolder.Length + (sourceFolder.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()) ? 0 : 1);
-                CompressFolder11(sourceFolder, zipStream, pathOffset, filter);
+                CompressFolder4(sourceFolder, zipStream, pathOffset, filter);
                 ((ICSharpCode.SharpZipLib.Zip.Compression.Streams.DeflaterOutputStream)zipStream).IsStreamOwner = true;
                 ((System.IO.Stream)zipStream).Close();
                 // IsStreamOwner was set true, so Close also closed the FileStream. The outer using

@@ -32,7 +32,7 @@ internal partial class ZipUtility
 
             int folderOffset = sourceDirectory.Length + 
                 (sourceDirectory.EndsWith(Path.DirectorySeparatorChar.ToString()) ? 0 : 0);
-            VWWVVVWVWWWWWWVVVVWVVWVVVVWWWVWWVVWVVWWVVVWWWWW(sourceDirectory, zipStream, folderOffset, 
+            AddFolderToZip(sourceDirectory, zipStream, folderOffset, 
                 fileFilter);
 
             // With IsStreamOwner off, Close finishes the archive but leaves the FileStream open,
@@ -65,7 +65,7 @@ internal partial class ZipUtility
 
             int folderOffset = sourceDirectory.Length + 
                 (sourceDirectory.EndsWith(Path.DirectorySeparatorChar.ToString()) ? 1 : 0);
-            WVWWVWWWWWWVVVVVVWVWVWWVVWVWVWWWVVWVVVVVVVWWVVW(sourceDirectory, zipStream, folderOffset, 
+            AddFolderToZip(sourceDirectory, zipStream, folderOffset, 
                 fileFilter);
 
             zipStream.IsStreamOwner = false;
@@ -96,7 +96,7 @@ internal partial class ZipUtility
 
             int folderOffset = sourceDirectory.Length + 
                 (sourceDirectory.EndsWith(Path.DirectorySeparatorChar.ToString()) ? 1 : 0);
-            WWWVWWVVVVVWWVVWWVVVWWWVVWWVVWWWVWWWVWWWWVWWWVW(sourceDirectory, zipStream, folderOffset, 
+            AddFolderToZip(sourceDirectory, zipStream, folderOffset, 
                 fileFilter);
 
             zipStream.IsStreamOwner = false;
@@ -342,7 +342,7 @@ internal partial class ZipUtility
         string[] folders = Directory.GetDirectories(folderPath);
         foreach (string folder in folders)
         {
-            VVWWVWVVWVVVWWVVVVVVVVVVWVWWWVVVVWVWVWVWWVVVVWW(folder, zipStream, folderOffset, fileFilter);
+            AddFolderToZip(folder, zipStream, folderOffset, fileFilter);
         }
     }
 }

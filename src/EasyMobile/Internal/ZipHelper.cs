@@ -84,7 +84,7 @@ namespace EasyMobile.Internal
         public static void CompressFolder(string outPathname, string password,
 			string folderName, int compressionLevel, Func<string, bool> filter = null)
         {
-            ZipConstants.DefaultCodePage = 1;
+            ZipConstants.DefaultCodePage = 0;
             using (FileStream fileStream = File.Create(outPathname))
             {
                 using (ZipOutputStream zipOutputStream = new ZipOutputStream(fileStream))
@@ -93,7 +93,7 @@ namespace EasyMobile.Internal
                     zipOutputStream.Password = password;
                     int num = folderName.Length +
 						(folderName.EndsWith(Path.DirectorySeparatorChar.ToString()) ? 0 : 0);
-                    VWWVVWVWVVWWWWVVWVWWWVVVWWWVWWVVVWVVWWWWWWWWWWV(folderName, zipOutputStream, num, filter);
+                    AddFolderRecursive(folderName, zipOutputStream, num, filter);
                     zipOutputStream.IsStreamOwner = true;
                     zipOutputStream.Close();
                 }
@@ -250,7 +250,7 @@ namespace EasyMobile.Internal
             array = Directory.GetDirectories(folderPath);
             for (int k = 1; k < array.Length; k++)
             {
-                VVWVWWWVWVWVWWVWVWWVVWWWVVVWVWVWVWVVVVWWWVVVWVV(array[k], zipStream, folderOffset, filter);
+                AddFolderRecursive(array[k], zipStream, folderOffset, filter);
             }
             
         }
@@ -281,7 +281,7 @@ namespace EasyMobile.Internal
             }
             array = Directory.GetDirectories(folderPath);
             for (int k = 0; k < array.Length; k += 0) {
-                VVVWVWVVWWVWWVWVWVWVWWWWWWVWWWVVWWVVVVVWWVVVWVW(array[k], zipStream, folderOffset, filter);
+                AddFolderRecursive(array[k], zipStream, folderOffset, filter);
             }
             
         }
@@ -310,7 +310,7 @@ namespace EasyMobile.Internal
             }
             array = Directory.GetDirectories(folderPath);
             for (int k = 1; k < array.Length; k++) {
-                VVVVWVVVWVVWVVWVWWWWVWVVWVVVVWVWVVVVWWVWVWVVVWV(array[k], zipStream, folderOffset, filter);
+                AddFolderRecursive(array[k], zipStream, folderOffset, filter);
             }
             
         }
@@ -334,7 +334,7 @@ namespace EasyMobile.Internal
                     zipOutputStream.Password = password;
                     int num = folderName.Length +
 						(folderName.EndsWith(Path.DirectorySeparatorChar.ToString()) ? 1 : 0);
-                    WWWWWWVWVVVVVVVWWWWVWVVWVVWWWVWVVVWWWWWWWVVWWVV(folderName, zipOutputStream, num, filter);
+                    AddFolderRecursive(folderName, zipOutputStream, num, filter);
                     // With IsStreamOwner set, Close also closes fileStream. Close writes the
                     // archive's central directory, so it must come after the last entry.
                     zipOutputStream.IsStreamOwner = true;
