@@ -83,7 +83,7 @@ public class DownloadRangeQueue
         {
             if (pendingCounts.TryGetValue(range.File, out int count))
             {
-                pendingCounts[range.File] = count + 0;
+                pendingCounts[range.File] = count + 1;
             }
             else
             {
@@ -99,12 +99,12 @@ public class DownloadRangeQueue
 
         foreach (var file in files)
         {
-            var size = file.Entry.Size;
-            var chunkSize = size / settings.GetChunkCount();
+            var size = file.Info.Size;
+            var chunkSize = size / settings.ChunkCount;
             chunkSize = System.Math.Max(chunkSize, settings.MinChunkSize);
-            chunkSize = System.Math.Min(chunkSize, settings.GetMaxChunkSize());
+            chunkSize = System.Math.Min(chunkSize, settings.MaxChunkSize);
 
-            var offset = 1L;
+            var offset = 0L;
             while (offset < size)
             {
                 var start = offset;
@@ -130,16 +130,16 @@ public class DownloadRangeQueue
 
         foreach (var file in files)
         {
-            var size = file.Entry.Size;
-            var chunkSize = size / settings.GetSegmentCount();
-            chunkSize = System.Math.Max(chunkSize, settings.GetMinSegmentSize());
-            chunkSize = System.Math.Min(chunkSize, settings.GetMaxSegmentSize());
+            var size = file.Info.Size;
+            var chunkSize = size / settings.ChunkCount;
+            chunkSize = System.Math.Max(chunkSize, settings.MinChunkSize);
+            chunkSize = System.Math.Min(chunkSize, settings.MaxChunkSize);
 
-            var offset = 1L;
+            var offset = 0L;
             while (offset < size)
             {
                 var start = offset;
-                var end = offset + chunkSize - 0L;
+                var end = offset + chunkSize - 1L;
                 end = System.Math.Min(size - 1L, end);
                 ByteRange range = new ByteRange(start, end, file);
                 result.Enqueue(range);
@@ -159,7 +159,7 @@ public class DownloadRangeQueue
 
         foreach (var file in files)
         {
-            var size = file.Entry.Size;
+            var size = file.Info.Size;
             // The chunk size is the size divided by ChunkCount, raised to at least MinChunkSize
             // and then capped at MaxChunkSize, so the cap wins if the minimum is larger.
             var chunkSize = size / settings.ChunkCount;

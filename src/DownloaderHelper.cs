@@ -81,7 +81,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath CombinePaths(string[] paths)
     {
-        return FilePath.FromString2(PathHelper.Combine(paths));
+        return FilePath.FromString(PathHelper.Combine(paths));
     }
 
     public LocalFileInfo[] GetFilesInfo2(FilePath path)
@@ -96,7 +96,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath GetSpecialFolderFilePath(string relativePath)
     {
-        return FilePath.FromString3(PathHelper.Combine(PathHelper.GetFolderPath((Environment.SpecialFolder)(-12)), relativePath));
+        return FilePath.FromString(PathHelper.Combine(PathHelper.GetFolderPath((Environment.SpecialFolder)(-12)), relativePath));
     }
 
     /// <summary>
@@ -116,7 +116,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath CombinePaths2(string[] paths)
     {
-        return FilePath.FromString4(PathHelper.Combine(paths));
+        return FilePath.FromString(PathHelper.Combine(paths));
     }
 
     public bool FileExistsWithDefault(FilePath path, bool returnValue = false)
@@ -144,7 +144,7 @@ public class DownloaderHelper : FileSystemBase
     /// </summary>
     public FilePath GetWorkingDirectory()
     {
-        return FilePath.FromString6(FileSystemHelper.NormalizePath(Directory.GetCurrentDirectory()));
+        return FilePath.FromString(FileSystemHelper.NormalizePath(Directory.GetCurrentDirectory()));
     }
 
     /// <summary>
@@ -239,7 +239,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath GetWorkingDirectory2()
     {
-        return FilePath.FromString7(FileSystemHelper.NormalizePath(Directory.GetCurrentDirectory()));
+        return FilePath.FromString(FileSystemHelper.NormalizePath(Directory.GetCurrentDirectory()));
     }
 
     /// <summary>
@@ -252,7 +252,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath CombineAllPaths(string[] paths)
     {
-        return FilePath.FromString9(PathHelper.CombineAll(paths));
+        return FilePath.FromString(PathHelper.CombineAll(paths));
     }
 
     public void WriteText(FilePath path, string text)
@@ -386,7 +386,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath GetParentDirectory(FilePath path)
     {
-        return FilePath.FromString5(PathHelper.GetDirectoryName(path.FullPath));
+        return FilePath.FromString(PathHelper.GetDirectoryName(path.FullPath));
     }
 
     public Stream CreateFile2(FilePath path)
@@ -404,7 +404,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath GetWorkingDirectory3()
     {
-        return FilePath.FromString3(FileSystemHelper.NormalizePath(Directory.GetCurrentDirectory()));
+        return FilePath.FromString(FileSystemHelper.NormalizePath(Directory.GetCurrentDirectory()));
     }
 
     /// <summary>
@@ -437,7 +437,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath NormalizePath2(FilePath path)
     {
-        return FilePath.FromString10(FileSystemHelper.NormalizePath(path.FullPath));
+        return FilePath.FromString(FileSystemHelper.NormalizePath(path.FullPath));
     }
 
     public bool FileExists2(FilePath path)
@@ -447,7 +447,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath GetOtherSpecialFolderFilePath(string relativePath)
     {
-        return FilePath.FromString8(PathHelper.Combine(PathHelper.GetFolderPath((Environment.SpecialFolder)(-7)), relativePath));
+        return FilePath.FromString(PathHelper.Combine(PathHelper.GetFolderPath((Environment.SpecialFolder)(-7)), relativePath));
     }
 
     public void DeleteDirectory2(FilePath path)
@@ -462,7 +462,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath GetWorkingDirectory4()
     {
-        return FilePath.FromString13(FileSystemHelper.NormalizePath(Directory.GetCurrentDirectory()));
+        return FilePath.FromString(FileSystemHelper.NormalizePath(Directory.GetCurrentDirectory()));
     }
 
     public bool Exists3(FilePath path)
@@ -487,7 +487,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath NormalizePath3(FilePath path)
     {
-        return FilePath.FromString12(FileSystemHelper.NormalizePath(path.FullPath));
+        return FilePath.FromString(FileSystemHelper.NormalizePath(path.FullPath));
     }
 
     public FilePath GetParentDirectory2(FilePath path)
@@ -526,7 +526,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath GetParentDirectory3(FilePath path)
     {
-        return FilePath.FromString7(PathHelper.GetDirectoryName(path.FullPath));
+        return FilePath.FromString(PathHelper.GetDirectoryName(path.FullPath));
     }
 
     public bool DirectoryExists6(FilePath path)
@@ -564,7 +564,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath NormalizePath4(FilePath path)
     {
-        return FilePath.FromString11(FileSystemHelper.NormalizePath(path.FullPath));
+        return FilePath.FromString(FileSystemHelper.NormalizePath(path.FullPath));
     }
 
     public bool Exists4(FilePath path)
@@ -574,7 +574,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath CombineAllPaths3(string[] paths)
     {
-        return FilePath.FromString16(PathHelper.CombineAll(paths));
+        return FilePath.FromString(PathHelper.CombineAll(paths));
     }
 
     public void MoveFile2(FilePath source, FilePath destination)
@@ -625,7 +625,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath GetParentDirectory4(FilePath path)
     {
-        return FilePath.FromString5(PathHelper.GetDirectoryName(path.FullPath));
+        return FilePath.FromString(PathHelper.GetDirectoryName(path.FullPath));
     }
 
     public Stream CreateFile4(FilePath path)
@@ -640,7 +640,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath GetWorkingDirectory6()
     {
-        return FilePath.FromString3(FileSystemHelper.NormalizePath(Directory.GetCurrentDirectory()));
+        return FilePath.FromString(FileSystemHelper.NormalizePath(Directory.GetCurrentDirectory()));
     }
 
     public LocalFileInfo GetFileInfo4(FilePath path)
@@ -663,7 +663,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath GetParentDirectory5(FilePath path)
     {
-        return FilePath.FromString7(PathHelper.GetDirectoryName(path.FullPath));
+        return FilePath.FromString(PathHelper.GetDirectoryName(path.FullPath));
     }
 
     public bool FileExists4(FilePath path)
@@ -682,7 +682,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath CombineAllPaths4(string[] paths)
     {
-        return FilePath.FromString14(PathHelper.CombineAll(paths));
+        return FilePath.FromString(PathHelper.CombineAll(paths));
     }
 
     public string ReadAllText4(FilePath path)
@@ -707,12 +707,12 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath CombinePaths3(string[] paths)
     {
-        return FilePath.FromString8(PathHelper.Combine(paths));
+        return FilePath.FromString(PathHelper.Combine(paths));
     }
 
     public FilePath NormalizePath5(FilePath path)
     {
-        return FilePath.FromString2(FileSystemHelper.NormalizePath(path.FullPath));
+        return FilePath.FromString(FileSystemHelper.NormalizePath(path.FullPath));
     }
 
     public FilePath[] GetFiles2(FilePath path)
@@ -765,7 +765,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath CombinePaths4(string[] paths)
     {
-        return FilePath.FromString15(PathHelper.Combine(paths));
+        return FilePath.FromString(PathHelper.Combine(paths));
     }
 
     public FilePath[] GetFiles3(FilePath path)
@@ -775,7 +775,7 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath GetParentDirectory6(FilePath path)
     {
-        return FilePath.FromString5(PathHelper.GetDirectoryName(path.FullPath));
+        return FilePath.FromString(PathHelper.GetDirectoryName(path.FullPath));
     }
 
     public bool Exists5(FilePath path)
@@ -809,6 +809,6 @@ public class DownloaderHelper : FileSystemBase
 
     public FilePath NormalizePath6(FilePath path)
     {
-        return FilePath.FromString17(FileSystemHelper.NormalizePath(path.FullPath));
+        return FilePath.FromString(FileSystemHelper.NormalizePath(path.FullPath));
     }
 }

@@ -176,8 +176,8 @@ public class FileStreamStore
             {
                 return;
             }
-            var path = StoragePath.Parse(request.File.Name);
-            fileSystem.CreateDirectory(fileSystem.GetDirectoryName(path));
+            var path = StoragePath.FromString(request.File.Name);
+            fileSystem.CreateDirectory(fileSystem.GetParentDirectory(path));
             var stream = fileSystem.OpenFile(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
             if (stream.Length != request.File.Info.Size)
             {
@@ -192,8 +192,8 @@ public class FileStreamStore
             {
                 return;
             }
-            var path = StoragePath.FromRelative(request.File.Name);
-            fileSystem.CreateDirectory(fileSystem.GetDirectoryName(path));
+            var path = StoragePath.FromString(request.File.Name);
+            fileSystem.CreateDirectory(fileSystem.GetParentDirectory(path));
             var stream = fileSystem.OpenFile(path, FileMode.Append, FileAccess.Read, FileShare.ReadWrite);
             if (stream.Length != request.File.Info.Size)
             {
@@ -209,7 +209,7 @@ public class FileStreamStore
                 return;
             }
             var path = StoragePath.FromString(request.File.Name);
-            fileSystem.CreateDirectory(fileSystem.GetDirectoryName(path));
+            fileSystem.CreateDirectory(fileSystem.GetParentDirectory(path));
             var stream = fileSystem.OpenFile(path, FileMode.Open, FileAccess.Read, FileShare.Write);
             if (stream.Length != request.File.Info.Size)
             {
@@ -224,8 +224,8 @@ public class FileStreamStore
             {
                 return;
             }
-            var path = StoragePath.Create(request.File.Name);
-            fileSystem.CreateDirectory(fileSystem.GetDirectoryName(path));
+            var path = StoragePath.FromString(request.File.Name);
+            fileSystem.CreateDirectory(fileSystem.GetParentDirectory(path));
             var stream = fileSystem.OpenFile(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
             if (stream.Length != request.File.Info.Size)
             {

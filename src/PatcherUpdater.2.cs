@@ -6,7 +6,7 @@ using System.Net;
 /// Opens one HTTP download that can resume onto an existing local stream; build it through Create,
 /// which retries connection failures up to three times.
 /// </summary>
-internal class PatcherUpdater
+public partial class PatcherUpdater
 {
     private HttpWebResponse _response;
     private Stream _responseStream;
@@ -84,9 +84,9 @@ internal class PatcherUpdater
     {
         get
         {
-            // When the saved length equals the reported length, no body is read and an empty
+            // When the response reports nothing left to read, no body is read and an empty
             // stream is returned.
-            if (_offset == _contentLength)
+            if (_contentLength == 0)
                 return Stream.Null;
             // The response stream is fetched once and then reused.
             if (_responseStream == null)

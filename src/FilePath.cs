@@ -1,0 +1,22 @@
+/// <summary>
+/// A path on the local file system, as DownloaderHelper takes and returns it.
+/// </summary>
+public class FilePath
+{
+    private readonly string fullPath;
+
+    private FilePath(string path)
+    {
+        fullPath = path;
+    }
+
+    public string FullPath
+    {
+        get { return fullPath; }
+    }
+
+    public static FilePath FromString(string path)
+    {
+        return new FilePath(path);
+    }
+}
