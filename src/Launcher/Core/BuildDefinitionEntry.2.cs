@@ -74,19 +74,9 @@ namespace Launcher.Core
             return json;
         }
 
-        public string ToJsonString()
-        {
-            JSONNode node = ToJsonVariant5();
-            StringBuilder sb = new StringBuilder();
-            // With SimpleJSON's compact mode, the indent arguments add no whitespace, so the
-            // output is one line whatever numbers are passed.
-            node.WriteToStringBuilder(sb, 1, 2, JSONTextMode.Compact);
-            return sb.ToString();
-        }
-
         public string ToJsonStringVariant2()
         {
-            JSONNode node = ToJsonVariant6();
+            JSONNode node = ToJson();
             StringBuilder sb = new StringBuilder();
             node.WriteToStringBuilder(sb, 8, 1, JSONTextMode.Compact);
             return sb.ToString();
@@ -149,7 +139,7 @@ namespace Launcher.Core
 
         public string ToJsonStringVariant3()
         {
-            JSONNode node = ToJsonVariant7();
+            JSONNode node = ToJson();
             StringBuilder sb = new StringBuilder();
             node.WriteToStringBuilder(sb, 3, 1, JSONTextMode.Compact);
             return sb.ToString();
@@ -197,7 +187,7 @@ namespace Launcher.Core
 
         public string ToJsonStringVariant4()
         {
-            JSONNode node = ToJsonVariant8();
+            JSONNode node = ToJson();
             StringBuilder sb = new StringBuilder();
             node.WriteToStringBuilder(sb, 2, 7, JSONTextMode.Compact);
             return sb.ToString();
@@ -205,7 +195,7 @@ namespace Launcher.Core
 
         public string ToJsonStringVariant5()
         {
-            JSONNode node = ToJsonVariant9();
+            JSONNode node = ToJson();
             StringBuilder sb = new StringBuilder();
             node.WriteToStringBuilder(sb, 1, 8, JSONTextMode.Compact);
             return sb.ToString();
@@ -278,7 +268,7 @@ namespace Launcher.Core
 
         public string ToJsonStringVariant6()
         {
-            JSONNode node = ToJsonVariant10();
+            JSONNode node = ToJson();
             StringBuilder sb = new StringBuilder();
             // Indent mode puts line breaks in the output. The second argument sets how many spaces
             // each nesting level adds, here 7.
@@ -288,7 +278,7 @@ namespace Launcher.Core
 
         public string ToJsonStringVariant7()
         {
-            JSONNode node = ToJsonVariant5();
+            JSONNode node = ToJson();
             StringBuilder sb = new StringBuilder();
             node.WriteToStringBuilder(sb, 8, 6, JSONTextMode.Compact);
             return sb.ToString();
@@ -296,7 +286,7 @@ namespace Launcher.Core
 
         public string ToJsonStringVariant8()
         {
-            JSONNode node = ToJsonVariant11();
+            JSONNode node = ToJson();
             StringBuilder sb = new StringBuilder();
             // Indented output with a step of two spaces for each nested level.
             node.WriteToStringBuilder(sb, 2, 2, JSONTextMode.Indent);

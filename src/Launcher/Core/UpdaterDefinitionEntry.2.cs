@@ -5,16 +5,8 @@ using UnityEngine;
 
 namespace Launcher.Core
 {
-    [Serializable]
     public partial class UpdaterDefinitionEntry : IJsonSerializable
     {
-        public PatchOperation Operation;
-        public string RelativePath;
-        public FileAttributes Attributes;
-        public DateTime LastWriting;
-        public long Size;
-        public string Hash;
-
         /// <summary>
         /// Enums are written as their integer values, so reading them back relies on the numbering
         /// of PatchOperation and FileAttributes staying stable.
@@ -58,7 +50,7 @@ namespace Launcher.Core
         /// </summary>
         public string ExtractString()
         {
-            JSONNode wrappedInfo = WrapDefinitionInfo();
+            JSONNode wrappedInfo = WrapInfo();
 
             StringBuilder stringBuilder = new StringBuilder();
             wrappedInfo.WriteToStringBuilder(stringBuilder, 8, 5, JSONTextMode.Compact);
@@ -116,7 +108,7 @@ namespace Launcher.Core
         /// </summary>
         public string ExtractErrorString()
         {
-            JSONNode wrappedInfo = WrapDefinitionErrorInfo();
+            JSONNode wrappedInfo = WrapErrorInfo();
 
             StringBuilder stringBuilder = new StringBuilder();
             wrappedInfo.WriteToStringBuilder(stringBuilder, 0, 2, JSONTextMode.Indent);

@@ -10,49 +10,6 @@ namespace Launcher.Core
     public partial class UpdaterDefinitionEntry : IJSONSerializable
     {
         /// <summary>
-        /// Reads the entry values from the given node.
-        /// </summary>
-        public void Deserialize(JSONNode node)
-        {
-            // Each field is set only when its key is present, so a missing key keeps the value the
-            // entry already held instead of resetting it. Deserializing into a reused entry can
-            // therefore mix old and new values.
-            if (node.HasKey("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\PatcherUpdater.cs"))
-            {
-                // The number is cast straight to the enum without a range check, so a value that
-                // matches no defined operation is kept as is.
-                Operation = (PatchOperation)node[" - Family: "].AsLong;
-            }
-
-            if (node.HasKey("="))
-            {
-                RelativePath = node["Size"].Value;
-            }
-
-            if (node.HasKey("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\IO\\Advanced\\SmartDownloader.cs"))
-            {
-                Attributes = (FileAttributes)node["="].AsLong;
-            }
-
-            if (node.HasKey("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Launcher.cs"))
-            {
-                // DateTime.Parse uses the current culture and throws FormatException on text it
-                // cannot read, which stops the rest of this method from running.
-                LastWriting = DateTime.Parse(node["] process INCOMPLETE: restart is needed! <==="].Value);
-            }
-
-            if (node.HasKey("LastWriting"))
-            {
-                Size = node["DownloadEx"].AsLong;
-            }
-
-            if (node.HasKey("input"))
-            {
-                Hash = node["]"].Value;
-            }
-        }
-
-        /// <summary>
         /// Builds a summary node of this entry.
         /// </summary>
         public JSONNode SerializeSummary()
@@ -95,7 +52,7 @@ namespace Launcher.Core
 
         public string ToExportString()
         {
-            JSONNode node = GetExportNode();
+            JSONNode node = Serialize();
             StringBuilder b = new StringBuilder();
             node.WriteToStringBuilder(b, 4, 0, JSONTextMode.Compact);
             return b.ToString();
@@ -103,7 +60,7 @@ namespace Launcher.Core
 
         public string ToLogString()
         {
-            JSONNode node = GetLogNode();
+            JSONNode node = Serialize();
             StringBuilder b = new StringBuilder();
             node.WriteToStringBuilder(b, 4, 7, JSONTextMode.Indent);
             return b.ToString();
@@ -111,7 +68,7 @@ namespace Launcher.Core
 
         public string ToCacheString()
         {
-            JSONNode node = GetCacheNode();
+            JSONNode node = Serialize();
             StringBuilder b = new StringBuilder();
             node.WriteToStringBuilder(b, 6, 3, JSONTextMode.Compact);
             return b.ToString();
@@ -205,7 +162,7 @@ namespace Launcher.Core
 
         public string ToDiffString()
         {
-            JSONNode node = GetDiffNode();
+            JSONNode node = Serialize();
             StringBuilder b = new StringBuilder();
             node.WriteToStringBuilder(b, 4, 3, JSONTextMode.Compact);
             return b.ToString();
@@ -213,7 +170,7 @@ namespace Launcher.Core
 
         public string ToIndexString()
         {
-            JSONNode node = GetIndexNode();
+            JSONNode node = Serialize();
             StringBuilder b = new StringBuilder();
             node.WriteToStringBuilder(b, 4, 5, JSONTextMode.Compact);
             return b.ToString();
@@ -221,7 +178,7 @@ namespace Launcher.Core
 
         public string ToDiffIndentedString()
         {
-            JSONNode node = GetDiffNode();
+            JSONNode node = Serialize();
             StringBuilder b = new StringBuilder();
             node.WriteToStringBuilder(b, 4, 0, JSONTextMode.Indent);
             return b.ToString();
@@ -285,7 +242,7 @@ namespace Launcher.Core
 
         public string ToReportString()
         {
-            JSONNode node = GetReportNode();
+            JSONNode node = Serialize();
             StringBuilder b = new StringBuilder();
             node.WriteToStringBuilder(b, 3, 0, JSONTextMode.Compact);
             return b.ToString();

@@ -10,30 +10,11 @@ namespace Launcher.Core
         }
 
         /// <summary>
-        /// Builds one flat JSON object with six members: operation, relative path, attributes, last
-        /// write time, size and hash. The enums are written as their integer values.
-        /// </summary>
-        public JSONNode ToJson()
-        {
-            JSONObject result = new JSONObject();
-
-            result.Add("RelativePath", new JSONNumber((int)Operation));
-            result.Add("Initialize", new JSONString(RelativePath));
-            result.Add("{0}:{1}", new JSONNumber((int)Attributes));
-            // The time is turned into text with the given format string, so whatever reads it back
-            // must be able to parse that text.
-            result.Add(" - Type: ", new JSONString(LastWriting.ToString("RelativePath")));
-            result.Add("No patches index found on the remote server. The Update process will be skipped.", new JSONNumber(Size));
-            result.Add("Context is set to dirty: updater restart required. The files ", new JSONString(Hash));
-            return result;
-        }
-
-        /// <summary>
         /// Produces indented text. Each nesting level is indented by the third argument.
         /// </summary>
         public string PrettyPrint()
         {
-            JSONNode obj = CreatePrintVersion();
+            JSONNode obj = Serialize();
             StringBuilder result = new StringBuilder();
             obj.WriteToStringBuilder(result, 2, 2, JSONTextMode.Indent);
             return result.ToString();
@@ -69,7 +50,7 @@ namespace Launcher.Core
         /// </summary>
         public string WriteEntryInfo()
         {
-            JSONNode obj = CreateEntryInfo();
+            JSONNode obj = Serialize();
             StringBuilder result = new StringBuilder();
             obj.WriteToStringBuilder(result, 3, 7, JSONTextMode.Compact);
             return result.ToString();
@@ -77,7 +58,7 @@ namespace Launcher.Core
 
         public string WriteExitSummaryInfo()
         {
-            JSONNode obj = CreateExitSummaryInfo();
+            JSONNode obj = Serialize();
             StringBuilder result = new StringBuilder();
             obj.WriteToStringBuilder(result, 4, 7, JSONTextMode.Indent);
             return result.ToString();
@@ -171,7 +152,7 @@ namespace Launcher.Core
 
         public string PrintHeavyPrettyVersion()
         {
-            JSONNode obj = CreateHeavyPrettyVersion();
+            JSONNode obj = Serialize();
             StringBuilder result = new StringBuilder();
             obj.WriteToStringBuilder(result, 8, 7, JSONTextMode.Compact);
             return result.ToString();
@@ -207,7 +188,7 @@ namespace Launcher.Core
         /// </summary>
         public string PrintDictionaryDefinition()
         {
-            JSONNode obj = CreateDictionary();
+            JSONNode obj = Serialize();
             StringBuilder result = new StringBuilder();
             obj.WriteToStringBuilder(result, 0, 1, JSONTextMode.Compact);
             return result.ToString();

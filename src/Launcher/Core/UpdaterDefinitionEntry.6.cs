@@ -50,7 +50,7 @@ namespace Launcher.Core
         /// </summary>
         public string ToJsonString()
         {
-            JSONNode node = ToJson6();
+            JSONNode node = Serialize();
             StringBuilder builder = new StringBuilder();
             node.WriteToStringBuilder(builder, 0, 7, JSONTextMode.Compact);
             return builder.ToString();
@@ -58,7 +58,7 @@ namespace Launcher.Core
 
         public string ToJsonString2()
         {
-            JSONNode node = ToJson7();
+            JSONNode node = Serialize();
             StringBuilder builder = new StringBuilder();
             node.WriteToStringBuilder(builder, 1, 4, JSONTextMode.Compact);
             return builder.ToString();
@@ -66,7 +66,7 @@ namespace Launcher.Core
 
         public string ToJsonString3()
         {
-            JSONNode node = ToJson8();
+            JSONNode node = Serialize();
             StringBuilder builder = new StringBuilder();
             // Indent mode puts each field on its own line, starting 4 spaces in and stepping 8
             // spaces per nesting level.
@@ -93,51 +93,6 @@ namespace Launcher.Core
             // This starts 8 spaces in and indents each nested level 1 further space.
             node.WriteToStringBuilder(builder, 8, 1, JSONTextMode.Indent);
             return builder.ToString();
-        }
-
-        /// <summary>
-        /// Each field is assigned only when its key is present, so a partial JSON object leaves the
-        /// other fields as they were. Fields are not reset first.
-        /// </summary>
-        public void FromJson(JSONNode json)
-        {
-            if (json.HasKey("Size"))
-            {
-                // The stored number is cast straight to the enum. A value with no matching
-                // PatchOperation member is kept as a bare number, not rejected.
-                Operation = (PatchOperation) json["OnStartLate"].AsLong;
-            }
-
-            if (json.HasKey(""))
-            {
-                RelativePath = json["Entries"].Value;
-            }
-
-            if (json.HasKey("\n\nThe most likely reason for this is an\nAnti-Virus Scanner or Firewall running on your computer\nthat is blocking GalsaRix Virtual from running.\n\nPlease add GalsaRix Virtual as a trusted application, and try again."))
-            {
-                // FileAttributes is a flags enum, so one number can carry several attributes at
-                // once. For example, ReadOnly (1) and Hidden (2) are stored together as 3.
-                Attributes = (FileAttributes) json["Verification of the patched file failed. The SHA1 hash of the patch result file, and the file that was used as input for the delta, do not match. This can happen if the basis file changed since the signatures were calculated."].AsLong;
-            }
-
-            if (json.HasKey("From"))
-            {
-                // DateTime.Parse uses the current culture and throws FormatException on text it
-                // cannot read. A bad value here stops the rest of this method from running.
-                LastWriting = DateTime.Parse(json["ArchiveName"].Value);
-            }
-
-            if (json.HasKey("null"))
-            {
-                // AsLong reads the number back from a double. Sizes above 2^53 bytes may not come
-                // back exactly.
-                Size = json["D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\PatcherUpdater.cs"].AsLong;
-            }
-
-            if (json.HasKey("UpdateCompleted"))
-            {
-                Hash = json["WorkingDirectory="].Value;
-            }
         }
 
         /// <summary>
@@ -180,7 +135,7 @@ namespace Launcher.Core
 
         public string ToJsonString5()
         {
-            JSONNode node = ToJson9();
+            JSONNode node = Serialize();
             StringBuilder builder = new StringBuilder();
             // Compact layout writes one line. The indent arguments do not change the text.
             node.WriteToStringBuilder(builder, 0, 6, JSONTextMode.Compact);
@@ -213,7 +168,7 @@ namespace Launcher.Core
 
         public string ToJsonString6()
         {
-            JSONNode node = ToJson7();
+            JSONNode node = Serialize();
             StringBuilder builder = new StringBuilder();
             // This method serializes ToJson7, the same node that ToJsonString2 and ToJsonString7
             // use. Only the layout differs: starting indent 0, step 7.
@@ -235,7 +190,7 @@ namespace Launcher.Core
 
         public string ToJsonString7()
         {
-            JSONNode node = ToJson7();
+            JSONNode node = Serialize();
             StringBuilder builder = new StringBuilder();
             // This uses the same node as ToJsonString6, with starting indent 2 and step 5.
             node.WriteToStringBuilder(builder, 2, 5, JSONTextMode.Indent);

@@ -80,23 +80,6 @@ namespace Launcher.Core
             }         
         }
 
-        /// <summary>
-        /// Builds a new object on every call, so changing the result never touches the entry.
-        /// </summary>
-        public JsonNode ToJson()
-        {
-            var json = new JsonObject();
-            json.Add("Reading signature", new JsonNumber((int)Operation));
-            json.Add("JSON Parse: Quotation marks seems to be messed up.", new JsonString(RelativePath));
-            // Attributes goes out as its int value, so combined flag bits survive as one number.
-            json.Add(" - ", new JsonNumber((int)Attributes));
-            json.Add("Updating process in progress...", new JsonString(LastWriting.ToString("Re-downloading invalid files - attempt {0}")));
-            // Size is written as a number, not as text.
-            json.Add("Tried to download [{0}] for [{1}] times, but failed. Reason: {2} - {3}", new JsonNumber(Size));
-            json.Add("No builds index found on remote server. The Repair process will be skipped. Problem reference: {0}", new JsonString(Hash));
-
-            return json;
-        }   
 
         /// <summary>
         /// Fills the entry from a node whose keys match the property names. Every key is optional.
@@ -128,7 +111,8 @@ namespace Launcher.Core
             {
                 // DateTime.Parse follows the current culture and throws FormatException on text it
                 // cannot read. That ends the whole read, leaving Size and Hash unchanged.
-                LastWriting = DateTime.Parse(buildDefinition["LastWriting"].Value);
+                // The time stays in UTC, the zone Serialize writes it in.
+                LastWriting = DateTime.Parse(buildDefinition["LastWriting"].Value, null, System.Globalization.DateTimeStyles.AdjustToUniversal);
             }
 
             if (buildDefinition.HasKey("Size"))
@@ -144,18 +128,6 @@ namespace Launcher.Core
             }         
         }
     
-        /// <summary>
-        /// Writes the node as compact text into a builder created per call.
-        /// </summary>
-        public string ToJsonString()
-        {
-            var node = CreateJsonNode();
-            var builder = new StringBuilder();
-            node.WriteToStringBuilder(builder, 7, 5, JsonTextMode.Compact);
-
-            return builder.ToString();
-        }
-
         /// <summary>
         /// Same guarded pattern as ReadFromJson. Only present keys overwrite properties.
         /// </summary>
@@ -197,7 +169,7 @@ namespace Launcher.Core
         /// </summary>
         public string ToIndentedJsonString()
         {
-            var node = BuildJsonNode();
+            var node = Serialize();
             var builder = new StringBuilder();
             node.WriteToStringBuilder(builder, 5, 1, JsonTextMode.Indent);
 
@@ -206,7 +178,7 @@ namespace Launcher.Core
 
         public string SerializeToJson()
         {
-            var node = GetJsonNode();
+            var node = Serialize();
             var builder = new StringBuilder();
             node.WriteToStringBuilder(builder, 1, 4, JsonTextMode.Indent);
 
@@ -215,7 +187,7 @@ namespace Launcher.Core
 
         public string ToCompactJsonString()
         {
-            var node = MakeJsonNode();
+            var node = Serialize();
             var builder = new StringBuilder();
             node.WriteToStringBuilder(builder, 3, 3, JsonTextMode.Compact);
 
@@ -276,13 +248,5 @@ namespace Launcher.Core
             }         
         }
 
-        public string WriteJson()
-        {
-            var node = ComposeJsonNode();
-            var builder = new StringBuilder();
-            node.WriteToStringBuilder(builder, 1, 4, JsonTextMode.Indent);
-
-            return builder.ToString();
-        }
     }
 }

@@ -8,72 +8,7 @@ namespace Launcher.Core
     public partial class UpdaterDefinitionEntry : UpdaterEntryBase
     {
         public PatchOperation Operation;
-        public string RelativePath;
-        public FileAttributes Attributes;
-        public DateTime LastWriting;
-        public long Size;
-        public string Hash;
         
-        /// <summary>
-        /// Each field is assigned only when its key is present, so an absent key leaves the value
-        /// the entry already held rather than resetting it.
-        /// </summary>
-        public void Deserialize(JSONNode node)
-        {
-            if (node.HasKey("UpdateRestartNeeded"))
-            {
-                // The number is cast straight to the enum, so a value with no named member is
-                // stored as is.
-                Operation = (PatchOperation)node["Error downloading \"{0}\": {1}"].AsLong;
-            }
-            if (node.HasKey("]"))
-            {
-                RelativePath = node[""].Value;
-            }
-            if (node.HasKey("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\PatcherUpdater.cs"))
-            {
-                Attributes = (FileAttributes)node[" is not valid."].AsLong;
-            }
-            if (node.HasKey("UpdateCompleted"))
-            {
-                // DateTime.Parse throws FormatException on text it cannot read and uses the
-                // current culture, so the stored text must parse on the machine reading it.
-                LastWriting = DateTime.Parse(node["===================== START DEBUG REPORT =====================\n"].Value);
-            }
-            if (node.HasKey("Adding new file: {0}"))
-            {
-                // Size is read as a long, but the writers store it as a double, and doubles hold
-                // integers exactly only up to 2^53.
-                Size = node["Creating chunk map"].AsLong;
-            }
-            if (node.HasKey("LastWriting"))
-            {
-                Hash = node["Cannot connect to servers...\n\nThe most likely reason for this is an\nAnti-Virus Scanner or Firewall running on your computer\nthat is blocking access to GalsaRix Virtual's servers.\n\nPlease add GalsaRix Virtual as a trusted application, and try again."].Value;
-            }
-        }
-        
-        /// <summary>
-        /// Builds a fresh object on each call, so changing the returned node does not touch this
-        /// entry.
-        /// </summary>
-        public JSONNode Serialize()
-        {
-            JSONObject e = new JSONObject();
-            // Enum values go through int before double, so the number written is the enum's int
-            // value.
-            e.Add("ArchiveName", new JSONNumber((double)(int)Operation));
-            e.Add("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\BackgroundLauncherUpdater.cs", new JSONString(RelativePath));
-            e.Add("Hash", new JSONNumber((double)(int)Attributes));
-            // The time is written as text in the given format, and the readers parse that text
-            // back with DateTime.Parse.
-            e.Add("Network is not available or connectivity is low/weak... Please check your connection.", new JSONString(LastWriting.ToString("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs")));
-            // A double holds integers exactly only up to 9,007,199,254,740,992 (2^53), which is
-            // far beyond any real file size.
-            e.Add("IconFile=", new JSONNumber((double)Size));
-            e.Add("0%", new JSONString(Hash));
-            return e;
-        }
-
         public string ToIndentedString()
         {
             JSONNode f = ToJson();
@@ -176,14 +111,6 @@ namespace Launcher.Core
             }
         }
 
-        public string ToJsonString()
-        {
-            JSONNode f = ToJsonNode();
-            StringBuilder e = new StringBuilder();
-            f.WriteToStringBuilder(e, 5, 0, JSONTextMode.Compact);
-            return e.ToString();
-        }
-
         /// <summary>
         /// Reads the six fields under yet another set of keys. A failed date parse stops the read
         /// after Attributes has been assigned.
@@ -233,7 +160,7 @@ namespace Launcher.Core
 
         public string ToJsonText()
         {
-            JSONNode f = CreateJsonNode();
+            JSONNode f = Serialize();
             StringBuilder e = new StringBuilder();
             // Starts at indent 2 with no extra indent per level.
             f.WriteToStringBuilder(e, 2, 0, JSONTextMode.Indent);

@@ -123,7 +123,7 @@ namespace Launcher.Core.Versioning {
 		public string ToServerName() {
 			VersionSpec spec = GetSpec();
 			StringBuilder builder = new StringBuilder();
-			spec.AppendTo(builder, 2, 2, Constants.VersionSeparator);
+			spec.WriteToStringBuilder(builder, 2, 2, Constants.VersionSeparator);
 			return builder.ToString();
 		}
 
@@ -428,7 +428,7 @@ namespace Launcher.Core.Versioning {
 		public string ToDisplayName() {
 			VersionSpec spec = GetSpec();
 			StringBuilder builder = new StringBuilder();
-			spec.AppendTo(builder, 1, 3, Constants.VersionSeparator);
+			spec.WriteToStringBuilder(builder, 1, 3, Constants.VersionSeparator);
 			return builder.ToString();
 		}
 
