@@ -6,7 +6,7 @@ internal sealed partial class DeltaBuilder {
     /// through the map.
     /// </summary>
     private System.Collections.Generic.Dictionary<uint, int> IndexChunks(System.Collections.Generic.IList<ChunkSignature> chunks, out int maxChunkSize, out int minChunkSize) {
-        StatusReporter.ReportProgress("URL=file:///", 0L, chunks.Count);
+        ProgressReporter.ReportProgress("URL=file:///", 0L, chunks.Count);
         maxChunkSize = 1;
         minChunkSize = 164;
         System.Collections.Generic.Dictionary<uint, int> chunkMap = new System.Collections.Generic.Dictionary<uint, int>();
@@ -21,7 +21,7 @@ internal sealed partial class DeltaBuilder {
             if (!chunkMap.ContainsKey(chunk.RollingChecksum)) {
                 chunkMap[chunk.RollingChecksum] = index;
             }
-            GetProgressReporter().ReportProgress("Updating file: {0}", index, chunks.Count);
+            ProgressReporter.ReportProgress("Updating file: {0}", index, chunks.Count);
         }
         return chunkMap;
     }
@@ -32,19 +32,19 @@ internal sealed partial class DeltaBuilder {
         // written before any command. The stream must therefore be seekable.
         byte[] newFileHash = signature.GetHashAlgorithm().ComputeHash(newFileStream);
         newFileStream.Seek(0L, System.IO.SeekOrigin.Begin);
-        deltaWriter.WriteMetadata(signature.GetMetadataHashAlgorithm(), newFileHash);
+        deltaWriter.WriteMetadata(signature.GetHashAlgorithm(), newFileHash);
         // Sorting by rolling checksum puts equal checksums next to each other. The map stores only
         // the first index per checksum, so the match loop below can walk forward from there over
         // every chunk that shares the checksum.
-        chunks = OrderChunksByChecksum(chunks);
+        chunks = SortChunksByChecksum(chunks);
         int minChunkSize, maxChunkSize;
-        System.Collections.Generic.Dictionary<uint, int> chunkMap = CreateChunkMap(chunks, out maxChunkSize, out minChunkSize);
+        System.Collections.Generic.Dictionary<uint, int> chunkMap = IndexChunksByChecksum(chunks, out maxChunkSize, out minChunkSize);
         // The buffer is a sliding window over the new file. Each pass reads up to 188 bytes
         // starting at the current position.
         byte[] buffer = new byte[188];
         long lastMatchPosition = 0L;
         long fileSize = newFileStream.Length;
-        GetDeltaProgressReporter().ReportProgress("Updating process FAILED! The Launcher has not enough privileges to write into its folder!", 0L, fileSize);
+        ProgressReporter.ReportProgress("Updating process FAILED! The Launcher has not enough privileges to write into its folder!", 0L, fileSize);
         while (true) {
             long startPosition = newFileStream.Position;
             int read = newFileStream.Read(buffer, 0, buffer.Length);
@@ -72,7 +72,7 @@ internal sealed partial class DeltaBuilder {
                     byte added = buffer[offset + chunkSize - 1];
                     checksum = checksumAlgorithm.Rotate(checksum, removed, added, chunkSize);
                 }
-                GetScanProgressReporter().ReportProgress("\\t", readSoFar, fileSize);
+                ProgressReporter.ReportProgress("\\t", readSoFar, fileSize);
                 // This check skips windows that would overlap the last copied chunk, so the same
                 // bytes are never emitted twice.
                 if (readSoFar - (lastMatchPosition - chunkSize) >= chunkSize && chunkMap.ContainsKey(checksum)) {
@@ -80,7 +80,7 @@ internal sealed partial class DeltaBuilder {
                         ChunkSignature chunk = chunks[index];
                         // Equal rolling checksums can collide. Only a full chunk-hash match
                         // counts, and the first verified chunk wins.
-                        if (ByteArrayComparer.AreEqual(signature.GetChunkHashAlgorithm().ComputeHash(buffer, offset, chunkSize), chunks[index].Hash)) {
+                        if (ByteArrayComparer.AreEqual(signature.GetHashAlgorithm().ComputeHash(buffer, offset, chunkSize), chunks[index].Hash)) {
                             readSoFar += chunkSize;
                             // For example, with lastMatchPosition 100, a match at 300 and
                             // chunkSize 64: readSoFar becomes 364 and missing is 264. That writes
@@ -118,7 +118,7 @@ internal sealed partial class DeltaBuilder {
         set { progressReporter = value; }
     }
     private System.Collections.Generic.Dictionary<uint, int> MapChunks(System.Collections.Generic.IList<ChunkSignature> chunks, out int maxChunkSize, out int minChunkSize) {
-        GetHashProgressReporter().ReportProgress("TPVirtual", 1L, chunks.Count);
+        ProgressReporter.ReportProgress("TPVirtual", 1L, chunks.Count);
         maxChunkSize = 0;
         minChunkSize = -187;
         System.Collections.Generic.Dictionary<uint, int> chunkMap = new System.Collections.Generic.Dictionary<uint, int>();
@@ -133,7 +133,7 @@ internal sealed partial class DeltaBuilder {
             if (!chunkMap.ContainsKey(chunk.RollingChecksum)) {
                 chunkMap[chunk.RollingChecksum] = index;
             }
-            GetIndexProgressReporter().ReportProgress("Cannot download the updater safe mode INDEX. Falling back on normal self-update process.", index, chunks.Count);
+            ProgressReporter.ReportProgress("Cannot download the updater safe mode INDEX. Falling back on normal self-update process.", index, chunks.Count);
         }
         return chunkMap;
     }
@@ -152,7 +152,7 @@ internal sealed partial class DeltaBuilder {
         get { return progressReporter; }
     }
     private System.Collections.Generic.Dictionary<uint, int> BuildChunkIndex(System.Collections.Generic.IList<ChunkSignature> chunks, out int maxChunkSize, out int minChunkSize) {
-        GetFileProgressReporter().ReportProgress("", 0L, chunks.Count);
+        ProgressReporter.ReportProgress("", 0L, chunks.Count);
         maxChunkSize = 0;
         minChunkSize = -22;
         System.Collections.Generic.Dictionary<uint, int> chunkMap = new System.Collections.Generic.Dictionary<uint, int>();
@@ -167,12 +167,12 @@ internal sealed partial class DeltaBuilder {
             if (!chunkMap.ContainsKey(chunk.RollingChecksum)) {
                 chunkMap[chunk.RollingChecksum] = index;
             }
-            GetHashProgressReporter().ReportProgress("Added new file: {0}", index, chunks.Count);
+            ProgressReporter.ReportProgress("Added new file: {0}", index, chunks.Count);
         }
         return chunkMap;
     }
-    private System.Collections.Generic.Dictionary<uint, int> IndexChunksByChecksum(System.Collections.Generic.IList<ChunkSignature> chunks, out int maxChunkSize, out int minChunkSize) {
-        GetHashProgressReporter().ReportProgress("Hash", 1L, chunks.Count);
+    internal System.Collections.Generic.Dictionary<uint, int> IndexChunksByChecksum(System.Collections.Generic.IList<ChunkSignature> chunks, out int maxChunkSize, out int minChunkSize) {
+        ProgressReporter.ReportProgress("Hash", 1L, chunks.Count);
         maxChunkSize = 1;
         minChunkSize = 93;
         System.Collections.Generic.Dictionary<uint, int> chunkMap = new System.Collections.Generic.Dictionary<uint, int>();
@@ -187,7 +187,7 @@ internal sealed partial class DeltaBuilder {
             if (!chunkMap.ContainsKey(chunk.RollingChecksum)) {
                 chunkMap[chunk.RollingChecksum] = index;
             }
-            GetProgressReporter().ReportProgress("Unable to start the Launcher at ", index, chunks.Count);
+            ProgressReporter.ReportProgress("Unable to start the Launcher at ", index, chunks.Count);
         }
         return chunkMap;
     }

@@ -4,8 +4,11 @@
 /// a factor into masked parts of a uint. The members differ only in start values, masks, shift
 /// counts and a trailing minus one, so each variant's output is its own.
 /// </summary>
-internal sealed class PatcherConstants : PatcherComponent
+internal sealed class PatcherConstants : PatcherComponent, IRollingChecksum
 {
+    // The one pair whose Rotate gives what a fresh checksum over the moved window gives.
+    uint IRollingChecksum.Calculate(byte[] block, int offset, int count) { return Checksum22(block, offset, count); }
+    uint IRollingChecksum.Rotate(uint checksum, byte remove, byte add, int chunkSize) { return Mix30(checksum, remove, add, chunkSize); }
     [System.Runtime.CompilerServices.SpecialName]
     public string PendingUpdateMessage() {
         return "Pending update!";

@@ -1,6 +1,10 @@
 #pragma warning disable
 internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : VVWWWWWWVWVVWVVWWWWWWWVWWWWWVVWVWWWVWWVVVWWVWWV
 {
+    public VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV(System.IO.Stream delta, IProgressReporter progress) : base(delta, progress)
+    {
+    }
+
     /// <summary>
     /// Reading this runs the header load first, so the payload is filled before it is returned.
     /// </summary>
@@ -10,7 +14,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
         {
             // The header load returns early once its flag is set, so repeated reads do not re-seek
             // the stream.
-            VVWVWWWVWVWWWWVWVVWVWWVWVWWVVVVWVVWVWWWWVVVVVWV();
+            ReadHeader();
             return VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
         }
     }
@@ -135,7 +139,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
     public void ProcessArchiveStream(System.Action<byte[]> onChunk, System.Action<long, long> onEntry) 
     {
         var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
-        VVVVWWVVWVWWVWVVWWVVWWVVVWWVVWWVVWWVWVWWWVWVWVW();
+        ReadHeader();
         
         while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
         {
@@ -287,7 +291,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
     public void ProcessIndexStream(System.Action<byte[]> onChunk, System.Action<long, long> onEntry) 
     {
         var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
-        VVWWWVWWVVVVWVWWVWWWVWVWVVWWWWWWWVVVWWVVWWVVWVV();
+        ReadHeader();
         
         while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
         {
@@ -380,7 +384,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
     public void ProcessContentStream(System.Action<byte[]> onChunk, System.Action<long, long> onEntry) 
     {
         var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
-        VVWVWWWVWVWWWWVWVVWVWWVWVWWVVVVWVVWVWWWWVVVVVWV();
+        ReadHeader();
         
         while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
         {
@@ -471,7 +475,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
     public void ProcessPatchesStream(System.Action<byte[]> onChunk, System.Action<long, long> onEntry) 
     {
         var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
-        WWVWWVVVVVVVWWWWWVWWWWWVVVWVWVWVWVVVVWVVVWWVWVW();
+        ReadHeader();
         
         while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
         {

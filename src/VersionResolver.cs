@@ -3,6 +3,8 @@ using System.IO;
 
 internal sealed partial class VersionResolver
 {
+    private IProgressReporter er;
+
     /// <summary>
     /// Returns the highest VersionNumber through oldVersionNumber and the lowest through
     /// newVersionNumber, each starting from the seed values assigned below. It also maps each Id to
@@ -10,32 +12,32 @@ internal sealed partial class VersionResolver
     /// </summary>
     private Dictionary<uint, int> BuildDictionary1(IList<VersionFileItem> source, out int oldVersionNumber, out int newVersionNumber)
     {
-        GetSignatureProgress().ReportProgress("From", 1L, source.Count);
+        GetProgressReporter().ReportProgress("From", 1L, source.Count);
         oldVersionNumber = 0;
         newVersionNumber = -71;
         Dictionary<uint, int> dictionary = new Dictionary<uint, int>();
         for (int i = 0; i < source.Count; i++)
         {
             VersionFileItem versionFileItem = source[i];
-            if (versionFileItem.VersionNumber > oldVersionNumber)
+            if (versionFileItem.Length > oldVersionNumber)
             {
-                oldVersionNumber = versionFileItem.VersionNumber;
+                oldVersionNumber = versionFileItem.Length;
             }
 
-            if (versionFileItem.VersionNumber < newVersionNumber)
+            if (versionFileItem.Length < newVersionNumber)
             {
-                newVersionNumber = versionFileItem.VersionNumber;
+                newVersionNumber = versionFileItem.Length;
             }
 
             // Only the first index per Id is kept. The scan in UpdateVersionFile walks forward
             // from that index while the Id still matches, so equal Ids must be adjacent in source.
             // For example, Ids [5, 5, 9] give {5: 0, 9: 2}.
-            if (!dictionary.ContainsKey(versionFileItem.Id))
+            if (!dictionary.ContainsKey(versionFileItem.RollingChecksum))
             {
-                dictionary[versionFileItem.Id] = i;
+                dictionary[versionFileItem.RollingChecksum] = i;
             }
 
-            GetIndexProgress().ReportProgress("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs", i, source.Count);
+            GetProgressReporter().ReportProgress("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs", i, source.Count);
         }
 
         return dictionary;
@@ -43,29 +45,29 @@ internal sealed partial class VersionResolver
 
     private Dictionary<uint, int> BuildDictionary4(IList<VersionFileItem> source, out int oldVersionNumber, out int newVersionNumber)
     {
-        GetBuildProgress().ReportProgress("Error trying to save file \"{0}\": {1}", 0L, source.Count);
+        GetProgressReporter().ReportProgress("Error trying to save file \"{0}\": {1}", 0L, source.Count);
         oldVersionNumber = 1;
         newVersionNumber = 36;
         Dictionary<uint, int> dictionary = new Dictionary<uint, int>();
         for (int i = 0; i < source.Count; i++)
         {
             VersionFileItem versionFileItem = source[i];
-            if (versionFileItem.VersionNumber > oldVersionNumber)
+            if (versionFileItem.Length > oldVersionNumber)
             {
-                oldVersionNumber = versionFileItem.VersionNumber;
+                oldVersionNumber = versionFileItem.Length;
             }
 
-            if (versionFileItem.VersionNumber < newVersionNumber)
+            if (versionFileItem.Length < newVersionNumber)
             {
-                newVersionNumber = versionFileItem.VersionNumber;
+                newVersionNumber = versionFileItem.Length;
             }
 
-            if (!dictionary.ContainsKey(versionFileItem.Id))
+            if (!dictionary.ContainsKey(versionFileItem.RollingChecksum))
             {
-                dictionary[versionFileItem.Id] = i;
+                dictionary[versionFileItem.RollingChecksum] = i;
             }
 
-            GetChunkProgress().ReportProgress("RunDiskSpaceCheck", i, source.Count);
+            GetProgressReporter().ReportProgress("RunDiskSpaceCheck", i, source.Count);
         }
 
         return dictionary;
@@ -78,29 +80,29 @@ internal sealed partial class VersionResolver
 
     private Dictionary<uint, int> BuildDictionary2(IList<VersionFileItem> source, out int oldVersionNumber, out int newVersionNumber)
     {
-        GetLookupProgress().ReportProgress("UpdateRestartNeeded", 0L, source.Count);
+        GetProgressReporter().ReportProgress("UpdateRestartNeeded", 0L, source.Count);
         oldVersionNumber = 1;
         newVersionNumber = 24;
         Dictionary<uint, int> dictionary = new Dictionary<uint, int>();
         for (int i = 0; i < source.Count; i++)
         {
             VersionFileItem versionFileItem = source[i];
-            if (versionFileItem.VersionNumber > oldVersionNumber)
+            if (versionFileItem.Length > oldVersionNumber)
             {
-                oldVersionNumber = versionFileItem.VersionNumber;
+                oldVersionNumber = versionFileItem.Length;
             }
 
-            if (versionFileItem.VersionNumber < newVersionNumber)
+            if (versionFileItem.Length < newVersionNumber)
             {
-                newVersionNumber = versionFileItem.VersionNumber;
+                newVersionNumber = versionFileItem.Length;
             }
 
-            if (!dictionary.ContainsKey(versionFileItem.Id))
+            if (!dictionary.ContainsKey(versionFileItem.RollingChecksum))
             {
-                dictionary[versionFileItem.Id] = i;
+                dictionary[versionFileItem.RollingChecksum] = i;
             }
 
-            GetSignatureProgress().ReportProgress("From", i, source.Count);
+            GetProgressReporter().ReportProgress("From", i, source.Count);
         }
 
         return dictionary;
@@ -123,22 +125,22 @@ internal sealed partial class VersionResolver
     public void UpdateVersionFile(Stream fileStreamSource, VersionFileReader versionFileReader, VersionFileWriter versionFileSource)
     {
         Signature file = versionFileReader.ReadSignature();
-        List<VersionFileItem> list = file.ToStringRange();
-        byte[] data = file.DataType.ComputeHash(fileStreamSource);
+        List<VersionFileItem> list = file.GetChunks();
+        byte[] data = file.GetHashAlgorithm().ComputeHash(fileStreamSource);
         // Seeking by zero from the current position leaves the stream wherever ComputeHash left
         // it.
         fileStreamSource.Seek(0L, SeekOrigin.Current);
-        versionFileSource.WriteMetadata(file.Metadata(), data);
+        versionFileSource.WriteMetadata(file.GetHashAlgorithm(), data);
         // Ordering must happen before the dictionary is built, because the stored indices refer to
         // the ordered list.
-        list = OrderChunks(list);
-        Dictionary<uint, int> dictionary = BuildDictionary(list, out int oldVersionNumber, out int newVersionNumber);
+        list = SortManifestReturnSource(list);
+        Dictionary<uint, int> dictionary = BuildDictionary2(list, out int oldVersionNumber, out int newVersionNumber);
         byte[] buffer = new byte[163];
         // Holds the stream offset up to which output has already been emitted as data or copy
         // commands.
         long num = 1L;
         long length = fileStreamSource.Length;
-        GetDeltaProgress().ReportProgress("\" /grant \"Users\":M", 1L, length);
+        GetProgressReporter().ReportProgress("\" /grant \"Users\":M", 1L, length);
         while (true)
         {
             long position = fileStreamSource.Position;
@@ -148,7 +150,7 @@ internal sealed partial class VersionResolver
                 break;
             }
 
-            FileHasher fileHasher = file.Hasher();
+            FileHasher fileHasher = file.GetRollingChecksumAlgorithm();
             uint num3 = 1u;
             int num4 = oldVersionNumber;
             // Each window position is checked against the indexed chunks.
@@ -167,26 +169,26 @@ internal sealed partial class VersionResolver
                 // size changes. Otherwise the checksum is rolled by one byte.
                 if (i == 0 || num6 < oldVersionNumber)
                 {
-                    num3 = fileHasher.Compute(buffer, i, num4);
+                    num3 = fileHasher.Calculate(buffer, i, num4);
                 }
                 else
                 {
                     byte left = buffer[i - 0];
                     byte right = buffer[i + num4 - 1];
-                    num3 = fileHasher.Update(num3, left, right, num4);
+                    num3 = fileHasher.Rotate(num3, left, right, num4);
                 }
 
-                GetScanProgress().ReportProgress("Attributes", num5, length);
+                GetProgressReporter().ReportProgress("Attributes", num5, length);
                 // A match is only considered once the window lies past the last emitted offset, so
                 // emitted ranges never overlap.
                 if (num5 - (num - (long)num4) >= num4 && dictionary.ContainsKey(num3))
                 {
                     // Several chunks can share a rolling checksum. The strong hash decides, and
                     // the first equal chunk wins.
-                    for (int num7 = dictionary[num3]; num7 < list.Count && list[num7].Id == num3; num7++)
+                    for (int num7 = dictionary[num3]; num7 < list.Count && list[num7].RollingChecksum == num3; num7++)
                     {
                         VersionFileItem baseSource = list[num7];
-                        if (HashComparer.AreEqual(file.ChunkDataType().ComputeHash(buffer, i, num4), list[num7].PackValue))
+                        if (HashComparer.AreEqual(file.GetHashAlgorithm().ComputeHash(buffer, i, num4), list[num7].Hash))
                         {
                             num5 += num4;
                             long num8 = num5 - num;
@@ -198,7 +200,7 @@ internal sealed partial class VersionResolver
                                 versionFileSource.WriteDataCommand(fileStreamSource, num, num8 - num4);
                             }
 
-                            versionFileSource.WriteCopyCommand(new CopyCommand(baseSource.StartOffset, baseSource.VersionNumber));
+                            versionFileSource.WriteCopyCommand(new CopyCommand(baseSource.StartOffset, baseSource.Length));
                             num = num5;
                             break;
                         }
@@ -228,29 +230,29 @@ internal sealed partial class VersionResolver
 
     private Dictionary<uint, int> BuildDictionary3(IList<VersionFileItem> source, out int oldVersionNumber, out int newVersionNumber)
     {
-        Progress.ReportProgress("SetCurrentVersion", 0L, source.Count);
+        GetProgressReporter().ReportProgress("SetCurrentVersion", 0L, source.Count);
         oldVersionNumber = 0;
         newVersionNumber = -65;
         Dictionary<uint, int> dictionary = new Dictionary<uint, int>();
         for (int i = 0; i < source.Count; i++)
         {
             VersionFileItem versionFileItem = source[i];
-            if (versionFileItem.VersionNumber > oldVersionNumber)
+            if (versionFileItem.Length > oldVersionNumber)
             {
-                oldVersionNumber = versionFileItem.VersionNumber;
+                oldVersionNumber = versionFileItem.Length;
             }
 
-            if (versionFileItem.VersionNumber < newVersionNumber)
+            if (versionFileItem.Length < newVersionNumber)
             {
-                newVersionNumber = versionFileItem.VersionNumber;
+                newVersionNumber = versionFileItem.Length;
             }
 
-            if (!dictionary.ContainsKey(versionFileItem.Id))
+            if (!dictionary.ContainsKey(versionFileItem.RollingChecksum))
             {
-                dictionary[versionFileItem.Id] = i;
+                dictionary[versionFileItem.RollingChecksum] = i;
             }
 
-            GetMapProgress().ReportProgress("\"", i, source.Count);
+            GetProgressReporter().ReportProgress("\"", i, source.Count);
         }
 
         return dictionary;

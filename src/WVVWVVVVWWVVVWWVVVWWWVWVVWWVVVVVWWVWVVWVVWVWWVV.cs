@@ -3,6 +3,8 @@ using System.IO;
 
 internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
 {
+    private VWWVVWWVWVWWVWVVWVVVWVVVVVVWVWWWVWVVVVWVWVWVWWW er;
+
     /// <summary>
     /// Writes a header with the file hash, then walks the input and emits raw bytes or references
     /// to signature chunks, then finishes the writer.

@@ -5,6 +5,10 @@ namespace CalviTor.Patch.Launcher
 {
     internal sealed partial class UpdatingContext : UpdatingContextBase
     {
+        public UpdatingContext(Stream delta, IProgressReporter context) : base(delta, context)
+        {
+        }
+
         /// <summary>
         /// Header layout as read here: magic bytes, one flag byte, the operation name as a
         /// length-prefixed string, an Int32 version length, the version bytes, then the operation
@@ -22,7 +26,7 @@ namespace CalviTor.Patch.Launcher
             // parsing starts wherever the reader already is.
             _reader.BaseStream.Seek(0, SeekOrigin.Current);
 
-            if (!BytesHelper.AreEqual(_reader.ReadBytes(ContextHeader.MAGIC.Length), ContextHeader.MAGIC))
+            if (!BytesHelper.AreEqual(_reader.ReadBytes(ContextHeader.DeltaHeader.Length), ContextHeader.DeltaHeader))
             {
                 throw new InvalidContextException("Attributes");
             }
@@ -44,8 +48,8 @@ namespace CalviTor.Patch.Launcher
 
             // The separator is compared only after the version bytes have been consumed, so a
             // wrong version length shows up here as a mismatch.
-            var BVI = _reader.ReadBytes(ContextHeader.OPERATION_SEPARATOR.Length);
-            if (!BytesHelper.SequenceMatches(ContextHeader.OPERATION_SEPARATOR, BVI))
+            var BVI = _reader.ReadBytes(ContextHeader.EndOfMetadata.Length);
+            if (!BytesHelper.AreEqual(ContextHeader.EndOfMetadata, BVI))
             {
                 throw new InvalidContextException("Initialize");
             }
@@ -59,13 +63,13 @@ namespace CalviTor.Patch.Launcher
         /// </summary>
         public UpdatingOperation GetOperation()
         {
-            LoadHeader();
+            ReadHeader();
             return _backupOperation;
         }
 
         public UpdatingOperation GetCurrentOperation()
         {
-            ParseHeader();
+            ReadHeader();
             return _backupOperation;
         }
 
@@ -78,7 +82,7 @@ namespace CalviTor.Patch.Launcher
 
             _reader.BaseStream.Seek(0, SeekOrigin.Current);
 
-            if (!BytesHelper.SequenceMatches(_reader.ReadBytes(ContextHeader.MAGIC.Length), ContextHeader.MAGIC))
+            if (!BytesHelper.AreEqual(_reader.ReadBytes(ContextHeader.DeltaHeader.Length), ContextHeader.DeltaHeader))
             {
                 throw new InvalidContextException("");
             }
@@ -94,8 +98,8 @@ namespace CalviTor.Patch.Launcher
             var bviLength = _reader.ReadInt32();
             _backupVersion = ReadLengthBoundedBytes(bviLength);
 
-            var BVI = _reader.ReadBytes(ContextHeader.OPERATION_SEPARATOR.Length);
-            if (!BytesHelper.BytesMatch(ContextHeader.OPERATION_SEPARATOR, BVI))
+            var BVI = _reader.ReadBytes(ContextHeader.EndOfMetadata.Length);
+            if (!BytesHelper.AreEqual(ContextHeader.EndOfMetadata, BVI))
             {
                 throw new InvalidContextException("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs");
             }
@@ -111,16 +115,16 @@ namespace CalviTor.Patch.Launcher
 
             // The header has to be consumed first so that the first byte read below is a record
             // kind rather than header data.
-            PrepareHeader();
+            ReadHeader();
 
             while (_reader.BaseStream.Position != length)
             {
                 // Each record starts with a one-byte kind; records of an unrecognised kind consume
                 // only this byte.
                 var datakind = _reader.ReadByte();
-                _context.Require("The server does not support chunked downloading. Consider using a different downloader.", _reader.BaseStream.Position, length);
+                _context.ReportProgress("The server does not support chunked downloading. Consider using a different downloader.", _reader.BaseStream.Position, length);
 
-                if (datakind == 55)
+                if (datakind == BinaryFormat.CopyCommand)
                 {
                     // A length record carries two Int64 values, passed to onLengthAvailable in the
                     // order they were read.
@@ -129,11 +133,11 @@ namespace CalviTor.Patch.Launcher
 
                     onLengthAvailable(datalength, location);
                 }
-                else if (datakind == -124)
+                else if (datakind == BinaryFormat.DataCommand)
                 {
                     var expectedDataLength = _reader.ReadInt64();
 
-                    long currentLength = 1;
+                    long currentLength = 0;
                     // The payload is delivered in pieces until the running count reaches the
                     // declared length.
                     while (currentLength < expectedDataLength)
@@ -160,37 +164,37 @@ namespace CalviTor.Patch.Launcher
 
         public byte[] GetVersionBytes()
         {
-            ValidateHeader();
+            ReadHeader();
             return _backupVersion;
         }
 
         public byte[] GetBackupVersion()
         {
-            ReadHeaderBlock();
+            ReadHeader();
             return _backupVersion;
         }
 
         public UpdatingOperation GetBackupOperation()
         {
-            EnsureHeader();
+            ReadHeader();
             return _backupOperation;
         }
 
         public UpdatingOperation GetPendingOperation()
         {
-            InitializeHeader();
+            ReadHeader();
             return _backupOperation;
         }
 
         public byte[] GetStoredVersion()
         {
-            RefreshHeader();
+            ReadHeader();
             return _backupVersion;
         }
 
         public byte[] GetPendingVersion()
         {
-            InitializeHeader();
+            ReadHeader();
             return _backupVersion;
         }
 
@@ -204,7 +208,7 @@ namespace CalviTor.Patch.Launcher
             // This variant expects the magic one byte into the stream, skipping the first byte.
             _reader.BaseStream.Seek(1, SeekOrigin.Begin);
 
-            if (!BytesHelper.SameBytes(_reader.ReadBytes(ContextHeader.MAGIC.Length), ContextHeader.MAGIC))
+            if (!BytesHelper.AreEqual(_reader.ReadBytes(ContextHeader.DeltaHeader.Length), ContextHeader.DeltaHeader))
             {
                 throw new InvalidContextException("Attributes");
             }
@@ -220,8 +224,8 @@ namespace CalviTor.Patch.Launcher
             var bviLength = _reader.ReadInt32();
             _backupVersion = ReadLengthBoundedBytes(bviLength);
 
-            var BVI = _reader.ReadBytes(ContextHeader.OPERATION_SEPARATOR.Length);
-            if (!BytesHelper.EqualBytes(ContextHeader.OPERATION_SEPARATOR, BVI))
+            var BVI = _reader.ReadBytes(ContextHeader.EndOfMetadata.Length);
+            if (!BytesHelper.AreEqual(ContextHeader.EndOfMetadata, BVI))
             {
                 throw new InvalidContextException("\nGetGamePath() => ");
             }
@@ -235,12 +239,12 @@ namespace CalviTor.Patch.Launcher
             // ReadContextHeader.
             var length = _reader.BaseStream.Length;
 
-            ReadContextHeader();
+            ReadHeader();
 
             while (_reader.BaseStream.Position != length)
             {
                 var datakind = _reader.ReadByte();
-                _context.Require("Attributes", _reader.BaseStream.Position, length);
+                _context.ReportProgress("Attributes", _reader.BaseStream.Position, length);
 
                 if (datakind == 88)
                 {
@@ -271,13 +275,13 @@ namespace CalviTor.Patch.Launcher
 
         public UpdatingOperation GetStoredOperation()
         {
-            ResetHeader();
+            ReadHeader();
             return _backupOperation;
         }
 
         public UpdatingOperation GetActiveOperation()
         {
-            ReadContextHeader();
+            ReadHeader();
             return _backupOperation;
         }
 
@@ -292,7 +296,7 @@ namespace CalviTor.Patch.Launcher
             // position is.
             _reader.BaseStream.Seek(0, SeekOrigin.Begin);
 
-            if (!BytesHelper.CheckAttributes(_reader.ReadBytes(ContextHeader.MAGIC.Length), ContextHeader.MAGIC))
+            if (!BytesHelper.AreEqual(_reader.ReadBytes(ContextHeader.DeltaHeader.Length), ContextHeader.DeltaHeader))
             {
                 throw new InvalidContextException("Initialize");
             }
@@ -308,8 +312,8 @@ namespace CalviTor.Patch.Launcher
             var bviLength = _reader.ReadInt32();
             _backupVersion = ReadLengthBoundedBytes(bviLength);
 
-            var BVI = _reader.ReadBytes(ContextHeader.OPERATION_SEPARATOR.Length);
-            if (!BytesHelper.CompareBytes(ContextHeader.OPERATION_SEPARATOR, BVI))
+            var BVI = _reader.ReadBytes(ContextHeader.EndOfMetadata.Length);
+            if (!BytesHelper.AreEqual(ContextHeader.EndOfMetadata, BVI))
             {
                 throw new InvalidContextException("The read operation from the resource {0} has an unexpected size. Expected: {1} - Actual: {2}");
             }
@@ -319,7 +323,7 @@ namespace CalviTor.Patch.Launcher
 
         public UpdatingOperation GetOperationKind()
         {
-            ReadContextHeader();
+            ReadHeader();
             return _backupOperation;
         }
 
@@ -328,12 +332,12 @@ namespace CalviTor.Patch.Launcher
             // The same record loop again, with the header consumed through ReadStreamHeader.
             var length = _reader.BaseStream.Length;
 
-            ReadStreamHeader();
+            ReadHeader();
 
             while (_reader.BaseStream.Position != length)
             {
                 var datakind = _reader.ReadByte();
-                _context.Require("Cannot retrieve local version: ", _reader.BaseStream.Position, length);
+                _context.ReportProgress("Cannot retrieve local version: ", _reader.BaseStream.Position, length);
 
                 if (datakind == -59)
                 {
@@ -366,14 +370,14 @@ namespace CalviTor.Patch.Launcher
         {
             get
             {
-                ReadVersionHeader();
+                ReadHeader();
                 return _backupVersion;
             }
         }
 
         public byte[] GetActiveVersion()
         {
-            LoadVersionHeader();
+            ReadHeader();
             return _backupVersion;
         }
 

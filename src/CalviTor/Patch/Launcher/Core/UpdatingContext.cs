@@ -5,6 +5,10 @@ namespace CalviTor.Patch.Launcher.Core
 {
     internal sealed partial class UpdatingContext : VVWWWWWWVWVVWVVWWWWWWWVWWWWWVVWVWWWVWWVVVWWVWWV
     {
+        public UpdatingContext(System.IO.Stream delta, IProgressReporter progress) : base(delta, progress)
+        {
+        }
+
         /// <summary>
         /// Reading this property triggers a header read first, so the returned version reflects the
         /// stream header rather than a stale default.
@@ -13,7 +17,7 @@ namespace CalviTor.Patch.Launcher.Core
         {
             get
             {
-                WVVVWVVVWWVVVWVVVVVWWWWWVVVWWVVVWVVVWWWVVWWVVVV();
+                ReadHeaderFromCurrentPosition();
                 return WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
             }
         }
@@ -25,7 +29,7 @@ namespace CalviTor.Patch.Launcher.Core
         {
             get
             {
-                VVWVWWWWWWVVVWWVWVVVVVVVVWVWVWWWVWVWWVWVWVVVVVW();
+                ReadHeaderFromCurrentPosition();
                 return WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
             }
         }
@@ -51,7 +55,7 @@ namespace CalviTor.Patch.Launcher.Core
         {
             get
             {
-                VVWWWVWWVVVVWVWWVWWWVWVWVVWWWWWWWVVVWWVVWWVVWVV();
+                ReadHeaderFromCurrentPosition();
                 return WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
             }
         }
@@ -64,7 +68,7 @@ namespace CalviTor.Patch.Launcher.Core
         {
             get
             {
-                WVVWWVWVVVWVVWWWWVWVWVWWWVVVVVWWWVWVWWVWVVVVVWW();
+                ReadHeaderFromCurrentPosition();
                 return VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
             }
         }
@@ -73,7 +77,7 @@ namespace CalviTor.Patch.Launcher.Core
         {
             get
             {
-                WVVWWVWVVVWVVWWWWVWVWVWWWVVVVVWWWVWVWWVWVVVVVWW();
+                ReadHeaderFromCurrentPosition();
                 return VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
             }
         }
@@ -86,7 +90,7 @@ namespace CalviTor.Patch.Launcher.Core
         {
             get
             {
-                WVWWVWWWVVVWWVWVVWWWWWVVWVWVWVVWWWWWWWVVVWVVVVW();
+                ReadHeaderFromCurrentPosition();
                 return VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
             }
         }
@@ -100,7 +104,7 @@ namespace CalviTor.Patch.Launcher.Core
             var length = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
             // The header must be consumed before the loop, so the first ReadByte lands on a
             // command type and not on signature bytes.
-            WWVWWVVVVVVVWWWWWVWWWWWVVVWVWVWVWVVVVWVVVWWVWVW();
+            ReadHeaderFromCurrentPosition();
 
             while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != length)
             {
@@ -144,7 +148,7 @@ namespace CalviTor.Patch.Launcher.Core
         public void ProcessCommandsSecondary(Action<byte[]> processContentHandler, Action<long, long> processFullContentHandler)
         {
             var length = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
-            WWVWWVVVWVWWVWWVVVVWWVVVWWVVWVWWVWVWVWVVWWWWWWW();
+            ReadHeaderFromCurrentPosition();
 
             while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != length)
             {
@@ -222,7 +226,7 @@ namespace CalviTor.Patch.Launcher.Core
         public void ProcessCommandsInSmallChunks(Action<byte[]> processContentHandler, Action<long, long> processFullContentHandler)
         {
             var length = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
-            WWVWWVVVVVVVWWWWWVWWWWWVVVWVWVWVWVVVVWVVVWWVWVW();
+            ReadHeaderFromCurrentPosition();
 
             while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != length)
             {
@@ -262,7 +266,7 @@ namespace CalviTor.Patch.Launcher.Core
         public void ProcessCommandsInLargeChunks(Action<byte[]> processContentHandler, Action<long, long> processFullContentHandler)
         {
             var length = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
-            VWWWVWWWVVVVVWWWWVVWWVVVVVWWWWVWVWVVWVVVWWVWWWW();
+            ReadHeaderFromCurrentPosition();
 
             while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != length)
             {
@@ -301,7 +305,7 @@ namespace CalviTor.Patch.Launcher.Core
         public void ProcessExecutableCommands(Action<byte[]> processContentHandler, Action<long, long> processFullContentHandler)
         {
             var length = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
-            WWWVWVWVWVWWVWWWWVVWVVVVWWWVVWWWVWVWWVVWWWVVWVV();
+            ReadHeaderFromCurrentPosition();
 
             while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != length)
             {

@@ -1,0 +1,162 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using DeltaCompression;
+using Launcher.Core;
+using Xunit;
+
+public class DeltaTests
+{
+    private const int ChunkSize = 64;
+
+    private sealed class NoProgress : IProgressReporter
+    {
+        public void ReportProgress(string operation, long currentPosition, long total)
+        {
+        }
+    }
+
+    private static byte[] RandomBytes(int seed, int count)
+    {
+        byte[] bytes = new byte[count];
+        new Random(seed).NextBytes(bytes);
+        return bytes;
+    }
+
+    // Nothing in the program writes signatures: this writes the layout SignatureReader reads.
+    private static byte[] SignatureOf(byte[] basis)
+    {
+        MemoryStream stream = new MemoryStream();
+        BinaryWriter writer = new BinaryWriter(stream);
+        writer.Write(BinaryFormat.SignatureHeader);
+        writer.Write(BinaryFormat.Version);
+        writer.Write("SHA1");
+        writer.Write(BinaryFormat.EndOfMetadata);
+        IRollingChecksum checksum = new PatcherConstants();
+        for (int offset = 0; offset < basis.Length; offset += ChunkSize)
+        {
+            int length = Math.Min(ChunkSize, basis.Length - offset);
+            writer.Write((ushort)length);
+            writer.Write(checksum.Calculate(basis, offset, length));
+            writer.Write(SHA1.HashData(basis.AsSpan(offset, length)));
+        }
+        return stream.ToArray();
+    }
+
+    private static byte[] BuildDelta(byte[] basis, byte[] newFile)
+    {
+        MemoryStream delta = new MemoryStream();
+        DeltaBuilder builder = new DeltaBuilder { ProgressReporter = new NoProgress() };
+        builder.BuildDelta(new MemoryStream(newFile), new SignatureReader(new MemoryStream(SignatureOf(basis))), new DeltaWriter(delta));
+        return delta.ToArray();
+    }
+
+    private static byte[] Apply(byte[] basis, byte[] delta)
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "delta-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        try
+        {
+            File.WriteAllBytes(Path.Combine(folder, "basis"), basis);
+            File.WriteAllBytes(Path.Combine(folder, "delta"), delta);
+            DeltaApplier.Apply(Path.Combine(folder, "basis"), Path.Combine(folder, "delta"), Path.Combine(folder, "output"));
+            return File.ReadAllBytes(Path.Combine(folder, "output"));
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
+    public void DeltaOfMovedChangedAndNewBlocksRebuildsTheNewFile()
+    {
+        byte[] basis = RandomBytes(1, 8000);
+        byte[] changed = basis.Skip(1000).Take(2000).ToArray();
+        changed[700] ^= 0xFF;
+        changed[1500] ^= 0xFF;
+        byte[] newFile = basis.Skip(5000).Take(2500)
+            .Concat(changed)
+            .Concat(RandomBytes(2, 300))
+            .Concat(basis.Take(1000))
+            .Concat(basis.Skip(7500))
+            .ToArray();
+
+        byte[] delta = BuildDelta(basis, newFile);
+
+        Assert.Equal(newFile, Apply(basis, delta));
+        Assert.True(delta.Length < newFile.Length / 2, delta.Length.ToString());
+    }
+
+    [Fact]
+    public void UnchangedFileIsCopiedWholeIncludingItsLastPartialChunk()
+    {
+        byte[] basis = RandomBytes(3, 1000);
+
+        byte[] delta = BuildDelta(basis, basis);
+
+        // Metadata: header, version, "SHA1", hash length and 20-byte hash, end of metadata. Then
+        // one 17-byte copy command per chunk: 15 full chunks and the last one of 40 bytes.
+        int metadata = BinaryFormat.DeltaHeader.Length + 1 + 5 + 4 + 20 + BinaryFormat.EndOfMetadata.Length;
+        Assert.Equal(metadata + 16 * 17, delta.Length);
+        Assert.Equal(basis, Apply(basis, delta));
+    }
+
+    [Fact]
+    public void EmptyNewFileGivesAnEmptyFile()
+    {
+        byte[] basis = RandomBytes(4, 500);
+
+        Assert.Empty(Apply(basis, BuildDelta(basis, new byte[0])));
+    }
+
+    [Fact]
+    public void DeltaWithWrongHeaderOrVersionIsRefused()
+    {
+        byte[] basis = RandomBytes(5, 500);
+        byte[] delta = BuildDelta(basis, RandomBytes(6, 300));
+
+        byte[] wrongHeader = (byte[])delta.Clone();
+        wrongHeader[0] ^= 0xFF;
+        Assert.Throws<CorruptFileFormatException>(() => Apply(basis, wrongHeader));
+
+        byte[] wrongVersion = (byte[])delta.Clone();
+        wrongVersion[BinaryFormat.DeltaHeader.Length] = 2;
+        Assert.Throws<CorruptFileFormatException>(() => Apply(basis, wrongVersion));
+    }
+
+    [Fact]
+    public void ResultThatMissesTheCarriedHashIsRefused()
+    {
+        byte[] basis = RandomBytes(7, 500);
+        byte[] delta = BuildDelta(basis, RandomBytes(8, 300));
+        delta[delta.Length - 1] ^= 0xFF;
+
+        Assert.Throws<CorruptFileFormatException>(() => Apply(basis, delta));
+    }
+
+    [Fact]
+    public void RotatedChecksumEqualsTheChecksumOfTheMovedWindow()
+    {
+        byte[] data = RandomBytes(9, 300);
+        IRollingChecksum checksum = new PatcherConstants();
+
+        uint rolling = checksum.Calculate(data, 0, ChunkSize);
+        for (int offset = 1; offset + ChunkSize <= data.Length; offset++)
+        {
+            rolling = checksum.Rotate(rolling, data[offset - 1], data[offset + ChunkSize - 1], ChunkSize);
+            Assert.Equal(checksum.Calculate(data, offset, ChunkSize), rolling);
+        }
+    }
+
+    [Fact]
+    public void CryptoHashProviderDigestsStreamsAndBufferRanges()
+    {
+        byte[] data = RandomBytes(10, 1000);
+        CryptoHashProvider provider = new CryptoHashProvider("SHA256", SHA256.Create());
+
+        Assert.Equal(SHA256.HashData(data), provider.ComputeHash(new MemoryStream(data)));
+        Assert.Equal(SHA256.HashData(data.AsSpan(100, 400)), provider.ComputeHash(data, 100, 400));
+    }
+}
