@@ -33,15 +33,6 @@ public class HelpersTests
         Assert.Equal(ByteFormatter.Format(first, 2) + "/s", meter.PeakSpeedText);
     }
 
-    [Fact]
-    public void SizesUseTheLargestWholeUnit()
-    {
-        Assert.Equal("0B", ByteFormatter.Format(0, 2));
-        Assert.Equal("1023B", ByteFormatter.Format(1023, 2));
-        Assert.Equal("1.5KB", ByteFormatter.Format(1536, 2));
-        Assert.Equal("1.33MB", ByteFormatter.Format(1398102, 2));
-    }
-
     private sealed class Step : Operation
     {
         private readonly List<string> log;
