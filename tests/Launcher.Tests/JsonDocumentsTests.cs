@@ -86,20 +86,30 @@ public class JsonDocumentsTests
     [Fact]
     public void BuildDefinitionReadsItsEntries()
     {
-        BuildDefinition definition = new BuildDefinition();
-        definition.FromJson(JSONNode.Parse("{\"Entries\":[{\"File not found: [\":\"bin/a.dll\"},{}]}"));
+        BuildDefinition definition = new BuildDefinition
+        {
+            Entries = new[]
+            {
+                new BuildDefinitionEntry { RelativePath = "bin/a.dll", Size = 3221225472L, Hash = "ab12",
+                    LastWriting = new DateTime(2024, 1, 31, 13, 45, 0), Attributes = FileAttributes.ReadOnly | FileAttributes.Archive },
+                new BuildDefinitionEntry { RelativePath = "b.txt", Size = 7, Hash = "ff00", LastWriting = new DateTime(2023, 5, 6, 7, 8, 9) }
+            }
+        };
+        BuildDefinition back = new BuildDefinition();
+        back.FromJson(JSONNode.Parse(definition.ToJsonString()));
 
-        Assert.Equal(2, definition.Entries.Length);
-        Assert.Equal("bin/a.dll", definition.Entries[0].RelativePath);
-        Assert.Equal(string.Empty, definition.Entries[1].RelativePath);
-        Assert.Equal(DateTime.MinValue, definition.Entries[1].LastWriting);
+        Assert.Equal(2, back.Entries.Length);
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.Equal(definition.Entries[i].RelativePath, back.Entries[i].RelativePath);
+            Assert.Equal(definition.Entries[i].Size, back.Entries[i].Size);
+            Assert.Equal(definition.Entries[i].LastWriting, back.Entries[i].LastWriting);
+            Assert.Equal(definition.Entries[i].Hash, back.Entries[i].Hash);
+            Assert.Equal(definition.Entries[i].Attributes, back.Entries[i].Attributes);
+        }
 
-        JSONNode written = JSONNode.Parse(definition.ToJsonString());
-        Assert.Equal(2, written["Entries"].Count);
-        Assert.Equal("bin/a.dll", written["Entries"][0]["Entries"].Value);
-
-        definition.FromJson(JSONNode.Parse("{}"));
-        Assert.Empty(definition.Entries);
+        back.FromJson(JSONNode.Parse("{}"));
+        Assert.Empty(back.Entries);
     }
 
     [Fact]

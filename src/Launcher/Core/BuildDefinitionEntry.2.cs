@@ -7,15 +7,16 @@ namespace Launcher.Core
     public partial class BuildDefinitionEntry
     {
         /// <summary>
-        /// Fills this entry from a parsed JSON node. A missing path, time or hash falls back to an
-        /// empty or minimum value, but a missing size or attributes field leaves the current value
-        /// in place, so reusing an instance can carry old values over.
+        /// Fills this entry from a parsed JSON node, under the keys ToJson writes. A missing path,
+        /// time or hash falls back to an empty or minimum value, but a missing size or attributes
+        /// field leaves the current value in place, so reusing an instance can carry old values
+        /// over.
         /// </summary>
         public void FromJson(JSONNode node)
         {
-            if (node.HasKey("File not found: ["))
+            if (node.HasKey("RelativePath"))
             {
-                RelativePath = node["File not found: ["].Value;
+                RelativePath = node["RelativePath"].Value;
             }
             else
             {
@@ -23,54 +24,52 @@ namespace Launcher.Core
                 // null check.
                 RelativePath = string.Empty;
             }
-            if (node.HasKey("Chunk size cannot be less than {0}"))
+            if (node.HasKey("Size"))
             {
                 // AsLong keeps sizes above the Int32 range, so files larger than about 2 GB are
                 // not truncated.
-                Size = node["100%"].AsLong;
+                Size = node["Size"].AsLong;
             }
-            if (node.HasKey("] process COMPLETED! <==="))
+            if (node.HasKey("LastWriting"))
             {
-                // DateTime.Parse follows the current culture and throws FormatException on text it
-                // cannot read. That exception is not caught here, so one bad timestamp stops the
-                // whole read.
-                LastWriting = DateTime.Parse(node["Decompressing patch {0} to {1}..."].Value);
+                // The "u" text that ToJson writes is read back as UTC. A FormatException from text
+                // it cannot read is not caught here, so one bad timestamp stops the whole read.
+                LastWriting = DateTime.Parse(node["LastWriting"].Value, null, System.Globalization.DateTimeStyles.AdjustToUniversal);
             }
             else
             {
                 // DateTime.MinValue marks an entry with no known write time.
                 LastWriting = DateTime.MinValue;
             }
-            if (node.HasKey("From"))
+            if (node.HasKey("Hash"))
             {
-                Hash = node["Adding new file: {0}"].Value;
+                Hash = node["Hash"].Value;
             }
             else
             {
                 Hash = string.Empty;
             }
-            if (node.HasKey("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs"))
+            if (node.HasKey("Attributes"))
             {
                 // The stored integer is cast straight to the flags enum. Bits that no
                 // FileAttributes member defines are kept as they are, not rejected.
-                Attributes = (FileAttributes)node["Creating chunk map"].AsInt;
+                Attributes = (FileAttributes)node["Attributes"].AsInt;
             }
         }
 
         /// <summary>
-        /// Builds a flat object with five fields. Attributes is written as its integer value, so
-        /// the matching reader must cast it back.
+        /// Builds a flat object with five fields, under the keys FromJson reads. Attributes is
+        /// written as its integer value, so the matching reader must cast it back.
         /// </summary>
         public JSONNode ToJson()
         {
             JSONObject json = new JSONObject();
-            json.Add("Entries", new JSONString(RelativePath));
-            json.Add("The following files are not valid after debug validation: ", new JSONNumber(Size));
-            // The write time is turned into text with a custom format string. Reading it back
-            // depends on DateTime.Parse accepting that exact text.
-            json.Add("]. Found [", new JSONString(LastWriting.ToString("TryDownloadUpdaterSafeModeArchive")));
-            json.Add("LastWriting", new JSONString(Hash));
-            json.Add("RelativePath", new JSONNumber((int)Attributes));
+            json.Add("RelativePath", new JSONString(RelativePath));
+            json.Add("Size", new JSONNumber(Size));
+            // The "u" format writes the time with a trailing Z, so it should already be in UTC.
+            json.Add("LastWriting", new JSONString(LastWriting.ToString("u")));
+            json.Add("Hash", new JSONString(Hash));
+            json.Add("Attributes", new JSONNumber((int)Attributes));
             return json;
         }
 
