@@ -15,6 +15,11 @@ public class FilePath
         get { return fullPath; }
     }
 
+    public override string ToString()
+    {
+        return fullPath;
+    }
+
     public static FilePath FromString(string path)
     {
         return new FilePath(path);

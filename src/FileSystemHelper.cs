@@ -103,8 +103,12 @@ public static class FileSystemHelper
         File.Copy(source, destination, overwrite);
     }
 
+    /// <summary>
+    /// Creates the destination's folder when it is not there yet.
+    /// </summary>
     public static void MoveFile(string source, string destination)
     {
+        Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(destination)));
         File.Move(source, destination);
     }
 
@@ -113,8 +117,14 @@ public static class FileSystemHelper
         File.Move(source, destination);
     }
 
+    /// <summary>
+    /// A missing file, or a missing folder on its path, is left alone.
+    /// </summary>
     public static void DeleteFile(string path)
     {
-        File.Delete(path);
+        if (File.Exists(path))
+        {
+            File.Delete(path);
+        }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using Launcher.Core;
 
 /// <summary>
 /// Opens one HTTP download that can resume onto an existing local stream; build it through Create,
@@ -12,9 +13,21 @@ public partial class PatcherUpdater
     private Stream _responseStream;
     private long _contentLength;
     private long _offset;
+    private readonly UpdatingContext WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW;
+    private readonly Updater updater;
 
     private PatcherUpdater()
     {
+    }
+
+    /// <summary>
+    /// A patcher that applies the context's patch definitions, entry by entry through an Updater
+    /// on the same context.
+    /// </summary>
+    public PatcherUpdater(UpdatingContext context)
+    {
+        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW = context;
+        updater = new Updater(context);
     }
 
     public static PatcherUpdater Create(string url, Stream destination,

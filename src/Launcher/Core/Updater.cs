@@ -4,25 +4,88 @@ namespace Launcher.Core
 {
     public partial class Updater : IUpdater
     {
+        private readonly Config WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW;
+
         public Updater(Config config)
         {
             WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW = config;
         }
 
+        /// <summary>
+        /// Applies the context's patch definitions in order, moving the installed version to each
+        /// patch's To and saving it once that patch is applied.
+        /// </summary>
+        public void Update()
+        {
+            InitializeTotalProgress();
+            foreach (var patch in WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.PatchDefinitions)
+            {
+                HandlePatch(patch);
+                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.CurrentVersion = patch.To;
+                if (WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.SaveVersion)
+                {
+                    VersionFile.Save(VersionFileBuilder.Build(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.EncodeVersion(patch.To), WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem, WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Logger, WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath()));
+                }
+            }
+        }
+
+        /// <summary>
+        /// True when the patch index holds a patch from the installed version.
+        /// </summary>
+        public bool IsUpdateAvailable()
+        {
+            return WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.PatchIndex.Patches.Exists(IsPatchNeeded);
+        }
+
+        internal void ProcessEntry(PatchDefinition patch, PatchDefinitionEntry entry)
+        {
+            var gamePath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath();
+            var filePath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.Combine(gamePath, entry.RelativePath);
+            EnsureInsideBase(gamePath, filePath.FullPath);
+            switch (entry.Operation)
+            {
+                case PatchOperation.Added:
+                    AddFile(patch, entry);
+                    break;
+                case PatchOperation.Deleted:
+                    WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.DeleteFile(filePath);
+                    break;
+                case PatchOperation.Updated:
+                    PatchFile(patch, entry);
+                    break;
+                case PatchOperation.ChangedAttributes:
+                    ApplyFileDefinition(filePath.FullPath, entry);
+                    break;
+            }
+
+            // The launcher's own executable was replaced: the launcher must restart to run it.
+            if ((entry.Operation == PatchOperation.Added || entry.Operation == PatchOperation.Updated) &&
+                string.Equals(entry.RelativePath, WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.LauncherExecutableName, System.StringComparison.OrdinalIgnoreCase))
+            {
+                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.MarkDirty(entry.RelativePath, entry);
+            }
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.AdvanceProcessedSize(entry.Size);
+        }
+
+        private void OnDownloadProgress(long bytes)
+        {
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.AdvanceDownloadedSize(bytes);
+        }
+
         private void PatchFile(PatchDefinition patch, PatchDefinitionEntry entry)
         {
-            var filePath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.GetFileSystem().CombinePaths(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath(), entry.RelativePath);
+            var filePath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.Combine(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath(), entry.RelativePath);
             var backupFile = FilePath.FromString(filePath.ToString() + "ExecutableToRun");
-            var patchFile = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.GetPatchFileSystem().CombinePaths(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To), entry.RelativePath + "Fixed metadata for {0}");
+            var patchFile = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.Combine(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To), entry.RelativePath + "Fixed metadata for {0}");
 
             EnsureInsideBase(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath(), filePath.FullPath);
             EnsureInsideBase(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To), patchFile.FullPath);
 
             try
             {
-                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.GetFileSystem().RenameFile(filePath, backupFile);
+                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.RenameFile(filePath, backupFile);
                 DeltaApplier.Apply(backupFile.FullPath, patchFile.FullPath, filePath.FullPath);
-                EnsureDefinition(filePath.FullPath, entry);
+                ApplyFileDefinition(filePath.FullPath, entry);
             }
             catch
             {
@@ -30,7 +93,7 @@ namespace Launcher.Core
             }
             finally
             {
-                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.ResolveFileSystem().DeleteFile(backupFile);
+                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.DeleteFile(backupFile);
             }
         }
         
@@ -41,7 +104,7 @@ namespace Launcher.Core
             var target = System.IO.Path.GetFullPath(fullPath);
             if (!target.StartsWith(root, System.StringComparison.OrdinalIgnoreCase))
             {
-                throw new PatcherException();
+                throw new PatcherException("The patch entry path points outside of its base folder: " + fullPath);
             }
         }
 
@@ -57,7 +120,7 @@ namespace Launcher.Core
 
         private bool IsPatchFromInstalledVersion(PatchIndexEntry indexEntry)
         {
-            return indexEntry.From.Equals(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.GetCurrentVersion());
+            return indexEntry.From.Equals(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.CurrentVersion);
         }
 
         private void InitializeTotalProgress()
@@ -68,18 +131,18 @@ namespace Launcher.Core
                 maxSize += patch.TotalSize;
             }
 
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.InitializeProgress(maxSize);
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetTotalSize(maxSize);
         }
 
-        private void ApplyFileDefinition(string filePath, PatchDefinitionEntry entry)
+        internal void ApplyFileDefinition(string filePath, PatchDefinitionEntry entry)
         {
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.SetFileAttributes(FilePath.Parse(filePath), entry.Attributes);
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.GetFileSystem().SetFileLastWriteTime(FilePath.Wrap(filePath), entry.LastWriting);
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.SetAttributes(FilePath.FromString(filePath), entry.Attributes);
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.SetLastWriteTime(FilePath.FromString(filePath), entry.LastWriting);
         }
 
-        private void DownloadPatch(PatchDefinition patch)
+        internal void DownloadPatch(PatchDefinition patch)
         {
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.CreateDirectory(FilePath.Create(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetTempPath()));
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.CreateDirectory(FilePath.FromString(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetTempPath()));
             var archivePath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetDownloadedPatchArchivePath(patch.From, patch.To);
 
             var remainingAttempts = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.PatchDownloadAttempts;
@@ -101,38 +164,38 @@ namespace Launcher.Core
                     // Retry
                 }
 
-                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.DeleteFile(FilePath.Create(archivePath));
+                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.DeleteFile(FilePath.FromString(archivePath));
                 remainingAttempts--;
                 WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Logger.Warning("The patch " + patch.From + "_" + patch.To + " failed to download. Retrying...", "D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\Updater.cs", 120L, "DownloadPatch");
             } while (remainingAttempts > 0);
 
             if (!downloaded)
             {
-                throw new PatcherException();
+                throw new PatcherException("The patch " + patch.From + "_" + patch.To + " could not be downloaded.");
             }
         }
 
         private void AddFile(PatchDefinition patch, PatchDefinitionEntry entry)
         {
-            var sourcePath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.GetWorkingFileSystem().CombinePaths(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To), entry.RelativePath);
-            var destinationPath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.ResolveFileSystem().CombinePaths(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath(), entry.RelativePath);
+            var sourcePath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.Combine(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To), entry.RelativePath);
+            var destinationPath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.Combine(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath(), entry.RelativePath);
 
             EnsureInsideBase(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To), sourcePath.FullPath);
             EnsureInsideBase(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath(), destinationPath.FullPath);
 
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.ResolveFileSystem().DeleteFile(destinationPath);
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.DeleteFile(destinationPath);
             WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.MoveFile(sourcePath, destinationPath);
-            EnsureDefinition(destinationPath.FullPath, entry);
+            ApplyFileDefinition(destinationPath.FullPath, entry);
         }
 
         private void HandlePatch(PatchDefinition patch)
         {
             WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.UpdateDownloadingPatch, patch.From, patch.To));
-            FetchPatch(patch);
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.GetLocalizedMessages().UpdateDownloadedPatch, patch.From, patch.To));
+            DownloadPatch(patch);
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.UpdateDownloadedPatch, patch.From, patch.To));
 
             WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.UpdateDecompressingPatch, patch.From, patch.To));
-            UnpackPatch(patch);
+            DecompressPatch(patch);
             WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.UpdateDecompressedPatch, patch.From, patch.To));
 
             foreach (var entry in patch.Entries)
@@ -140,21 +203,21 @@ namespace Launcher.Core
                 ProcessEntry(patch, entry);
             }
 
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.ResolveFileSystem().DeleteDirectory(FilePath.Create(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetTempPath()));
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.DeleteDirectory(FilePath.FromString(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetTempPath()));
         }
 
         private void DecompressPatch(PatchDefinition patch)
         {
             var uncompressedPath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To);
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.CreateDirectory(FilePath.FromDirectory(uncompressedPath));
-            Compressor.Decompress(uncompressedPath, WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetDownloadedPatchArchivePath(patch.From, patch.To), null);
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.CreateDirectory(FilePath.FromString(uncompressedPath));
+            ZipUtility.ExtractZip(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetDownloadedPatchArchivePath(patch.From, patch.To), null, uncompressedPath);
         }
 
         private void ExtractPatch(PatchDefinition patch)
         {
             var uncompressedPath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To);
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.GetWorkingFileSystem().CreateDirectory(FilePath.ForDirectory(uncompressedPath));
-            Compressor.Decompress(uncompressedPath, WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetDownloadedPatchArchivePath(patch.From, patch.To), null);
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.CreateDirectory(FilePath.FromString(uncompressedPath));
+            ZipUtility.ExtractZip(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetDownloadedPatchArchivePath(patch.From, patch.To), null, uncompressedPath);
         }
     }
 }
