@@ -1,6 +1,7 @@
 // The start: does the Unity host's part for the launcher's scene and no more. It builds the scene
-// in code, sends Awake and Start, then Update once a frame, and prints what the screen shows
-// whenever it changes, until the time limit (first argument, in seconds) passes.
+// in code, sends Awake and Start, then Update once a frame with the frame's time, and prints what
+// the screen and its dialog show whenever they change, until the launcher closes itself or the
+// time limit passes. Arguments: the time limit in seconds, the server's URL, the root folder.
 using System;
 using System.Diagnostics;
 using System.Globalization;
@@ -9,6 +10,7 @@ using Launcher.Launcher.Scripts;
 using Launcher.Launcher.Scripts.UI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 
 internal static class Program
 {
@@ -17,9 +19,13 @@ internal static class Program
     private static int Main(string[] args)
     {
         double seconds = args.Length > 0 ? double.Parse(args[0], CultureInfo.InvariantCulture) : 5d;
+        bool closed = false;
+        Application.persistentDataPath = args.Length > 2 ? args[2] : null;
+        Application.quitting += () => closed = true;
 
         GameObject scene = new GameObject("Launcher");
         LauncherData data = scene.AddComponent<LauncherData>();
+        data.RemoteFileUrl = args.Length > 1 ? args[1] : "http://127.0.0.1:8000/";
         data.LauncherFileName = "Launcher";
         data.FileName = "Game";
         data.Dispatcher = scene.AddComponent<Dispatcher>();
@@ -31,14 +37,23 @@ internal static class Program
         data.InfoTextPrefab = Text("InfoText");
         data.ProgressSizePrefab = Text("ProgressSize");
         data.ProgressLastWritingPrefab = Text("ProgressLastWriting");
+        data.DialogPrefab.gameObject.SetActive(false);
+        BackgroundLauncherUpdater updater = scene.AddComponent<BackgroundLauncherUpdater>();
+        updater.Data = data;
+        updater.debugInfo = new GameObject("DebugInfo");
+        updater.closeBackgroundLauncherUpdater = new UnityEvent();
+        updater.closeBackgroundLauncherUpdater.AddListener(() => closed = true);
 
         scene.SendMessage("Awake");
         scene.SendMessage("Start");
 
         string shown = null;
         Stopwatch clock = Stopwatch.StartNew();
-        while (clock.Elapsed.TotalSeconds < seconds)
+        Stopwatch frame = Stopwatch.StartNew();
+        while (!closed && clock.Elapsed.TotalSeconds < seconds)
         {
+            Time.deltaTime = (float)frame.Elapsed.TotalSeconds;
+            frame.Restart();
             scene.SendMessage("Update");
             string screen = Screen(data);
             if (screen != shown)
@@ -63,6 +78,7 @@ internal static class Program
             : "bar hidden";
         return string.Format("[{0}] {1} | {2} | {3} | {4} | status: {5}", bar, data.ProgressNumberPrefab.text,
             data.ProgressDownloadSpeedPrefab.text, data.ProgressTimePrefab.text, data.ProgressSizePrefab.text,
-            data.InfoTextPrefab.text);
+            data.InfoTextPrefab.text) + (data.DialogPrefab.gameObject.activeSelf
+            ? string.Format("\n  dialog: {0} | {1}", data.DialogPrefab.Title, data.DialogPrefab.Message) : "");
     }
 }

@@ -28,7 +28,7 @@ namespace Launcher.Launcher.Scripts
                 originalSettings.DebugMode = settingsOverride.DebugMode;
                 originalSettings.PatcherUpdaterSafeMode = settingsOverride.PatcherUpdaterSafeMode;
             });
-            Context.Downloader.DownloadComplete += Data.DownloadComplete;
+            Context.Downloader.DownloadComplete += Data.ShowDownloadStatus;
 
             NetworkChecker = new NetworkChecker();
             updater = new Updater(context);
@@ -70,7 +70,7 @@ namespace Launcher.Launcher.Scripts
             // immediately instead of waiting one full interval.
             timer = speed;
             canCheckForUpdates = true;
-            Data.ProgressBar.gameObject.SetActive(false);
+            Data.ProgressBarPrefab.gameObject.SetActive(false);
         }
 
         protected override void OverrideSettings(LauncherSettings settings)
@@ -89,7 +89,7 @@ namespace Launcher.Launcher.Scripts
                 rootPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "SampleApp");
             }
 
-            settings.RootPath = FilesManager.SanitizePath(rootPath);
+            settings.RootPath = FileSystemHelper.NormalizePath(rootPath);
         }
 
         private void StartCheckingForLauncherUpdates()
@@ -98,7 +98,7 @@ namespace Launcher.Launcher.Scripts
             // this one runs; every exit path that should allow another check sets it back to true.
             canCheckForUpdates = false;
 
-            if (FilesManager.IsDirectoryWritable(Context.Settings.GetLogsDirectoryPath(), false))
+            if (DirectoryHelper.IsDirectoryWritable(Context.Settings.GetLogsDirectoryPath(), false))
             {
                 try
                 {
@@ -109,13 +109,13 @@ namespace Launcher.Launcher.Scripts
                     // starts.
                     if (!IsInternetAvailable())
                     {
-                        Data.Dispatcher.Invoke(ShowNetworkNotAvailable);
+                        Data.Dispatcher.Dispatch(ShowNetworkNotAvailable);
                         return;
                     }
 
                     if (!IsRemoteServiceAvailable())
                     {
-                        Data.Dispatcher.Invoke(ShowServersNotAvailable);
+                        Data.Dispatcher.Dispatch(ShowServersNotAvailable);
                         return;
                     }
 
@@ -126,7 +126,7 @@ namespace Launcher.Launcher.Scripts
                     if (!updater.IsUpdateAvailable())
                     {
                         canCheckForUpdates = true;
-                        Data.Dispatcher.Invoke(HideProgressBar);
+                        Data.Dispatcher.Dispatch(HideProgressBar);
                         return;
                     }
 
@@ -142,7 +142,7 @@ namespace Launcher.Launcher.Scripts
             }
             else
             {
-                Data.Dispatcher.Invoke(ShowLogsNotWritable);
+                Data.Dispatcher.Dispatch(ShowLogsNotWritable);
                 Context.Logger.Error(null, "Updating process FAILED! The Launcher has not enough privileges to write into its folder!");
                 canCheckForUpdates = true;
             }
@@ -150,29 +150,29 @@ namespace Launcher.Launcher.Scripts
 
         private void ShowNetworkNotAvailable()
         {
-            Data.Dialog.ShowCloseDialog(Context.LocalizedMessages.NotAvailableNetwork, string.Empty, CloseDialog);
+            Data.DialogPrefab.ShowCloseDialog(Context.LocalizedMessages.NotAvailableNetwork, string.Empty, CloseDialog);
         }
 
         private void ShowServersNotAvailable()
         {
-            Data.Dialog.ShowCloseDialog(Context.LocalizedMessages.NotAvailableServers, string.Empty, CloseDialog);
+            Data.DialogPrefab.ShowCloseDialog(Context.LocalizedMessages.NotAvailableServers, string.Empty, CloseDialog);
         }
 
         private void ShowLogsNotWritable()
         {
-            Data.Log(Context.LocalizedMessages.LogsFileNotWritable);
-            Data.Dialog.ShowDialog(Context.LocalizedMessages.LogsFileNotWritable, Context.Settings.GetLogsDirectoryPath(), () => Data.Dialog.Confirm(), () => Data.Dialog.Cancel());
-            Data.ProgressBar.gameObject.SetActive(false);
+            Data.StatusLogText(Context.LocalizedMessages.LogsFileNotWritable);
+            Data.DialogPrefab.ShowDialog(Context.LocalizedMessages.LogsFileNotWritable, Context.Settings.GetLogsDirectoryPath(), () => Data.DialogPrefab.Confirm(), () => Data.DialogPrefab.Cancel());
+            Data.ProgressBarPrefab.gameObject.SetActive(false);
         }
 
         private void HideProgressBar()
         {
-            Data.ProgressBar.gameObject.SetActive(false);
+            Data.ProgressBarPrefab.gameObject.SetActive(false);
         }
 
         private void CloseDialog()
         {
-            Data.Dialog.CloseDialog();
+            Data.DialogPrefab.CloseDialog();
         }
 
         protected override void UpdateStarted()
@@ -180,10 +180,10 @@ namespace Launcher.Launcher.Scripts
             // Set again here because an update may start through the base class as well as through
             // the periodic check.
             canCheckForUpdates = false;
-            Data.Dispatcher.Invoke(() =>
+            Data.Dispatcher.Dispatch(() =>
             {
-                Data.StartUpdatingMetrics(UpdateDownloadMetrics);
-                Data.ProgressBar.gameObject.SetActive(true);
+                Data.StartDownloadStatusUpdate(UpdateDownloadMetrics);
+                Data.ProgressBarPrefab.gameObject.SetActive(true);
             });
         }
 
@@ -193,25 +193,25 @@ namespace Launcher.Launcher.Scripts
 
         protected override void UpdateDownloadMetrics()
         {
-            Context.Downloader.Metrics.Refresh();
+            Context.Downloader.Metrics.Update();
             // A speed of zero clears the label instead of showing a zero rate.
-            if (Context.Downloader.Metrics.DownloadSpeed > 0L)
+            if (Context.Downloader.Metrics.BytesPerSecond > 0L)
             {
                 // Unity objects are touched only through the dispatcher because this callback can
                 // run off the main thread.
-                Data.Dispatcher.Invoke(() => { Data.DownloadSpeed.text = Context.Downloader.Metrics.FormattedDownloadSpeed; });
+                Data.Dispatcher.Dispatch(() => { Data.ProgressDownloadSpeedPrefab.text = Context.Downloader.Metrics.SpeedText; });
                 return;
             }
 
-            Data.Dispatcher.Invoke(() => { Data.DownloadSpeed.text = string.Empty; });
+            Data.Dispatcher.Dispatch(() => { Data.ProgressDownloadSpeedPrefab.text = string.Empty; });
         }
 
         protected override void UpdateCompleted()
         {
-            Data.Dispatcher.Invoke(() =>
+            Data.Dispatcher.Dispatch(() =>
             {
-                Data.ProgressBar.Progress = 1f;
-                Data.ProgressPercentage.text = "100%";
+                Data.ProgressBarPrefab.Progress = 1f;
+                Data.ProgressNumberPrefab.text = "100%";
             });
 
             var patcherUpdater = new PatcherUpdater(Context);
@@ -224,18 +224,18 @@ namespace Launcher.Launcher.Scripts
                 return;
             }
 
-            Data.Dispatcher.Invoke(() => Data.Log(Context.LocalizedMessages.UpdateProcessCompleted));
+            Data.Dispatcher.Dispatch(() => Data.StatusLogText(Context.LocalizedMessages.UpdateProcessCompleted));
             Context.Logger.Info(string.Format("===> [{0}] process COMPLETED! <===", Log));
             canCheckForUpdates = true;
         }
 
         protected override void UpdateFailed(Exception e)
         {
-            Data.Dispatcher.Invoke(() =>
+            Data.Dispatcher.Dispatch(() =>
             {
-                Data.Log(Context.LocalizedMessages.UpdateProcessFailed);
-                Data.Dialog.ShowDialog(Context.LocalizedMessages.UpdateProcessFailed, e.Message, CloseDialog, CloseDialog);
-                Data.ProgressBar.gameObject.SetActive(false);
+                Data.StatusLogText(Context.LocalizedMessages.UpdateProcessFailed);
+                Data.DialogPrefab.ShowDialog(Context.LocalizedMessages.UpdateProcessFailed, e.Message, CloseDialog, CloseDialog);
+                Data.ProgressBarPrefab.gameObject.SetActive(false);
                 Debug.LogException(e);
             });
             Context.Logger.Error(e, string.Format("===> [{0}] process FAILED! <=== - {1} - {2}", Log, e.Message, e.StackTrace));
@@ -245,28 +245,28 @@ namespace Launcher.Launcher.Scripts
 
         protected override void UpdateRestartNeeded(string executableToRun = "")
         {
-            Data.Dispatcher.Invoke(() => Data.Log(Context.LocalizedMessages.UpdateRestartNeeded));
+            Data.Dispatcher.Dispatch(() => Data.StatusLogText(Context.LocalizedMessages.UpdateRestartNeeded));
             Context.Logger.Info(string.Format("===> [{0}] process INCOMPLETE: restart is needed! <===", Log));
 
             // Execute permission is applied to the default launcher executable even when a
             // different executable is chosen below.
-            EnsureExecutePermissions(PathsManager.Combine(Context.Settings.RootPath, Data.LauncherExecutableName));
+            EnsureExecutePermissions(PathHelper.Combine(Context.Settings.RootPath, Data.LauncherExecutableName));
 
             string filePath;
             if (!string.IsNullOrWhiteSpace(executableToRun))
             {
-                filePath = PathsManager.Combine(Context.Settings.RootPath, executableToRun);
+                filePath = PathHelper.Combine(Context.Settings.RootPath, executableToRun);
             }
             else
             {
-                filePath = PathsManager.Combine(Context.Settings.RootPath, Data.LauncherExecutableName);
+                filePath = PathHelper.Combine(Context.Settings.RootPath, Data.LauncherExecutableName);
             }
 
-            Data.Dispatcher.Invoke(() =>
+            Data.Dispatcher.Dispatch(() =>
             {
                 // The confirm action restarts through StartLauncher, which always launches the
                 // default launcher executable; filePath is used there only in the error message.
-                Data.Dialog.ShowDialog("Pending update!", Context.LocalizedMessages.UpdateRestartNeeded, CloseDialog, () => StartLauncher(filePath));
+                Data.DialogPrefab.ShowDialog("Pending update!", Context.LocalizedMessages.UpdateRestartNeeded, CloseDialog, () => StartLauncher(filePath));
                 // The updater UI is closed right away, while the restart dialog stays open.
                 closeBackgroundLauncherUpdater?.Invoke();
             });
@@ -283,7 +283,7 @@ namespace Launcher.Launcher.Scripts
                 ApplicationStarter.StartApplication(Path.Combine(Context.Settings.RootPath, Data.LauncherExecutableName), "");
                 // Quitting goes through the dispatcher because Application.Quit must run on the
                 // main thread.
-                Data.Dispatcher.Invoke(Application.Quit);
+                Data.Dispatcher.Dispatch(Application.Quit);
             }
             catch (Exception e)
             {
@@ -296,7 +296,7 @@ namespace Launcher.Launcher.Scripts
         {
             Context.Settings.DebugMode = Data.DebugMode;
             // The debug panel appears only while debug mode is on and the progress bar is visible.
-            debugInfo.SetActive(Context.Settings.DebugMode && Data.ProgressBar.gameObject.activeSelf);
+            debugInfo.SetActive(Context.Settings.DebugMode && Data.ProgressBarPrefab.gameObject.activeSelf);
         }
 
         private void Update()
