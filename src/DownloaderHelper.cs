@@ -8,7 +8,7 @@ using System.Linq;
 /// members share one body under numbered names, so changing one variant leaves the others as they
 /// were.
 /// </summary>
-public class DownloaderHelper : FileSystemBase
+public partial class DownloaderHelper : FileSystemBase
 {
     public bool Exists(FilePath path)
     {

@@ -1,7 +1,7 @@
 /// <summary>
 /// A path on the local file system, as DownloaderHelper takes and returns it.
 /// </summary>
-public class FilePath
+public partial class FilePath
 {
     private readonly string fullPath;
 

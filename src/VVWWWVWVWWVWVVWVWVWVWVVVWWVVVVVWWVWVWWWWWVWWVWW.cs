@@ -143,7 +143,7 @@ public partial class VVWWWVWVWWVWVVWVWVWVWVVVWWVVVVVWWVWVWWWWWVWWVWW : WVWWWWVVV
         // The exception is thrown only after every attempt has failed. A success on any attempt
         // skips it.
         if (!verified) {
-            throw new VVVVVVWVVWWVVWWWWVVVVVWWWVVWWVVVWWVVVWWVVVWWWWV();
+            throw new VVVVVVWVVWWVVWWWWVVVVVWWWVVWWVVVWWVVVWWVVVWWWWV("The patch " + definition.From + "_" + definition.To + " could not be downloaded.");
         }
     }
     private void OnDownloadProgress(long bytes) {

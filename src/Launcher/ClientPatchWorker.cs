@@ -11,53 +11,53 @@ namespace Launcher {
         /// patch archive, then entries. A failure in an earlier step stops the later ones from
         /// running.
         /// </summary>
-        private void ValidateFiles(Launcher.Core.PatchDefinition definition) {
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetStatus(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.GetTexts().ValidatingPatch, definition.From, definition.To));
-            ValidateDatFile(definition);
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetStatus(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Texts.DatFileValidated, definition.From, definition.To));
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetStatus(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.GetTexts().ValidatingArchive, definition.From, definition.To));
-            ValidatePatchArchive(definition);
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetStatus(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.GetTexts().ValidatingEntries, definition.From, definition.To));
+        private void ValidateFiles(global::Launcher.Core.PatchDefinition definition) {
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.ValidatingPatch, definition.From, definition.To));
+            updater.DownloadPatch(definition);
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.DatFileValidated, definition.From, definition.To));
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.ValidatingArchive, definition.From, definition.To));
+            updater.DecompressPatch(definition);
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.ValidatingEntries, definition.From, definition.To));
             // Entries are queued in definition order rather than applied here; each one is then
             // handled by the per-operation code below.
-            foreach (Launcher.Core.PatchDefinitionEntry f in definition.Entries) {
-                QueueDefinitionEntry(definition, f);
+            foreach (global::Launcher.Core.PatchDefinitionEntry f in definition.Entries) {
+                ValidateDefinitionEntry(definition, f);
             }
             // Mounting the game directory comes last, after the data file and patch archive checks
             // and after every entry has been queued, so it sees the checked state.
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Archives.Mount(GameArchive.FromDirectory(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Paths.GetGameDirectory()));
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Archives.Mount(GameArchive.FromDirectory(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath()));
         }
-        private void ValidateDefinitionEntry(Launcher.Core.PatchDefinition definition, Launcher.Core.PatchDefinitionEntry definitionEntry) {
+        private void ValidateDefinitionEntry(global::Launcher.Core.PatchDefinition definition, global::Launcher.Core.PatchDefinitionEntry definitionEntry) {
             // Any operation not listed below returns at once, with no status message and no
             // progress added.
             switch (definitionEntry.Operation) {
             default:
                 return;
-            case Launcher.Core.PatchOperation.Added:
-                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetStatus(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Texts.AddingFile, definitionEntry.RelativePath));
-                ValidateAddedFile(definition, definitionEntry);
+            case global::Launcher.Core.PatchOperation.Added:
+                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.AddingFile, definitionEntry.RelativePath));
+                updater.ProcessEntry(definition, definitionEntry);
                 // Progress moves forward by the entry's Size only after ValidateAddedFile returns;
                 // if it throws, the entry adds nothing to the total.
-                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.AddProgress(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Texts.FileAdded, definitionEntry.RelativePath), definitionEntry.Size);
+                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.AddProgress(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.FileAdded, definitionEntry.RelativePath), definitionEntry.Size);
                 return;
-            case Launcher.Core.PatchOperation.Deleted:
-                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetStatus(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Texts.DeletingFile, definitionEntry.RelativePath));
-                ValidateDeletedFile(definition, definitionEntry);
+            case global::Launcher.Core.PatchOperation.Deleted:
+                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.DeletingFile, definitionEntry.RelativePath));
+                updater.ProcessEntry(definition, definitionEntry);
                 // A deleted entry still adds its Size to progress, so the total advances by the
                 // entry sizes the definition lists, whatever the operation.
-                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.AddProgress(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Texts.FileDeleted, definitionEntry.RelativePath), definitionEntry.Size);
+                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.AddProgress(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.FileDeleted, definitionEntry.RelativePath), definitionEntry.Size);
                 return;
-            case Launcher.Core.PatchOperation.Updated:
-                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetStatus(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Texts.UpdatingFile, definitionEntry.RelativePath));
-                ValidateUpdatedFile(definition, definitionEntry);
-                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.AddProgress(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Texts.FileUpdated, definitionEntry.RelativePath), definitionEntry.Size);
+            case global::Launcher.Core.PatchOperation.Updated:
+                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.UpdatingFile, definitionEntry.RelativePath));
+                updater.ProcessEntry(definition, definitionEntry);
+                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.AddProgress(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.FileUpdated, definitionEntry.RelativePath), definitionEntry.Size);
                 return;
-            case Launcher.Core.PatchOperation.ChangedAttributes:
-                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetStatus(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Texts.ChangingAttributes, definitionEntry.RelativePath));
+            case global::Launcher.Core.PatchOperation.ChangedAttributes:
+                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.ChangingAttributes, definitionEntry.RelativePath));
                 // Takes the file's handle from the mounted archives under the data directory and
                 // applies the entry's attributes to it; the content is not changed here.
                 ValidateAttributesForFile(definition, definitionEntry);
-                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.AddProgress(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Texts.AttributesChanged, definitionEntry.RelativePath), definitionEntry.Size);
+                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.AddProgress(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.AttributesChanged, definitionEntry.RelativePath), definitionEntry.Size);
                 return;
             }
         }
@@ -65,56 +65,55 @@ namespace Launcher {
         /// Sets the total file count; ReportProgress adds to the progress instead of replacing it.
         /// </summary>
         private void UpdateFiles(long count) {
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetFileCount(count);
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetTotalSize(count);
         }
         /// <summary>
-        /// Same order as ValidateFiles, but it uses ValidatePatchArchiveOg and mounts the game
-        /// directory through GameArchive.FromDirectoryOg.
+        /// Same order as ValidateFiles, but it unpacks the patch archive through the updater's
+        /// ExtractPatch and mounts the game directory into the same archive set.
         /// </summary>
-        private void ValidateFilesOg(Launcher.Core.PatchDefinition definition) {
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetStatus(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Texts.ValidatingPatch, definition.From, definition.To));
-            ValidateDatFile(definition);
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetStatus(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Texts.DatFileValidated, definition.From, definition.To));
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetStatus(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.GetTexts().ValidatingArchive, definition.From, definition.To));
-            ValidatePatchArchiveOg(definition);
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetStatus(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Texts.ValidatingEntries, definition.From, definition.To));
-            foreach (Launcher.Core.PatchDefinitionEntry f in definition.Entries) {
-                QueueDefinitionEntry(definition, f);
+        private void ValidateFilesOg(global::Launcher.Core.PatchDefinition definition) {
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.ValidatingPatch, definition.From, definition.To));
+            updater.DownloadPatch(definition);
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.DatFileValidated, definition.From, definition.To));
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.ValidatingArchive, definition.From, definition.To));
+            updater.ExtractPatch(definition);
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.ValidatingEntries, definition.From, definition.To));
+            foreach (global::Launcher.Core.PatchDefinitionEntry f in definition.Entries) {
+                ValidateDefinitionEntry(definition, f);
             }
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.GetArchives().Mount(GameArchive.FromDirectoryOg(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Paths.GetGameDirectory()));
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Archives.Mount(GameArchive.FromDirectory(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath()));
         }
-        private void PreparePatchArchive(Launcher.Core.PatchDefinition definition) {
+        private void PreparePatchArchive(global::Launcher.Core.PatchDefinition definition) {
             // Unmounts the cached patch archive, then downloads it again to the same file name, so
             // the fresh download is not read through a mount of the old file.
-            string fileName = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Paths.GetPatchFileName(definition.From, definition.To);
+            string fileName = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetDownloadedPatchArchivePath(definition.From, definition.To);
             // Unmount comes before Download, so the file is no longer held by the mounted archive
             // set while it is replaced.
             WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Archives.Unmount(GameArchive.FromFile(fileName));
-            Downloader.Download(fileName, WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Paths.GetPatchUrl(definition.From, definition.To), null);
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Downloader.Download(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetRemotePatchArchiveUrl(definition.From, definition.To), System.IO.Path.GetDirectoryName(fileName), null);
         }
-        private void ValidateAttributesForFile(Launcher.Core.PatchDefinition definition, Launcher.Core.PatchDefinitionEntry definitionEntry) {
+        private void ValidateAttributesForFile(global::Launcher.Core.PatchDefinition definition, global::Launcher.Core.PatchDefinitionEntry definitionEntry) {
             // The lookup goes through the mounted archives, so attributes are applied only to an
             // entry those archives can resolve.
-            GameArchive archive = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Archives.GetEntry(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Paths.GetDataDirectory(), definitionEntry.RelativePath);
-            ApplyAttributes(archive.Handle, definitionEntry);
+            GameArchive archive = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Archives.GetEntry(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath(), definitionEntry.RelativePath);
+            updater.ApplyFileDefinition(archive.Handle, definitionEntry);
         }
         private void ReportProgress(long count) {
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.AddProgress(count);
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.AdvanceProcessedSize(count);
         }
         /// <summary>
-        /// Same unmount-then-download order as PreparePatchArchive, using GameArchive.FromFileOg to
-        /// name the archive to unmount.
+        /// Same unmount-then-download order as PreparePatchArchive.
         /// </summary>
-        private void PreparePatchArchiveOg(Launcher.Core.PatchDefinition definition) {
-            string fileName = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Paths.GetPatchFileName(definition.From, definition.To);
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Archives.Unmount(GameArchive.FromFileOg(fileName));
-            Downloader.Download(fileName, WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Paths.GetPatchUrl(definition.From, definition.To), null);
+        private void PreparePatchArchiveOg(global::Launcher.Core.PatchDefinition definition) {
+            string fileName = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetDownloadedPatchArchivePath(definition.From, definition.To);
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Archives.Unmount(GameArchive.FromFile(fileName));
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Downloader.Download(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetRemotePatchArchiveUrl(definition.From, definition.To), System.IO.Path.GetDirectoryName(fileName), null);
         }
-        private void DoPatchEntryOg(Launcher.Core.PatchDefinition definition, Launcher.Core.PatchDefinitionEntry definitionEntry) {
+        private void DoPatchEntryOg(global::Launcher.Core.PatchDefinition definition, global::Launcher.Core.PatchDefinitionEntry definitionEntry) {
             // Reads the entry from the patch archives rather than the general mounted set, so the
             // content comes from the downloaded patch.
-            GameArchive archive = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.GetPatchArchives().GetEntry(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Paths.GetDataDirectory(), definitionEntry.RelativePath);
-            ApplyEntryContent(archive.Handle, definitionEntry);
+            GameArchive archive = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.PatchArchives.GetEntry(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath(), definitionEntry.RelativePath);
+            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.CopyFile(FilePath.FromString(archive.Handle), WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.Combine(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath(), definitionEntry.RelativePath));
         }
     }
 }

@@ -113,6 +113,32 @@ public class PatchingTests : IDisposable
     }
 
     [Fact]
+    public void ObfuscatedTwinAnswersAsTheUpdaterAndSumsTheSizes()
+    {
+        using FolderServer server = new FolderServer(FolderServer.Sample);
+        UpdatingContext context = Context(server.Url);
+        Updater updater = new Updater(context);
+        VVWWWVWVWWVWVVWVWVWVWVVVWWVVVVVWWVWVWWWWWVWWVWW twin = new VVWWWVWVWWVWVVWVWVWVWVVVWWVVVVVWWVWVWWWWWVWWVWW(context);
+
+        long expected = 1;
+        foreach (PatchDefinition definition in context.PatchDefinitions)
+        {
+            expected += definition.TotalSize;
+            definition.Entries.ForEach(entry => expected += entry.Size);
+        }
+        Assert.Equal(expected, twin.VWVWVWVWVVVVWVVWVWWVVVWWWVVVVWVVVVWWWWVWWWWVVWW());
+
+        foreach (bool available in new[] { true, false })
+        {
+            Assert.Equal(available, updater.IsUpdateAvailable());
+            Assert.Equal(available, twin.VWWWVWWWVWWVVVVWWVVVVVWVWVVWWWWWWVVWWWVWWVVWWWW());
+            Assert.Equal(available, twin.VVVWVWVWWWWWWVWWVVVVVVVVVVVWWWVVVVWWWWVWWVWWWVV());
+            if (available)
+                updater.Update();
+        }
+    }
+
+    [Fact]
     public void ReplacingTheLauncherExecutableLeavesTheContextDirty()
     {
         string folder = Folder(new Dictionary<string, string> { ["Launcher.exe"] = "new launcher", ["game.txt"] = "game" }, null, Added("Launcher.exe"), Added("game.txt"));

@@ -3,7 +3,7 @@ using DeltaCompression;
 
 namespace Launcher.Core
 {
-    internal static class DeltaApplier
+    internal static partial class DeltaApplier
     {
         /// <summary>
         /// Writes to outputPath the file that the delta at deltaPath makes of the basis file: copy

@@ -7,7 +7,7 @@ namespace Launcher.Core
     /// <summary>
     /// The hash the server's definitions state for a file: MD5, as lower-case hex.
     /// </summary>
-    public static class Hashing
+    public static partial class Hashing
     {
         public static string GetFileHash(string path, DownloaderHelper fileSystem)
         {

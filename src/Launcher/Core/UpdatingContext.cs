@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Launcher.Core.Client;
 using Launcher.Core.Localization;
+using Launcher.Game;
 using Version = Launcher.Core.Versioning.Version;
 
 namespace Launcher.Core
@@ -11,7 +12,7 @@ namespace Launcher.Core
     /// What one launcher's update works with: its settings, the local file system, the log, the
     /// messages, the downloader, the installed version and the patches the server offers from it.
     /// </summary>
-    public class UpdatingContext
+    public partial class UpdatingContext
     {
         public const string SettingsOverrideFileName = "settings_override.json";
 
@@ -24,6 +25,8 @@ namespace Launcher.Core
         public Version CurrentVersion = new Version();
         public PatchIndex PatchIndex;
         public List<PatchDefinition> PatchDefinitions = new List<PatchDefinition>();
+        public readonly ArchiveSet Archives = new ArchiveSet();
+        public readonly ArchiveSet PatchArchives = new ArchiveSet();
 
         private readonly List<string> dirtyFiles = new List<string>();
         private readonly List<object> dirtyDefinitions = new List<object>();
@@ -101,6 +104,12 @@ namespace Launcher.Core
         public void AdvanceProcessedSize(long size)
         {
             System.Threading.Interlocked.Add(ref progressSize, size);
+        }
+
+        public void AddProgress(string message, long size)
+        {
+            LogMessage(message);
+            AdvanceProcessedSize(size);
         }
 
         /// <summary>

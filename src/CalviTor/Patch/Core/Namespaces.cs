@@ -9,3 +9,4 @@ namespace CalviTor.Patch.Core.Utilities { }
 namespace CalviTor.Patch.Core.History { }
 namespace CalviTor.Patch.Core.History.V2 { }
 namespace Launcher.Core.Exceptions { }
+namespace Misc { }
