@@ -8,7 +8,7 @@ using System.Threading;
 
 /// <summary>
 /// Serves a folder's files on 127.0.0.1 for one test, as the patch server would; Requests holds
-/// each requested path.
+/// each requested path, and each answer waits Delay milliseconds.
 /// </summary>
 internal sealed class FolderServer : IDisposable
 {
@@ -17,6 +17,7 @@ internal sealed class FolderServer : IDisposable
     private readonly HttpListener listener = new HttpListener();
     public readonly List<string> Requests = new List<string>();
     public readonly string Url;
+    public int Delay;
 
     public FolderServer(string folder)
     {
@@ -34,6 +35,7 @@ internal sealed class FolderServer : IDisposable
                 try { context = listener.GetContext(); } catch (Exception) { return; }
                 string path = Path.Combine(folder, context.Request.Url.AbsolutePath.TrimStart('/'));
                 lock (Requests) Requests.Add(context.Request.Url.AbsolutePath);
+                Thread.Sleep(Delay);
                 if (File.Exists(path))
                 {
                     byte[] content = File.ReadAllBytes(path);

@@ -101,7 +101,7 @@ public class LauncherTests : IDisposable
     [Fact]
     public void FirstFrameUpdatesAnEmptyRootToCompletedAndTheNextCheckFindsNothing()
     {
-        using FolderServer server = new FolderServer(FolderServer.Sample);
+        using FolderServer server = new FolderServer(FolderServer.Sample) { Delay = 300 };
         Start(server.Url, speed: 5f);
         Assert.False(data.ProgressBarPrefab.gameObject.activeSelf);
 
@@ -115,6 +115,10 @@ public class LauncherTests : IDisposable
         Assert.NotEqual("0B/0B", data.ProgressSizePrefab.text);
         Assert.NotEqual("0B/s", data.ProgressDownloadSpeedPrefab.text);
         Until(() => data.ProgressTimePrefab.text != "00:00");
+        string time = data.ProgressTimePrefab.text;
+        Thread.Sleep(1500);
+        Frame(0f);
+        Assert.Equal(time, data.ProgressTimePrefab.text);
 
         Frame(5f);
         Until(() => !data.ProgressBarPrefab.gameObject.activeSelf);
@@ -171,29 +175,36 @@ public class LauncherTests : IDisposable
         Assert.False(data.DialogPrefab.gameObject.activeSelf);
     }
 
-    [Fact]
-    public void ReplacedLauncherAsksForARestartThatStartsItAndQuits()
+    [Theory]
+    [InlineData(false, "Launcher.exe")]
+    [InlineData(true, "LauncherSafe.exe")]
+    public void ReplacedLauncherAsksForARestartThatStartsItAndQuits(bool safeMode, string started)
     {
         string folder = Path.Combine(root, "server");
         string content = Path.Combine(root, "content");
         Directory.CreateDirectory(folder);
         Directory.CreateDirectory(content);
-        string script = "#!/bin/sh\ntouch \"$(dirname \"$0\")/started\"\n";
-        File.WriteAllText(Path.Combine(content, "Launcher.exe"), script);
+        List<PatchDefinitionEntry> entries = new List<PatchDefinitionEntry>();
+        foreach (string name in new[] { "Launcher.exe", "LauncherSafe.exe" })
+        {
+            File.WriteAllText(Path.Combine(content, name), "#!/bin/sh\ntouch \"$0.started\"\n");
+            entries.Add(new PatchDefinitionEntry
+            {
+                Operation = PatchOperation.Added, RelativePath = name, Attributes = FileAttributes.Normal,
+                LastWriting = DateTime.UtcNow, Hash = Hashing.GetFileHash(Path.Combine(content, name), new DownloaderHelper())
+            });
+        }
         ZipFile.CreateFromDirectory(content, Path.Combine(folder, "0.1.0_1.0.0.zip"));
         File.WriteAllText(Path.Combine(folder, "index.json"), "{\"Patches\":[{\"From\":\"0.1.0\",\"To\":\"1.0.0\"}]}");
-        PatchDefinitionEntry entry = new PatchDefinitionEntry
-        {
-            Operation = PatchOperation.Added, RelativePath = "Launcher.exe", Attributes = FileAttributes.Normal,
-            LastWriting = DateTime.UtcNow, Hash = Hashing.GetFileHash(Path.Combine(content, "Launcher.exe"), new DownloaderHelper())
-        };
         PatchDefinition definition = new PatchDefinition
         {
             From = new Launcher.Core.Versioning.Version(), To = new Launcher.Core.Versioning.Version(1, 0, 0),
-            Hash = Hashing.GetFileHash(Path.Combine(folder, "0.1.0_1.0.0.zip"), new DownloaderHelper()), Entries = new List<PatchDefinitionEntry> { entry }
+            Hash = Hashing.GetFileHash(Path.Combine(folder, "0.1.0_1.0.0.zip"), new DownloaderHelper()), Entries = entries
         };
         File.WriteAllText(Path.Combine(folder, "0.1.0_1.0.0.json"), definition.RenderToJsonString());
-        File.WriteAllText(Path.Combine(folder, "updater.json"), "{\"Entries\":[" + entry.ToJsonString() + "]}");
+        File.WriteAllText(Path.Combine(folder, "updater.json"), "{\"Entries\":[" + entries[0].ToJsonString() + "]}");
+        File.WriteAllText(Path.Combine(folder, "updater_safemode.json"), "{\"ArchiveName\":\"safe.zip\",\"ExecutableToRun\":\"LauncherSafe.exe\"}");
+        File.WriteAllText(Path.Combine(root, UpdatingContext.SettingsOverrideFileName), "{\"PatcherUpdaterSafeMode\":" + (safeMode ? "true" : "false") + "}");
         using FolderServer server = new FolderServer(folder);
         Start(server.Url);
 
@@ -201,10 +212,14 @@ public class LauncherTests : IDisposable
         Until(() => Dialog("Pending update!"));
         Assert.Equal(Messages.UpdateRestartNeeded, data.DialogPrefab.Message);
         Assert.True(closed);
+        Thread.Sleep(300);
+        Frame(0f);
+        Assert.Equal(Messages.UpdateRestartNeeded, data.InfoTextPrefab.text);
 
         data.DialogPrefab.Confirm();
         Until(() => quit);
-        Until(() => File.Exists(Path.Combine(root, "started")));
+        Until(() => File.Exists(Path.Combine(root, started + ".started")));
+        Assert.Single(Directory.GetFiles(root, "*.started"));
     }
 
     [Fact]

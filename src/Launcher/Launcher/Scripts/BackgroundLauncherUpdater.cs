@@ -248,10 +248,6 @@ namespace Launcher.Launcher.Scripts
             Data.Dispatcher.Dispatch(() => Data.StatusLogText(Context.LocalizedMessages.UpdateRestartNeeded));
             Context.Logger.Info(string.Format("===> [{0}] process INCOMPLETE: restart is needed! <===", Log));
 
-            // Execute permission is applied to the default launcher executable even when a
-            // different executable is chosen below.
-            EnsureExecutePermissions(PathHelper.Combine(Context.Settings.RootPath, Data.LauncherExecutableName));
-
             string filePath;
             if (!string.IsNullOrWhiteSpace(executableToRun))
             {
@@ -261,11 +257,11 @@ namespace Launcher.Launcher.Scripts
             {
                 filePath = PathHelper.Combine(Context.Settings.RootPath, Data.LauncherExecutableName);
             }
+            EnsureExecutePermissions(filePath);
 
             Data.Dispatcher.Dispatch(() =>
             {
-                // The confirm action restarts through StartLauncher, which always launches the
-                // default launcher executable; filePath is used there only in the error message.
+                // The confirm action restarts through StartLauncher with the chosen executable.
                 Data.DialogPrefab.ShowDialog("Pending update!", Context.LocalizedMessages.UpdateRestartNeeded, CloseDialog, () => StartLauncher(filePath));
                 // The updater UI is closed right away, while the restart dialog stays open.
                 closeBackgroundLauncherUpdater?.Invoke();
@@ -280,7 +276,7 @@ namespace Launcher.Launcher.Scripts
         {
             try
             {
-                ApplicationStarter.StartApplication(Path.Combine(Context.Settings.RootPath, Data.LauncherExecutableName), "");
+                ApplicationStarter.StartApplication(filePath, "");
                 // Quitting goes through the dispatcher because Application.Quit must run on the
                 // main thread.
                 Data.Dispatcher.Dispatch(Application.Quit);

@@ -49,12 +49,16 @@ namespace Launcher.Launcher.Scripts
             {
                 UpdateStarted();
                 Context.Runner.Run();
-                UpdateCompleted();
+                if (!Context.IsDirty(out _, out _))
+                {
+                    UpdateCompleted();
+                }
             }
             catch (Exception e)
             {
                 UpdateFailed(e);
             }
+            Data.Dispatcher.Dispatch(Data.StopDownloadStatusUpdate);
         }
 
         /// <summary>
