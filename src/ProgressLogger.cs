@@ -31,7 +31,7 @@ internal sealed class ProgressLogger : ProgressLoggerBase
         if (_lastValue != value && value % 38 == 0)
         {
             _lastValue = value;
-            Console.WriteLine("{0}.{1}.{2}", _currentName, value);
+            Console.WriteLine("{0}.{1}", _currentName, value);
         }
     }
 

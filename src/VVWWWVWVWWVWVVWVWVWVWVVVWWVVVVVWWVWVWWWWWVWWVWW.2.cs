@@ -34,9 +34,14 @@ public partial class VVWWWVWVWWVWVVWVWVWVWVVVWWVVVVVWWVWVWWWWWVWWVWW : WVWWWWVVV
         }
         catch
         {
-            // Any exception ends this entry without rethrowing. The caller's loop then goes on to
-            // the next entry, and later entries are still applied.
-            return;
+            // The original file comes back from the temporary path, and the failure goes on to
+            // the caller, so the entry is not marked as applied.
+            if (WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.VWWWWVVWVVWWVWVVVVVWWWWWVWVWVWVWWWVWVVWVWWWWWVV().FileExists(tempPath))
+            {
+                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.VWWWWVVWVVWWVWVVVVVWWWWWVWVWVWVWWWVWVVWVWWWWWVV().WVWVVWWWWWWWVWWVVWWWVVWVVVWVVWVWVVVWWWWWVWWVVWW(filePath);
+                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.VWWWWVVWVVWWVWVVVVVWWWWWVWVWVWVWWWVWVVWVWWWWWVV().WWWWWWWWWWWVVVWWWVWWWWWWWWWVWVVVWVVVVWWVVVVVVVV(tempPath, filePath);
+            }
+            throw;
         }
         finally
         {
@@ -66,8 +71,8 @@ public partial class VVWWWVWVWWVWVVWVWVWVWVVVWWVVVVVWWVWVWWWWWVWWVWW : WVWWWWVVV
         WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.WWWVVWVVVVVWWWWVVWWVWWVWVWVWWWWWVWWVVVVWWVWVWWW(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.VVVWWVVVWVWVWVVWVVVVWWWWVVWWVWWWWWWWVWWVWVVWWVV.WWVVWVVWVWVVVVWVVVVVVWVVWVWVWVWWVWVWWVWVWVWVWVV, (object)definition.From, (object)definition.To));
         WVVVVWVVWVWVVWWVVVWVWVVWVWVVWWVVVVVWWWVVWVWWVWW(definition);
         WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.WWWVVWVVVVVWWWWVVWWVWWVWVWVWWWWWVWWVVVVWWVWVWWW(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.WWWVWWWVWVVVVVVWWWVVVVWVWWWWWWWWVWVVWWWVWVWWWWW().WWWWWVWWVVWWVWVVWVVWWVVVVVVWWVWWWVWWWWVWVWWVWVW, (object)definition.From, (object)definition.To));
-        // Entries are applied one by one in list order. A failed entry does not stop the loop,
-        // because the per-entry method catches its own exceptions.
+        // Entries are applied one by one in list order. A failed entry stops the loop: its
+        // exception goes on to the caller.
         foreach (Launcher.Core.PatchDefinitionEntry entry in definition.Entries)
         {
             WWWWWVWVWVVVWWWWWVWVWWVVVVVVVVVWVWWVVWWVWWVVWWV(definition, entry);
@@ -87,7 +92,7 @@ public partial class VVWWWVWVWWVWVVWVWVWVWVVVWWVVVVVWWVWVWWWWWVWWVWW : WVWWWWVVV
         WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.WWWVVWVVVVVWWWWVVWWVWWVWVWVWWWWWVWWVVVVWWVWVWWW(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.VVVWWVVVWVWVWVVWVVVVWWWWVVWWVWWWWWWWVWWVWVVWWVV.WWVVWVVWVWVVVVWVVVVVVWVVWVWVWVWWVWVWWVWVWVWVWVV, (object)definition.From, (object)definition.To));
         WVWWVWWVWVVWWWWVWVVWVWWWVVVVVVWVWWWWVWVVWWWVWWV(definition);
         WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.WWWVVWVVVVVWWWWVVWWVWWVWVWVWWWWWVWWVVVVWWVWVWWW(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.VVVWWVVVWVWVWVVWVVVVWWWWVVWWVWWWWWWWVWWVWVVWWVV.WWWWWVWWVVWWVWVVWVVWWVVVVVVWWVWWWVWWWWVWVWWVWVW, (object)definition.From, (object)definition.To));
-        // As above, a failing entry is skipped and the rest are still patched.
+        // As above, a failing entry stops the loop.
         foreach (Launcher.Core.PatchDefinitionEntry entry in definition.Entries)
         {
             WWWWWVWVWVVVWWWWWVWVWWVVVVVVVVVWVWWVVWWVWWVVWWV(definition, entry);
@@ -124,8 +129,13 @@ public partial class VVWWWVWVWWVWVVWVWVWVWVVVWWVVVVVWWVWVWWWWWVWWVWW : WVWWWWVVV
         }
         catch
         {
-            // Exceptions are swallowed here too, so one bad entry does not stop the caller.
-            return;
+            // As above, the original comes back and the failure goes on to the caller.
+            if (WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.WWVWWVWWVVWVWWVVWVVVWWWVVWVVVWVVWVVWVVWVWVVWVVW.FileExists(tempPath))
+            {
+                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.WWVWWVWWVVWVWWVVWVVVWWWVVWVVVWVVWVVWVVWVWVVWVVW.WVWVVWWWWWWWVWWVVWWWVVWVVVWVVWVWVVVWWWWWVWWVVWW(filePath);
+                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.WWVWWVWWVVWVWWVVWVVVWWWVVWVVVWVVWVVWVVWVWVVWVVW.WWWWWWWWWWWVVVWWWVWWWWWWWWWVWVVVWVVVVWWVVVVVVVV(tempPath, filePath);
+            }
+            throw;
         }
         finally
         {

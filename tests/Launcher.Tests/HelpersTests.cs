@@ -33,6 +33,24 @@ public class HelpersTests
         Assert.Equal(ByteFormatter.Format(first, 2) + "/s", meter.PeakSpeedText);
     }
 
+    [Fact]
+    public void ProgressLoggerWritesTheVersionStepThatFallsOnItsMultiple()
+    {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try
+        {
+            // 5 of 18 maps onto 1330, a multiple of 38.
+            new ProgressLogger().ReportVersionStep("patch", 5, 18);
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.Contains("patch.1330", output.ToString());
+    }
+
     private sealed class Step : Operation
     {
         private readonly List<string> log;

@@ -173,6 +173,8 @@ public class LauncherTests : IDisposable
         Until(() => Dialog(Messages.NotAvailableServers));
         data.DialogPrefab.Cancel();
         Assert.False(data.DialogPrefab.gameObject.activeSelf);
+        Frame(60f);
+        Until(() => Dialog(Messages.NotAvailableServers));
     }
 
     [Theory]

@@ -173,6 +173,21 @@ public class PatchingTests : IDisposable
     }
 
     [Fact]
+    public void DeltaThatCannotBeAppliedFailsTheUpdateAndKeepsTheOriginalFile()
+    {
+        string folder = Folder(new Dictionary<string, string> { ["game.txtFixed metadata for {0}"] = "not a delta" }, null,
+            new PatchDefinitionEntry { Operation = PatchOperation.Updated, RelativePath = "game.txt", Hash = "", Attributes = FileAttributes.Normal });
+        using FolderServer server = new FolderServer(folder);
+        Directory.CreateDirectory(Path.Combine(temp, "root"));
+        File.WriteAllText(Path.Combine(temp, "root", "game.txt"), "old game");
+        UpdatingContext context = Context(server.Url);
+
+        Assert.ThrowsAny<Exception>(() => new Updater(context).Update());
+        Assert.Equal("old game", File.ReadAllText(Path.Combine(temp, "root", "game.txt")));
+        Assert.Equal("0.1.0", Context(server.Url).CurrentVersion.ToString());
+    }
+
+    [Fact]
     public void EntryPathLeavingTheGameFolderIsRefused()
     {
         string folder = Folder(new Dictionary<string, string> { ["outside.txt"] = "x" }, null, Added("../outside.txt"));

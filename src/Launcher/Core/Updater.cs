@@ -89,7 +89,13 @@ namespace Launcher.Core
             }
             catch
             {
-                // ignored
+                // The original comes back from its backup, and the failure goes on to the caller.
+                if (WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.FileExists(backupFile))
+                {
+                    WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.DeleteFile(filePath);
+                    WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.RenameFile(backupFile, filePath);
+                }
+                throw;
             }
             finally
             {

@@ -104,17 +104,18 @@ namespace Launcher.Launcher.Scripts
                 {
                     Context.Logger.Info(string.Format("===> [{0}] process STARTED! <===", Log));
 
-                    // The network and server failure branches return without resetting
-                    // canCheckForUpdates, so after one of these dialogs no further periodic check
-                    // starts.
+                    // The network and server failure branches allow the next periodic check, so
+                    // the launcher tries again once the network or the server is back.
                     if (!IsInternetAvailable())
                     {
+                        canCheckForUpdates = true;
                         Data.Dispatcher.Dispatch(ShowNetworkNotAvailable);
                         return;
                     }
 
                     if (!IsRemoteServiceAvailable())
                     {
+                        canCheckForUpdates = true;
                         Data.Dispatcher.Dispatch(ShowServersNotAvailable);
                         return;
                     }
