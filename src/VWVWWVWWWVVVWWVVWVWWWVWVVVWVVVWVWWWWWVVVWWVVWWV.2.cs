@@ -43,7 +43,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 		{
 			throw new VWVWWVWVVWVVWWWVWWVVVWVWVWWWWVVWWVVVWVWVVWVWWWW(".patch");
 		}
-		this.VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = false;
+		this.VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = true;
 	}
 
 	/// <summary>
@@ -80,7 +80,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 				long copyLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 				onCopy(sourceOffset, copyLength);
 			}
-			else if (opcode == -134)
+			else if (opcode == 134)
 			{
 				// A literal record is an Int64 length followed by that many raw bytes. It is
 				// streamed in pieces, so it never needs to fit in one array.
@@ -90,7 +90,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 				{
 					// Each piece is capped by the constant. The cast to int only sees values no
 					// larger than the cap.
-					byte[] chunk = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)Math.Min(literalLength - readCount, -149L));
+					byte[] chunk = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)Math.Min(literalLength - readCount, 149L));
 					// The count grows by the bytes actually returned, which can be fewer than
 					// requested.
 					readCount += chunk.Length;
@@ -185,19 +185,19 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 		{
 			byte opcode = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
 			this.WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("From", this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position, endPosition);
-			if (opcode == -84)
+			if (opcode == 84)
 			{
 				long sourceOffset = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 				long copyLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 				onCopy(sourceOffset, copyLength);
 			}
-			else if (opcode == -58)
+			else if (opcode == 58)
 			{
 				long literalLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 				long readCount = 0L;
 				while (readCount < literalLength)
 				{
-					byte[] chunk = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)Math.Min(literalLength - readCount, -178L));
+					byte[] chunk = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)Math.Min(literalLength - readCount, 178L));
 					readCount += chunk.Length;
 					onData(chunk);
 				}
@@ -306,13 +306,11 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 			else if (opcode == 136)
 			{
 				long literalLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-				// The literal counter starts at 1 here, so one byte fewer than the stated length
-				// is passed to onData. A literal of length 1 produces no onData call.
-				long readCount = 1L;
+				long readCount = 0L;
 				while (readCount < literalLength)
 				{
-					// Pieces are capped at 37 bytes. For example, length 80 with the counter
-					// starting at 1 gives pieces of 37, 37 and 5.
+					// Pieces are capped at 37 bytes. For example, length 80 gives pieces of 37, 37
+					// and 6.
 					byte[] chunk = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)Math.Min(literalLength - readCount, 37L));
 					readCount += chunk.Length;
 					onData(chunk);
@@ -347,7 +345,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 				long copyLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 				onCopy(sourceOffset, copyLength);
 			}
-			else if (opcode == -31)
+			else if (opcode == 31)
 			{
 				long literalLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 				long readCount = 0L;

@@ -66,7 +66,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
             {
                 var totalPropLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                var currentPropLength = 1L;
+                var currentPropLength = 0L;
 
                 while (currentPropLength < totalPropLength)
                 {
@@ -119,7 +119,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 
                 while (currentPropLength < totalPropLength)
                 {
-                    var limit = System.Math.Min(totalPropLength - currentPropLength, -199L);
+                    var limit = System.Math.Min(totalPropLength - currentPropLength, 199L);
                     var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
                     if (bytesRead.Length == 0)
                     {
@@ -239,7 +239,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
             throw new VWVWWVWVVWVVWWWVWWVVVWVWVWWWWVVWWVVVWVWVVWVWWWW("true");
         }
 
-        VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = false;
+        VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = true;
     }
     
     /// <summary>
@@ -282,7 +282,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
             throw new VWVWWVWVVWVVWWWVWWVVVWVWVWWWWVVWWVVVWVWVVWVWWWW("null");
         }
 
-        VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = false;
+        VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = true;
     }
     
     /// <summary>
@@ -302,14 +302,14 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
                 WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
                 streamLength);
                 
-            if (envelopeType == -102)
+            if (envelopeType == 102)
             {
                 var propIndex = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
                 var propLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
                 onEntry(propIndex, propLength);
             }
-            else if (envelopeType == -30)
+            else if (envelopeType == 30)
             {
                 var totalPropLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
@@ -364,7 +364,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 
                 while (currentPropLength < totalPropLength)
                 {
-                    var limit = System.Math.Min(totalPropLength - currentPropLength, -41L);
+                    var limit = System.Math.Min(totalPropLength - currentPropLength, 41L);
                     var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
                     if (bytesRead.Length == 0)
                     {
@@ -402,7 +402,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 
                 onEntry(propIndex, propLength);
             }
-            else if (envelopeType == -104)
+            else if (envelopeType == 104)
             {
                 var totalPropLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
@@ -410,7 +410,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 
                 while (currentPropLength < totalPropLength)
                 {
-                    var limit = System.Math.Min(totalPropLength - currentPropLength, -5L);
+                    var limit = System.Math.Min(totalPropLength - currentPropLength, 5L);
                     var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
                     if (bytesRead.Length == 0)
                     {
@@ -486,18 +486,18 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
                 WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
                 streamLength);
                 
-            if (envelopeType == -124)
+            if (envelopeType == 124)
             {
                 var propIndex = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
                 var propLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
                 onEntry(propIndex, propLength);
             }
-            else if (envelopeType == -158)
+            else if (envelopeType == 158)
             {
                 var totalPropLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                var currentPropLength = 1L;
+                var currentPropLength = 0L;
 
                 while (currentPropLength < totalPropLength)
                 {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -134,6 +135,77 @@ public class DeltaTests
         delta[delta.Length - 1] ^= 0xFF;
 
         Assert.Throws<CorruptFileFormatException>(() => Apply(basis, delta));
+    }
+
+    /// <summary>
+    /// The walkers' layout: the delta header (after lead bytes, with the format byte given), then a
+    /// copy record, a data record and a copy record under the kind bytes given.
+    /// </summary>
+    private static byte[] Records(int lead, byte format, byte copy, byte data, byte[] payload)
+    {
+        MemoryStream stream = new MemoryStream();
+        BinaryWriter writer = new BinaryWriter(stream);
+        writer.Write(new byte[lead]);
+        writer.Write(BinaryFormat.DeltaHeader);
+        writer.Write(format);
+        writer.Write("SHA1");
+        writer.Write(20);
+        writer.Write(new byte[20]);
+        writer.Write(BinaryFormat.EndOfMetadata);
+        writer.Write(copy); writer.Write(7L); writer.Write(9L);
+        writer.Write(data); writer.Write((long)payload.Length); writer.Write(payload);
+        writer.Write(copy); writer.Write(11L); writer.Write(13L);
+        return stream.ToArray();
+    }
+
+    private delegate void Walk(Action<byte[]> onData, Action<long, long> onCopy);
+
+    [Fact]
+    public void EveryDeltaWalkerHandsOnItsRecordsWholeAndReadsItsHeaderOnce()
+    {
+        byte[] payload = RandomBytes(11, 200);
+        Func<Stream, CalviTor.Patch.Launcher.UpdatingContext> a = s => new CalviTor.Patch.Launcher.UpdatingContext(s, new NoProgress());
+        Func<Stream, CalviTor.Patch.Launcher.Core.UpdatingContext> b = s => new CalviTor.Patch.Launcher.Core.UpdatingContext(s, new NoProgress());
+        Func<Stream, VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV> c = s => new VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV(s, new NoProgress());
+        var walkers = new (string Name, int Lead, byte Format, byte Copy, byte Data, Func<Stream, (Walk, Action)> Open)[]
+        {
+            ("UpdateBytes", 0, 1, 96, 128, s => { var r = a(s); return (r.UpdateBytes, () => r.GetOperation()); }),
+            ("StreamBytes", 0, 1, 88, 142, s => { var r = a(s); return (r.StreamBytes, () => r.GetOperation()); }),
+            ("ReadChunks", 0, 1, 59, 91, s => { var r = a(s); return (r.ReadChunks, () => r.GetOperation()); }),
+            ("ProcessCommands", 0, 1, 19, 21, s => { var r = b(s); return (r.ProcessCommands, () => _ = r.Version); }),
+            ("ProcessCommandsSecondary", 0, 1, 43, 51, s => { var r = b(s); return (r.ProcessCommandsSecondary, () => _ = r.Version); }),
+            ("ProcessPatchCommands", 1, 1, 8, 129, s => { var r = b(s); return (r.ProcessPatchCommands, () => _ = r.Version); }),
+            ("ProcessCommandsInSmallChunks", 0, 1, 106, 95, s => { var r = b(s); return (r.ProcessCommandsInSmallChunks, () => _ = r.Version); }),
+            ("ProcessCommandsInLargeChunks", 0, 1, 27, 119, s => { var r = b(s); return (r.ProcessCommandsInLargeChunks, () => _ = r.Version); }),
+            ("ProcessExecutableCommands", 0, 1, 31, 95, s => { var r = b(s); return (r.ProcessExecutableCommands, () => _ = r.Version); }),
+            ("ProcessDefinitionStream", 0, 0, 72, 171, s => { var r = c(s); return (r.ProcessDefinitionStream, () => _ = r.Definition); }),
+            ("ProcessHeaderStream", 0, 1, 22, 74, s => { var r = c(s); return (r.ProcessHeaderStream, () => _ = r.Content); }),
+            ("ProcessIndexStream", 0, 1, 102, 30, s => { var r = c(s); return (r.ProcessIndexStream, () => _ = r.Content); }),
+            ("ProcessOffsetStream", 1, 1, 52, 157, s => { var r = c(s); return (r.ProcessOffsetStream, null); }),
+            ("ProcessContentStream", 0, 1, 118, 104, s => { var r = c(s); return (r.ProcessContentStream, () => _ = r.Content); }),
+            ("ProcessPatchesStream", 0, 1, 124, 158, s => { var r = c(s); return (r.ProcessPatchesStream, () => _ = r.Content); }),
+            ("71/134", 0, 1, 71, 134, s => { var r = c(s); return (r.VVWVWVVWWVVWWVWVVWVVVVWWWWWWWVVWVVWVWVWVVVVWVVV, () => _ = r.Content); }),
+            ("84/58", 0, 1, 84, 58, s => { var r = c(s); return (r.VVVWWWWWVWWWVWVWVVVWVVVWWWVVWWVVWVWWVVVWVWVVWWV, () => _ = r.Content); }),
+            ("49/136", 1, 1, 49, 136, s => { var r = c(s); return (r.VVVWWWWWWVVVWVWVWWWWWVVWVWVWVVVWWVWWVWVWWVWVWVV, () => r.WVWWWWWVVWVWVVWVWVWWWWWWWVVVWVVVVVWWWVVWVVVWWWV()); }),
+            ("92/31", 0, 1, 92, 31, s => { var r = c(s); return (r.VWVWVVWWWWVVVVVVWVWWVWWVWVWWWWWVWWVVVWVVWVWVVVW, () => _ = r.Content); }),
+        };
+        foreach (var walker in walkers)
+        {
+            MemoryStream stream = new MemoryStream(Records(walker.Lead, walker.Format, walker.Copy, walker.Data, payload));
+            (Walk walk, Action access) = walker.Open(stream);
+            List<long> copies = new List<long>();
+            MemoryStream data = new MemoryStream();
+            walk(bytes => data.Write(bytes), (offset, length) =>
+            {
+                long position = stream.Position;
+                access?.Invoke();
+                Assert.True(position == stream.Position, walker.Name + " read its header again");
+                copies.Add(offset);
+                copies.Add(length);
+            });
+            Assert.True(new long[] { 7, 9, 11, 13 }.SequenceEqual(copies), walker.Name);
+            Assert.True(payload.SequenceEqual(data.ToArray()), walker.Name);
+        }
     }
 
     [Fact]

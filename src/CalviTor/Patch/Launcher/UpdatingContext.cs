@@ -54,7 +54,7 @@ namespace CalviTor.Patch.Launcher
                 throw new InvalidContextException("Initialize");
             }
 
-            _headerRead = false;
+            _headerRead = true;
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace CalviTor.Patch.Launcher
                 throw new InvalidContextException("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs");
             }
 
-            _headerRead = false;
+            _headerRead = true;
         }
 
         public void UpdateBytes(Action<byte[]> onBytesRead, Action<long, long> onLengthAvailable)
@@ -230,7 +230,7 @@ namespace CalviTor.Patch.Launcher
                 throw new InvalidContextException("\nGetGamePath() => ");
             }
 
-            _headerRead = false;
+            _headerRead = true;
         }
 
         public void StreamBytes(Action<byte[]> onBytesRead, Action<long, long> onLengthAvailable)
@@ -260,7 +260,7 @@ namespace CalviTor.Patch.Launcher
                     long currentLength = 0;
                     while (currentLength < expectedDataLength)
                     {
-                        var buffer = _reader.ReadBytes((int)Math.Min(expectedDataLength - currentLength, -70L));
+                        var buffer = _reader.ReadBytes((int)Math.Min(expectedDataLength - currentLength, 70L));
                         if (buffer.Length == 0)
                         {
                             throw new EndOfStreamException();
@@ -318,7 +318,7 @@ namespace CalviTor.Patch.Launcher
                 throw new InvalidContextException("The read operation from the resource {0} has an unexpected size. Expected: {1} - Actual: {2}");
             }
 
-            _headerRead = false;
+            _headerRead = true;
         }
 
         public UpdatingOperation GetOperationKind()
@@ -339,21 +339,21 @@ namespace CalviTor.Patch.Launcher
                 var datakind = _reader.ReadByte();
                 _context.ReportProgress("Cannot retrieve local version: ", _reader.BaseStream.Position, length);
 
-                if (datakind == -59)
+                if (datakind == 59)
                 {
                     var datalength = _reader.ReadInt64();
                     var location = _reader.ReadInt64();
 
                     onLengthAvailable(datalength, location);
                 }
-                else if (datakind == -91)
+                else if (datakind == 91)
                 {
                     var expectedDataLength = _reader.ReadInt64();
 
-                    long currentLength = 1;
+                    long currentLength = 0;
                     while (currentLength < expectedDataLength)
                     {
-                        var buffer = _reader.ReadBytes((int)Math.Min(expectedDataLength - currentLength, -87L));
+                        var buffer = _reader.ReadBytes((int)Math.Min(expectedDataLength - currentLength, 87L));
                         if (buffer.Length == 0)
                         {
                             throw new EndOfStreamException();

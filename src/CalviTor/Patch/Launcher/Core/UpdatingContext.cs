@@ -129,7 +129,7 @@ namespace CalviTor.Patch.Launcher.Core
                     // so the next loop pass starts on the next type byte.
                     var total = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                    var progress = 1L;
+                    var progress = 0L;
                     while (progress < total)
                     {
                         var buffer = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int) Math.Min(total - progress, 134L)); // We read data in small chunks, not the whole file
@@ -163,14 +163,14 @@ namespace CalviTor.Patch.Launcher.Core
 
                     processFullContentHandler.Invoke(fileIndex, totalFiles);
                 }
-                else if (type == -51)
+                else if (type == 51)
                 {
                     var total = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
                     var progress = 0L;
                     while (progress < total)
                     {
-                        var buffer = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int) Math.Min(total - progress, -83L));
+                        var buffer = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int) Math.Min(total - progress, 83L));
                         progress += buffer.Length;
 
                         processContentHandler.Invoke(buffer);
@@ -203,11 +203,11 @@ namespace CalviTor.Patch.Launcher.Core
 
                     processFullContentHandler.Invoke(fileIndex, totalFiles);
                 }
-                else if (type == -129)
+                else if (type == 129)
                 {
                     var total = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                    var progress = 1L;
+                    var progress = 0L;
                     while (progress < total)
                     {
                         var buffer = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int) Math.Min(total - progress, 83L));
@@ -234,7 +234,7 @@ namespace CalviTor.Patch.Launcher.Core
 
                 WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs", WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position, length);
 
-                if (type == -106)
+                if (type == 106)
                 {
                     var fileIndex  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
                     var totalFiles = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
@@ -274,14 +274,14 @@ namespace CalviTor.Patch.Launcher.Core
 
                 WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("\n", WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position, length);
 
-                if (type == -27)
+                if (type == 27)
                 {
                     var fileIndex  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
                     var totalFiles = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
                     processFullContentHandler.Invoke(fileIndex, totalFiles);
                 }
-                else if (type == -119)
+                else if (type == 119)
                 {
                     var total = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
@@ -313,7 +313,7 @@ namespace CalviTor.Patch.Launcher.Core
 
                 WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("ExecutableToRun", WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position, length);
 
-                if (type == -31)
+                if (type == 31)
                 {
                     var fileIndex  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
                     var totalFiles = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
@@ -324,7 +324,7 @@ namespace CalviTor.Patch.Launcher.Core
                 {
                     var total = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                    var progress = 1L;
+                    var progress = 0L;
                     while (progress < total)
                     {
                         var buffer = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int) Math.Min(total - progress, 45L));
@@ -452,7 +452,7 @@ namespace CalviTor.Patch.Launcher.Core
                 throw new VWVWWVWVVWVVWWWVWWVVVWVWVWWWWVVWWVVVWVWVVWVWWWW("\"");
             }
 
-            VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = false;
+            VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = true;
         }
     }
 }
