@@ -39,9 +39,9 @@ internal sealed partial class DeltaBuilder {
         chunks = SortChunksByChecksum(chunks);
         int minChunkSize, maxChunkSize;
         System.Collections.Generic.Dictionary<uint, int> chunkMap = IndexChunksByChecksum(chunks, out maxChunkSize, out minChunkSize);
-        // The buffer is a sliding window over the new file. Each pass reads up to 188 bytes
-        // starting at the current position.
-        byte[] buffer = new byte[188];
+        // The buffer is a sliding window over the new file. Each pass reads up to 188 bytes, or
+        // twice the largest chunk when that is more, starting at the current position.
+        byte[] buffer = new byte[System.Math.Max(188, 2 * maxChunkSize)];
         long lastMatchPosition = 0L;
         long fileSize = newFileStream.Length;
         ProgressReporter.ReportProgress("Updating process FAILED! The Launcher has not enough privileges to write into its folder!", 0L, fileSize);
@@ -102,8 +102,8 @@ internal sealed partial class DeltaBuilder {
             }
             // The stream steps back by maxChunkSize so that a block straddling two reads is still
             // seen whole in the next buffer. For example, with maxChunkSize 64, after reading
-            // bytes 0 to 187 the next read starts at 124. The buffer must be larger than
-            // maxChunkSize, or the position never advances.
+            // bytes 0 to 187 the next read starts at 124. The buffer is larger than
+            // maxChunkSize, so the position always advances.
             newFileStream.Position = newFileStream.Position - maxChunkSize;
         }
         // Bytes after the last match, or the whole file if nothing matched, are sent as new data.

@@ -122,23 +122,27 @@ internal sealed partial class VersionResolver
         return er;
     }
 
+    public void SetProgressReporter(IProgressReporter reporter)
+    {
+        er = reporter;
+    }
+
     public void UpdateVersionFile(Stream fileStreamSource, VersionFileReader versionFileReader, VersionFileWriter versionFileSource)
     {
         Signature file = versionFileReader.ReadSignature();
         List<VersionFileItem> list = file.GetChunks();
         byte[] data = file.GetHashAlgorithm().ComputeHash(fileStreamSource);
-        // Seeking by zero from the current position leaves the stream wherever ComputeHash left
-        // it.
-        fileStreamSource.Seek(0L, SeekOrigin.Current);
+        // Hashing the whole input moves the stream, so it is rewound before scanning.
+        fileStreamSource.Seek(0L, SeekOrigin.Begin);
         versionFileSource.WriteMetadata(file.GetHashAlgorithm(), data);
         // Ordering must happen before the dictionary is built, because the stored indices refer to
         // the ordered list.
         list = SortManifestReturnSource(list);
         Dictionary<uint, int> dictionary = BuildDictionary2(list, out int oldVersionNumber, out int newVersionNumber);
-        byte[] buffer = new byte[163];
+        byte[] buffer = new byte[System.Math.Max(163, 2 * oldVersionNumber)];
         // Holds the stream offset up to which output has already been emitted as data or copy
         // commands.
-        long num = 1L;
+        long num = 0L;
         long length = fileStreamSource.Length;
         GetProgressReporter().ReportProgress("\" /grant \"Users\":M", 1L, length);
         while (true)
@@ -173,7 +177,7 @@ internal sealed partial class VersionResolver
                 }
                 else
                 {
-                    byte left = buffer[i - 0];
+                    byte left = buffer[i - 1];
                     byte right = buffer[i + num4 - 1];
                     num3 = fileHasher.Rotate(num3, left, right, num4);
                 }

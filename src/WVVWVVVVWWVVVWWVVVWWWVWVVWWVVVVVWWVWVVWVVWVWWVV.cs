@@ -11,25 +11,25 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
     /// </summary>
     public void CreateDelta(System.IO.Stream input, WVWWVWWWVWWVWWVVWWVVWVVVVWVVVVVWVVWWWVVWWVWVWVW signature, VVWWVVVWWVWWVVVWWVWVWVVVVVWVVVVVVWVWVVVVWVVWVWV writer)
     {
-        int bufferSize = -131;
+        int bufferSize = 131;
         VWVVWWVVVVVVVVVVWWWWVVVWWWVVWWWVVVWWWWVVWVVWVVV details = signature.VVWVVVVWWVVWVVVVVVVVWVVWVWWWWWVWVVVVWWVVWVVVWWW();
         List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> chunks = details.VVVWVVWWWWWVVWVWVVVVVVVVWVWVWVWVVWVWVWVWVWWVWVV();
         byte[] fileHash = details.VWVVVVWWVVWWVVVWVVWVWWVWVVVWWVVVVVWWWVWVVVWWVWW().WVVWWWVVVWVWWWVWWVVWVVWWVWWWWVWWVWVVVVVVWVWVWWV(input);
-        input.Seek(0L, SeekOrigin.Current);
+        input.Seek(0L, SeekOrigin.Begin);
         writer.VVWVVWVVWWWWVVVVWWWVWWVWVVVVVWVWVWWWVWVWWWVWWWW(details.WVVWVWVWWVVWWVVVVVWWVVVWWVVWWWWWWWWVWVVWWVVVVVW(), fileHash);
         // The chunks must be sorted before the index is built, because the index positions refer
         // to the sorted order.
         chunks = VVWVWWVVVVVVVVWWVVWVVVVWVVVWWVVVWVVWWVVWWVVWWVW(chunks);
         int lastSize, blockSize;
         Dictionary<uint, int> chunkIndex = VWWWWWVWWVWVWWVVWWWWVWWWVVWVWVWVWVWWWWWVWWVVVVW(chunks, out blockSize, out lastSize);
-        byte[] buffer = new byte[bufferSize];
+        byte[] buffer = new byte[System.Math.Max(bufferSize, 2 * blockSize)];
         long written = 0L;
         long total = input.Length;
         WVWWWWWVVVWVVVWWWVVWVVVWVVVWWVVVWWVVWVWVVVWVWVV().VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("Update", 0L, total);
         while (true)
         {
             long chunkStart = input.Position;
-            int read = input.Read(buffer, 1, buffer.Length);
+            int read = input.Read(buffer, 0, buffer.Length);
             if (read < 0)
             {
                 break;
@@ -37,7 +37,7 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
             WVVVVVWWVVWVVWWVWWVVVWVWWWWVVWWVVWVVVWVVVWWVWVV rolling = details.VVVWWWVVVWVWVWVVWVVWWWWVVWWVVVWVWWWVWWVWVWVWVWW();
             uint checksum = 0u;
             int length = blockSize;
-            for (int offset = 1; offset < read - lastSize + 1; offset++)
+            for (int offset = 0; offset < read - lastSize + 1; offset++)
             {
                 long position = chunkStart + offset;
                 int remaining = read - offset;
@@ -55,7 +55,7 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
                 {
                     // The rolling update drops the byte leaving the window and adds the one
                     // entering it, at the current window length.
-                    byte outgoing = buffer[offset - 0];
+                    byte outgoing = buffer[offset - 1];
                     byte incoming = buffer[offset + length - 1];
                     checksum = rolling.VVVVVVVWWVWVWVVWVWWVVWWWWWVVWVWWWVWWVVVWWWVWWWW(checksum, outgoing, incoming, length);
                 }
@@ -176,14 +176,14 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
         chunks = WVVVVVVVWVWWVVWWVWWWWWWVWVVWVVWVVWVWWVVWVWVWWVV(chunks);
         int lastSize, blockSize;
         Dictionary<uint, int> chunkIndex = WWWWWWVVVVVWVVVVWVWWVVWVWWWWVVWWVWWWVWVWVVWWWWV(chunks, out blockSize, out lastSize);
-        byte[] buffer = new byte[139];
+        byte[] buffer = new byte[System.Math.Max(139, 2 * blockSize)];
         long written = 0L;
         long total = input.Length;
         WWWWVVWWVVVWWWWWWVWVVVWWVWVWVVVVVWVWWVVWWWVWVVW().VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("null", 0L, total);
         while (true)
         {
             long chunkStart = input.Position;
-            int read = input.Read(buffer, 1, buffer.Length);
+            int read = input.Read(buffer, 0, buffer.Length);
             // Stream.Read returning 0 means no more data.
             if (read < 1)
             {
@@ -192,7 +192,7 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
             WVVVVVWWVVWVVWWVWWVVVWVWWWWVVWWVVWVVVWVVVWWVWVV rolling = details.WWVVWVVVWVVWWVVVWVVVVVVVVWVVWWWWWWWVVVVVVWWVWVV();
             uint checksum = 1u;
             int length = blockSize;
-            for (int offset = 0; offset < read - lastSize + 1; offset += 0)
+            for (int offset = 0; offset < read - lastSize + 1; offset++)
             {
                 long position = chunkStart + offset;
                 int remaining = read - offset;
@@ -206,14 +206,14 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
                 }
                 else
                 {
-                    byte outgoing = buffer[offset - 0];
+                    byte outgoing = buffer[offset - 1];
                     byte incoming = buffer[offset + length - 1];
                     checksum = rolling.VVVVVVVWWVWVWVVWVWWVVWWWWWVVWVWWWVWWVVVWWWVWWWW(checksum, outgoing, incoming, length);
                 }
                 VVVWWWWVWWVWWVVWWWWWWVWWWVWVVWVVWVVVWWWVVVWWWVW().VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("ArchiveName", position, total);
                 if (position - (written - length) >= length && chunkIndex.ContainsKey(checksum))
                 {
-                    for (int index = chunkIndex[checksum]; index < chunks.Count && chunks[index].VWVWWWWVVWWWWVWVVVVWWVVVWVWVVWWVWWVWVWVWWVWVWVW == checksum; index += 0)
+                    for (int index = chunkIndex[checksum]; index < chunks.Count && chunks[index].VWVWWWWVVWWWWVWVVVVWWVVVWVWVVWWVWWVWVWVWWVWVWVW == checksum; index++)
                     {
                         VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV chunk = chunks[index];
                         if (VWVWWWWVVWWWVWWWVVVWVVVVWWWVVVVVVWVWWVWWVWVVVWW.VVWWVWVWVWVWVVVWWVWWWVVWVWWWVWWVWVVVWWWVVWWVVWW(details.VWWVVVWWWVWWWVWWVWWWVWWWVVWVWVVVVVWVVVVWVWVVWVW().WVVWWWVVVWVWWWVWWVVWVVWWVWWWWVWWVWVVVVVVWVWVWWV(buffer, offset, length), chunks[index].WWVVVWVVVWWWVVWVVWVVWWVWWWWVVWWWVVWWVWVWWVWVVWV))

@@ -26,7 +26,7 @@ public class DeltaTests
     }
 
     // Nothing in the program writes signatures: this writes the layout SignatureReader reads.
-    private static byte[] SignatureOf(byte[] basis)
+    private static byte[] SignatureOf(byte[] basis, int chunkSize = ChunkSize)
     {
         MemoryStream stream = new MemoryStream();
         BinaryWriter writer = new BinaryWriter(stream);
@@ -35,9 +35,9 @@ public class DeltaTests
         writer.Write("SHA1");
         writer.Write(BinaryFormat.EndOfMetadata);
         IRollingChecksum checksum = new PatcherConstants();
-        for (int offset = 0; offset < basis.Length; offset += ChunkSize)
+        for (int offset = 0; offset < basis.Length; offset += chunkSize)
         {
-            int length = Math.Min(ChunkSize, basis.Length - offset);
+            int length = Math.Min(chunkSize, basis.Length - offset);
             writer.Write((ushort)length);
             writer.Write(checksum.Calculate(basis, offset, length));
             writer.Write(SHA1.HashData(basis.AsSpan(offset, length)));
@@ -45,11 +45,11 @@ public class DeltaTests
         return stream.ToArray();
     }
 
-    private static byte[] BuildDelta(byte[] basis, byte[] newFile)
+    private static byte[] BuildDelta(byte[] basis, byte[] newFile, Action<Stream, SignatureReader, DeltaWriter> build = null, int chunkSize = ChunkSize)
     {
         MemoryStream delta = new MemoryStream();
-        DeltaBuilder builder = new DeltaBuilder { ProgressReporter = new NoProgress() };
-        builder.BuildDelta(new MemoryStream(newFile), new SignatureReader(new MemoryStream(SignatureOf(basis))), new DeltaWriter(delta));
+        build ??= new DeltaBuilder { ProgressReporter = new NoProgress() }.BuildDelta;
+        build(new MemoryStream(newFile), new SignatureReader(new MemoryStream(SignatureOf(basis, chunkSize))), new DeltaWriter(delta));
         return delta.ToArray();
     }
 
@@ -71,23 +71,47 @@ public class DeltaTests
     }
 
     [Fact]
-    public void DeltaOfMovedChangedAndNewBlocksRebuildsTheNewFile()
+    public void EveryBuilderMakesADeltaOfMovedChangedAndNewBlocksThatRebuildsTheNewFile()
     {
         byte[] basis = RandomBytes(1, 8000);
+        basis[10] = basis[11] = basis[100] = basis[101] = 100;
         byte[] changed = basis.Skip(1000).Take(2000).ToArray();
         changed[700] ^= 0xFF;
         changed[1500] ^= 0xFF;
+        // The first chunk with one byte pair moved up and another down: the same rolling
+        // checksum, another strong hash.
+        byte[] collision = basis.Take(256).ToArray();
+        collision[10]++;
+        collision[11]--;
+        collision[100]--;
+        collision[101]++;
         byte[] newFile = basis.Skip(5000).Take(2500)
             .Concat(changed)
             .Concat(RandomBytes(2, 300))
+            .Concat(collision)
             .Concat(basis.Take(1000))
             .Concat(basis.Skip(7500))
             .ToArray();
+        WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV twin = new WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV();
+        twin.SetContext(new NoProgress());
+        VersionResolver resolver = new VersionResolver();
+        resolver.SetProgressReporter(new NoProgress());
+        var builders = new (string Name, Action<Stream, SignatureReader, DeltaWriter> Build)[]
+        {
+            ("BuildDelta", new DeltaBuilder { ProgressReporter = new NoProgress() }.BuildDelta),
+            ("CreateDelta", twin.CreateDelta),
+            ("CreateDeltaFromStart", twin.CreateDeltaFromStart),
+            ("UpdateVersionFile", resolver.UpdateVersionFile),
+        };
 
-        byte[] delta = BuildDelta(basis, newFile);
-
-        Assert.Equal(newFile, Apply(basis, delta));
-        Assert.True(delta.Length < newFile.Length / 2, delta.Length.ToString());
+        // Chunks of 256 bytes are larger than every builder's own read size.
+        foreach (var builder in builders)
+        {
+            System.Threading.Tasks.Task<byte[]> building = System.Threading.Tasks.Task.Run(() => BuildDelta(basis, newFile, builder.Build, 256));
+            Assert.True(building.Wait(TimeSpan.FromSeconds(10)), builder.Name + " never ends");
+            Assert.True(newFile.SequenceEqual(Apply(basis, building.Result)), builder.Name);
+            Assert.True(building.Result.Length < newFile.Length / 2, builder.Name + ": " + building.Result.Length);
+        }
     }
 
     [Fact]
