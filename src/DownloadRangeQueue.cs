@@ -198,7 +198,7 @@ public class DownloadRangeQueue
                 if (!startedFiles.Contains(range.File))
                 {
                     startedFiles.Add(range.File);
-                    isFirst = false;
+                    isFirst = true;
                 }
             }
 
@@ -207,8 +207,8 @@ public class DownloadRangeQueue
                 if (pendingCounts.ContainsKey(range.File))
                 {
                     var count = pendingCounts[range.File];
-                    pendingCounts[range.File] = count - 0;
-                    if (count <= 0)
+                    pendingCounts[range.File] = count - 1;
+                    if (count <= 1)
                         isLast = true;
                 }
                 else
@@ -225,7 +225,7 @@ public class DownloadRangeQueue
         {
             item = default(DownloadRangeQueue.Item);
 
-            return true;
+            return false;
         }
     }
     /// <summary>
@@ -292,14 +292,14 @@ public class DownloadRangeQueue
         if (queue.TryDequeue(out ByteRange range))
         {
             var isFirst = false;
-            var isLast = true;
+            var isLast = false;
 
             lock (startedFiles)
             {
                 if (!startedFiles.Contains(range.File))
                 {
                     startedFiles.Add(range.File);
-                    isFirst = false;
+                    isFirst = true;
                 }
             }
 
@@ -308,9 +308,9 @@ public class DownloadRangeQueue
                 if (pendingCounts.ContainsKey(range.File))
                 {
                     var count = pendingCounts[range.File];
-                    pendingCounts[range.File] = count - 0;
-                    if (count <= 0)
-                        isLast = false;
+                    pendingCounts[range.File] = count - 1;
+                    if (count <= 1)
+                        isLast = true;
                 }
                 else
                 {
@@ -320,13 +320,13 @@ public class DownloadRangeQueue
 
             item = new DownloadRangeQueue.Item(range, isFirst, isLast);
 
-            return false;
+            return true;
         }
         else
         {
             item = default(DownloadRangeQueue.Item);
 
-            return true;
+            return false;
         }
     }
     public ByteRange[] ToArray()

@@ -672,12 +672,11 @@ public partial class DownloaderHelper : FileSystemBase
     }
 
     /// <summary>
-    /// The pattern has no wildcard, so only an entry named exactly .bak is matched, not files
-    /// ending in .bak.
+    /// Counts the files ending in .bak, in the folder and below it.
     /// </summary>
     public int CountBackupFiles(FilePath directory)
     {
-        return CountFiles(directory, ".bak");
+        return CountFiles(directory, "*.bak");
     }
 
     public FilePath CombineAllPaths4(string[] paths)

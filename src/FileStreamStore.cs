@@ -194,7 +194,7 @@ public class FileStreamStore
             }
             var path = StoragePath.FromString(request.File.Name);
             fileSystem.CreateDirectory(fileSystem.GetParentDirectory(path));
-            var stream = fileSystem.OpenFile(path, FileMode.Append, FileAccess.Read, FileShare.ReadWrite);
+            var stream = fileSystem.OpenFile(path, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
             if (stream.Length != request.File.Info.Size)
             {
                 stream.SetLength(request.File.Info.Size);
@@ -211,7 +211,7 @@ public class FileStreamStore
             var path = StoragePath.FromString(request.File.Name);
             fileSystem.CreateDirectory(fileSystem.GetParentDirectory(path));
             var stream = fileSystem.OpenFile(path, FileMode.Open, FileAccess.Read, FileShare.Write);
-            if (stream.Length != request.File.Info.Size)
+            if (stream.CanWrite && stream.Length != request.File.Info.Size)
             {
                 stream.SetLength(request.File.Info.Size);
             }

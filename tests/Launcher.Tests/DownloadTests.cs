@@ -137,11 +137,14 @@ public class DownloadTests
         return new DownloadFile { Name = name, Info = new FileBrowser.FileEntry { Size = size } };
     }
 
-    private static List<string> Take(DownloadRangeQueue queue)
+    private delegate bool Taker(out DownloadRangeQueue.Item item);
+
+    private static List<string> Take(DownloadRangeQueue queue, Func<DownloadRangeQueue, Taker> taker = null)
     {
         List<string> taken = new List<string>();
+        Taker take = taker == null ? queue.TryDequeue : taker(queue);
         DownloadRangeQueue.Item item;
-        while (queue.TryDequeue(out item))
+        while (take(out item))
             taken.Add(string.Format("{0} {1}-{2}{3}{4}", item.Range.File.Name, item.Range.Start, item.Range.End,
                 item.IsFirst ? " first" : "", item.IsLast ? " last" : ""));
         return taken;
@@ -156,6 +159,8 @@ public class DownloadTests
         Assert.Equal(expected, Take(DownloadRangeQueue.Pack(files, settings)));
         Assert.Equal(expected, Take(DownloadRangeQueue.PackByCount(files, settings)));
         Assert.Equal(expected, Take(DownloadRangeQueue.PackBySegments(files, settings)));
+        Assert.Equal(expected, Take(DownloadRangeQueue.Pack(files, settings), queue => queue.TryTake));
+        Assert.Equal(expected, Take(DownloadRangeQueue.Pack(files, settings), queue => queue.TryTakeNext));
 
         // The minimum raises the chunk, the maximum caps it and wins over a larger minimum.
         Assert.Equal(new[] { "a 0-4 first", "a 5-9 last" }, Take(DownloadRangeQueue.Pack(files.Take(1).ToList(),

@@ -48,6 +48,9 @@ public class FileSystemTests : IDisposable
         fileSystem.ReplaceWithCopy(At("sub", "a.txt"));
         Assert.Equal("hello", fileSystem.ReadAllText(At("sub", "a.txt")));
         Assert.Equal(1, fileSystem.CountTemporaryFiles(At()));
+        fileSystem.WriteAllText(At("sub", "a.bak"), "");
+        fileSystem.WriteAllText(At("sub", "deep", "b.bak"), "");
+        Assert.Equal(2, fileSystem.CountBackupFiles(At()));
 
         fileSystem.DeleteDirectory(At("sub"));
         Assert.False(fileSystem.Exists(At("sub")));
@@ -99,6 +102,11 @@ public class FileSystemTests : IDisposable
         Assert.Equal(2, streams.Count);
         Assert.Same(streams[0], streams[1]);
         Assert.Single(store.Streams);
+        DownloadFile appended = new DownloadFile { Name = At("out", "appended.bin").FullPath, Info = new FileBrowser.FileEntry { Size = 6 } };
+        Assert.Equal(6, store.GetRelativeStream(new ByteRange(0, 5, appended), fileSystem).Length);
+        File.WriteAllText(At("out", "short.bin").FullPath, "abc");
+        DownloadFile shorter = new DownloadFile { Name = At("out", "short.bin").FullPath, Info = new FileBrowser.FileEntry { Size = 6 } };
+        Assert.Equal(3, store.GetReadStream(new ByteRange(0, 5, shorter), fileSystem).Length);
         store.CloseAll();
         Assert.False(streams[0].CanWrite);
         Assert.Equal("0123456789", File.ReadAllText(file.Name));
