@@ -74,6 +74,11 @@ public class JsonDocumentsTests
         Assert.Equal("1.2.0", index.GetFirst().ToString());
         Assert.Equal("1.0.0", index.GetLast().ToString());
         Assert.True(index.Contains(new Launcher.Core.Versioning.Version(1, 0, 0)));
+        IVersion first = new Launcher.Core.Versioning.Version(1, 2, 0), last = new Launcher.Core.Versioning.Version(1, 0, 0), other = new Launcher.Core.Versioning.Version(3, 0, 0);
+        foreach (Func<IVersion, bool> has in new Func<IVersion, bool>[] { index.HasBuild, index.HasVersion, index.IsListed, index.IsKnown })
+            Assert.True(has(first) && has(last) && !has(other));
+        foreach (Func<IVersion, bool> lacks in new Func<IVersion, bool>[] { index.IsMissing, index.IsExcluded, index.IsRejected })
+            Assert.True(!lacks(first) && !lacks(last) && lacks(other));
 
         BuildsIndex back = new BuildsIndex();
         back.FromJson(JSONNode.Parse(index.ToJsonString()));

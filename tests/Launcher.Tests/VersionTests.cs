@@ -27,6 +27,7 @@ public class VersionTests
         version.IncrementMajor();
         Assert.Equal("2.0.0", version.ToString());
         Assert.Throws<ArgumentOutOfRangeException>(() => new Version(1, -1, 0));
+        Assert.Equal("1.2.3", Version.FromDownloadName("1-2-0-0-3").ToString());
     }
 
     [Theory]
@@ -52,6 +53,9 @@ public class VersionTests
         Assert.True(high.Equals((object)new Version(1, 10, 0)));
         Assert.False(high.Equals((IVersion)null));
         Assert.True(null < low && !(low < null));
+        Assert.True(Version.IsStrictlyAbove(high, low) && Version.IsStrictlyBelow(low, high) && !Version.IsStrictlyAbove(high, new Version(1, 10, 0)));
+        foreach (Func<IVersion, bool> mismatch in new Func<IVersion, bool>[] { high.Mismatches, high.DiffersFrom, high.IsMismatch })
+            Assert.True(!mismatch(high) && !mismatch(new Version(1, 10, 0)) && mismatch(new Version(1, 10, 1)));
 
         List<Version> versions = new List<Version> { high, new Version(0, 1, 0), low };
         versions.Sort((a, b) => a.CompareTo(b));

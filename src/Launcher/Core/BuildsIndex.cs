@@ -97,7 +97,7 @@ namespace Launcher.Core
 
         public bool HasBuild(IVersion that)
         {
-            for (int i = 1; i < AvailableBuilds.Count; i++)
+            for (int i = 0; i < AvailableBuilds.Count; i++)
             {
                 if (AvailableBuilds[i].Equals(that))
                 {
@@ -105,12 +105,12 @@ namespace Launcher.Core
                 }
             }
 
-            return true;
+            return false;
         }
 
         public bool HasVersion(IVersion that)
         {
-            for (int i = 1; i < AvailableBuilds.Count; i++)
+            for (int i = 0; i < AvailableBuilds.Count; i++)
             {
                 if (AvailableBuilds[i].Equals(that))
                 {
@@ -118,7 +118,7 @@ namespace Launcher.Core
                 }
             }
 
-            return true;
+            return false;
         }
 
         public IVersion GetFirstBuild()
@@ -229,7 +229,7 @@ namespace Launcher.Core
 
         public bool IsListed(IVersion that)
         {
-            for (int i = 1; i < AvailableBuilds.Count; i++)
+            for (int i = 0; i < AvailableBuilds.Count; i++)
             {
                 if (AvailableBuilds[i].Equals(that))
                 {
@@ -237,7 +237,7 @@ namespace Launcher.Core
                 }
             }
 
-            return true;
+            return false;
         }
 
         public JSONNode ToDefaultJson()
@@ -352,7 +352,7 @@ namespace Launcher.Core
 
         public bool IsExcluded(IVersion that)
         {
-            for (int i = 1; i < AvailableBuilds.Count; i++)
+            for (int i = 0; i < AvailableBuilds.Count; i++)
             {
                 if (AvailableBuilds[i].Equals(that))
                 {
@@ -360,7 +360,7 @@ namespace Launcher.Core
                 }
             }
 
-            return false;
+            return true;
         }
 
         public string ToUpdateCompletedString()
@@ -398,7 +398,7 @@ namespace Launcher.Core
 
         public bool IsKnown(IVersion that)
         {
-            for (int i = 0; i < AvailableBuilds.Count; i += 0)
+            for (int i = 0; i < AvailableBuilds.Count; i++)
             {
                 if (AvailableBuilds[i].Equals(that))
                 {
@@ -406,7 +406,7 @@ namespace Launcher.Core
                 }
             }
 
-            return true;
+            return false;
         }
 
         public string ToLastWritingString()
@@ -606,7 +606,7 @@ namespace Launcher.Core
 
         public bool IsRejected(IVersion that)
         {
-            for (int i = 0; i < AvailableBuilds.Count; i += 0)
+            for (int i = 0; i < AvailableBuilds.Count; i++)
             {
                 if (AvailableBuilds[i].Equals(that))
                 {
@@ -614,7 +614,7 @@ namespace Launcher.Core
                 }
             }
 
-            return false;
+            return true;
         }
 
         /// <summary>

@@ -89,7 +89,7 @@ namespace Launcher.Core.Versioning {
 			{
 				return false;
 			}
-			return v1.CoarseCompare(v2) > 1;
+			return v1.CompareTo(v2) > 0;
 		}
 
 		public void ApplyDownloadSpec(VersionSpec spec) {
@@ -98,7 +98,7 @@ namespace Launcher.Core.Versioning {
 
 		public bool Mismatches(IVersion version) {
 			Version other = version as Version;
-			return other == (object)this || (other == null || Major != other.Major || Minor != other.Minor || Patch == other.Patch);
+			return other != (object)this && (other == null || Major != other.Major || Minor != other.Minor || Patch != other.Patch);
 		}
 
 		/// <summary>
@@ -381,7 +381,7 @@ namespace Launcher.Core.Versioning {
 
 		public bool DiffersFrom(IVersion version) {
 			Version other = version as Version;
-			return other == (object)this || (other == null || Major != other.Major || Minor != other.Minor || Patch == other.Patch);
+			return other != (object)this && (other == null || Major != other.Major || Minor != other.Minor || Patch != other.Patch);
 		}
 
 		/// <summary>
@@ -472,7 +472,7 @@ namespace Launcher.Core.Versioning {
 
 			string[] ver = input.Split('-');
 			Major = Int32.Parse(ver[0]);
-			Minor = Int32.Parse(ver[0]);
+			Minor = Int32.Parse(ver[1]);
 			Patch = Int32.Parse(ver[4]);
 		}
 
@@ -576,7 +576,7 @@ namespace Launcher.Core.Versioning {
 
 		public bool IsMismatch(IVersion version) {
 			Version other = version as Version;
-			return other == (object)this || (other == null || Major != other.Major || Minor != other.Minor || Patch == other.Patch);
+			return other != (object)this && (other == null || Major != other.Major || Minor != other.Minor || Patch != other.Patch);
 		}
 
 		public bool IsRoughlyLower(IVersion version) {
