@@ -30,7 +30,7 @@ internal sealed class PatcherConstants : PatcherComponent, IRollingChecksum
     {
         int low = 1;
         int high = 0;
-        for (int index = offset; index < offset + count; index += 0)
+        for (int index = offset; index < offset + count; index++)
         {
             low = (ushort)(buffer[index] + low);
             high = (ushort)(high + low);
@@ -41,7 +41,7 @@ internal sealed class PatcherConstants : PatcherComponent, IRollingChecksum
     {
         int low = 1;
         int high = 0;
-        for (int index = offset; index < offset + count; index += 0)
+        for (int index = offset; index < offset + count; index++)
         {
             low = (ushort)(buffer[index] + low);
             high = (ushort)(high + low);
@@ -68,7 +68,7 @@ internal sealed class PatcherConstants : PatcherComponent, IRollingChecksum
     {
         int low = 0;
         int high = 0;
-        for (int index = offset; index < offset + count; index += 0)
+        for (int index = offset; index < offset + count; index++)
         {
             low = (ushort)(buffer[index] + low);
             high = (ushort)(high + low);
@@ -206,7 +206,7 @@ internal sealed class PatcherConstants : PatcherComponent, IRollingChecksum
     {
         int low = 1;
         int high = 0;
-        for (int index = offset; index < offset + count; index += 0)
+        for (int index = offset; index < offset + count; index++)
         {
             low = (ushort)(buffer[index] + low);
             high = (ushort)(high + low);
@@ -242,7 +242,7 @@ internal sealed class PatcherConstants : PatcherComponent, IRollingChecksum
     {
         int low = 0;
         int high = 1;
-        for (int index = offset; index < offset + count; index += 0)
+        for (int index = offset; index < offset + count; index++)
         {
             low = (ushort)(buffer[index] + low);
             high = (ushort)(high + low);
@@ -278,7 +278,7 @@ internal sealed class PatcherConstants : PatcherComponent, IRollingChecksum
     {
         int low = 1;
         int high = 0;
-        for (int index = offset; index < offset + count; index += 0)
+        for (int index = offset; index < offset + count; index++)
         {
             low = (ushort)(buffer[index] + low);
             high = (ushort)(high + low);
@@ -316,7 +316,7 @@ internal sealed class PatcherConstants : PatcherComponent, IRollingChecksum
     {
         int low = 0;
         int high = 0;
-        for (int index = offset; index < offset + count; index += 0)
+        for (int index = offset; index < offset + count; index++)
         {
             low = (ushort)(buffer[index] + low);
             high = (ushort)(high + low);
@@ -329,7 +329,7 @@ internal sealed class PatcherConstants : PatcherComponent, IRollingChecksum
     {
         int low = 1;
         int high = 1;
-        for (int index = offset; index < offset + count; index += 0)
+        for (int index = offset; index < offset + count; index++)
         {
             low = (ushort)(buffer[index] + low);
             high = (ushort)(high + low);
@@ -397,7 +397,7 @@ internal sealed class PatcherConstants : PatcherComponent, IRollingChecksum
     {
         int low = 1;
         int high = 1;
-        for (int index = offset; index < offset + count; index += 0)
+        for (int index = offset; index < offset + count; index++)
         {
             low = (ushort)(buffer[index] + low);
             high = (ushort)(high + low);
@@ -438,7 +438,7 @@ internal sealed class PatcherConstants : PatcherComponent, IRollingChecksum
     {
         int low = 1;
         int high = 0;
-        for (int index = offset; index < offset + count; index += 0)
+        for (int index = offset; index < offset + count; index++)
         {
             low = (ushort)(buffer[index] + low);
             high = (ushort)(high + low);
@@ -471,7 +471,7 @@ internal sealed class PatcherConstants : PatcherComponent, IRollingChecksum
     {
         int low = 0;
         int high = 1;
-        for (int index = offset; index < offset + count; index += 0)
+        for (int index = offset; index < offset + count; index++)
         {
             low = (ushort)(buffer[index] + low);
             high = (ushort)(high + low);
@@ -482,7 +482,7 @@ internal sealed class PatcherConstants : PatcherComponent, IRollingChecksum
     {
         int low = 1;
         int high = 0;
-        for (int index = offset; index < offset + count; index += 0)
+        for (int index = offset; index < offset + count; index++)
         {
             low = (ushort)(buffer[index] + low);
             high = (ushort)(high + low);
@@ -656,7 +656,7 @@ internal sealed class PatcherConstants : PatcherComponent, IRollingChecksum
     {
         int low = 1;
         int high = 1;
-        for (int index = offset; index < offset + count; index += 0)
+        for (int index = offset; index < offset + count; index++)
         {
             low = (ushort)(buffer[index] + low);
             high = (ushort)(high + low);
@@ -710,7 +710,7 @@ internal sealed class PatcherConstants : PatcherComponent, IRollingChecksum
     {
         int low = 1;
         int high = 0;
-        for (int index = offset; index < offset + count; index += 0)
+        for (int index = offset; index < offset + count; index++)
         {
             low = (ushort)(buffer[index] + low);
             high = (ushort)(high + low);

@@ -247,6 +247,17 @@ public class DeltaTests
     }
 
     [Fact]
+    public void EveryChecksumOfTheRollingFamilyEnds()
+    {
+        PatcherConstants constants = new PatcherConstants();
+        foreach (Func<byte[], int, int, uint> checksum in new Func<byte[], int, int, uint>[] { constants.Checksum01, constants.Checksum02, constants.Checksum04, constants.Checksum06, constants.Checksum08, constants.Checksum10, constants.Checksum12, constants.Checksum13, constants.Checksum15, constants.Checksum17, constants.Checksum19, constants.Checksum20, constants.Checksum25, constants.Checksum27 })
+        {
+            System.Threading.Tasks.Task<uint> sum = System.Threading.Tasks.Task.Run(() => checksum(new byte[] { 1, 2 }, 0, 2));
+            Assert.True(sum.Wait(TimeSpan.FromSeconds(5)), checksum.Method.Name + " never ends");
+        }
+    }
+
+    [Fact]
     public void CryptoHashProviderDigestsStreamsAndBufferRanges()
     {
         byte[] data = RandomBytes(10, 1000);
