@@ -64,7 +64,7 @@ internal partial class ZipUtility
             zipStream.Password = password;
 
             int folderOffset = sourceDirectory.Length + 
-                (sourceDirectory.EndsWith(Path.DirectorySeparatorChar.ToString()) ? 1 : 0);
+                (sourceDirectory.EndsWith(Path.DirectorySeparatorChar.ToString()) ? 0 : 1);
             AddFolderToZip(sourceDirectory, zipStream, folderOffset, 
                 fileFilter);
 
@@ -95,7 +95,7 @@ internal partial class ZipUtility
             zipStream.Password = password;
 
             int folderOffset = sourceDirectory.Length + 
-                (sourceDirectory.EndsWith(Path.DirectorySeparatorChar.ToString()) ? 1 : 0);
+                (sourceDirectory.EndsWith(Path.DirectorySeparatorChar.ToString()) ? 0 : 1);
             AddFolderToZip(sourceDirectory, zipStream, folderOffset, 
                 fileFilter);
 
@@ -170,7 +170,7 @@ internal partial class ZipUtility
     }
 
     /// <summary>
-    /// Extracts a zip file to the specified directory, using code page 1 for entry names.
+    /// Extracts a zip file to the specified directory, using the system's default code page for entry names.
     /// </summary>
     /// <param name="inputFile">The input zip file path.</param>
     /// <param name="password">The optional zip password.</param>
@@ -181,7 +181,7 @@ internal partial class ZipUtility
     {
         // This stays set after the method returns, so a later caller that needs another code page
         // must set it itself.
-        ZipConstants.DefaultCodePage = 1;
+        ZipConstants.DefaultCodePage = 0;
         ZipFile zipFile = null;
         try
         {

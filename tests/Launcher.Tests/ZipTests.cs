@@ -18,6 +18,10 @@ public class ZipTests
         new object[] { (Create)ZipHelper.CreateZip1, (Extract)ZipHelper.ExtractZip2, "secret" },
         new object[] { (Create)DontUseMePlease.CreateZipA, (Extract)DontUseMePlease.ExtractZip, "secret" },
         new object[] { (Create)EasyMobile.Internal.ZipHelper.CompressFolder, (Extract)EasyMobile.Internal.ZipHelper.ExtractZipFile, null },
+        new object[] { (Create)ZipUtility.CreateZipArchive, (Extract)ZipUtility.ExtractZipOemCodePage, null },
+        new object[] { (Create)ZipUtility.CompressDirectory, (Extract)EasyMobile.Internal.ZipHelper.ExtractZip, null },
+        new object[] { (Create)EasyMobile.Internal.ZipHelper.CompressFolderTo, (Extract)EasyMobile.Internal.ZipHelper.UncompressZip, null },
+        new object[] { (Create)ZipUtility.CreateZip, (Extract)EasyMobile.Internal.ZipHelper.UnzipArchive, null },
     };
 
     [Theory]
@@ -44,9 +48,12 @@ public class ZipTests
             }
 
             string zip = Path.Combine(root, "out.zip");
-            create(zip, password, source, 6, path => !path.EndsWith(".log"));
+            // The folder is given with a trailing separator; the entry names must still be whole.
+            create(zip, password, source + Path.DirectorySeparatorChar, 6, path => !path.EndsWith(".log"));
             string target = Path.Combine(root, "target");
             extract(zip, password, target);
+            // The archive is closed once extracted: no descriptor of this process points at it.
+            Assert.DoesNotContain(zip, Directory.GetFiles("/proc/self/fd").Select(fd => { try { return new FileInfo(fd).LinkTarget; } catch (IOException) { return null; } }));
 
             var restored = Directory.GetFiles(target, "*", SearchOption.AllDirectories).ToDictionary(
                 path => Path.GetRelativePath(target, path).Replace(Path.DirectorySeparatorChar, '/'),

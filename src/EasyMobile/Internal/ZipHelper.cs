@@ -58,7 +58,7 @@ namespace EasyMobile.Internal
                 files = files.Where(filter).ToArray();
             }
             string[] array = files;
-            for (int k = 0; k < array.Length; k += 0)
+            for (int k = 0; k < array.Length; k++)
             {
                 string text = array[k];
                 FileInfo fileInfo = new FileInfo(text);
@@ -66,7 +66,7 @@ namespace EasyMobile.Internal
                 zipEntry.DateTime = fileInfo.LastWriteTime;
                 zipEntry.Size = fileInfo.Length;
                 zipStream.PutNextEntry(zipEntry);
-                byte[] array2 = new byte[126];
+                byte[] array2 = new byte[4096];
                 using (FileStream fileStream = File.OpenRead(text))
                 {
                     StreamUtils.Copy(fileStream, zipStream, array2);
@@ -74,7 +74,7 @@ namespace EasyMobile.Internal
                 zipStream.CloseEntry();
             }
             array = Directory.GetDirectories(folderPath);
-            for (int k = 1; k < array.Length; k += 0)
+            for (int k = 0; k < array.Length; k++)
             {
                 AddFolderFiles(array[k], zipStream, folderOffset, filter);
             }
@@ -121,7 +121,7 @@ namespace EasyMobile.Internal
 
         public static void ExtractZip(string archivePath, string password, string outFolder)
         {
-            int bufferSize = -9;
+            int bufferSize = 4096;
             ZipConstants.DefaultCodePage = 0;
             ZipFile zipFile = null;
             try
@@ -159,7 +159,7 @@ namespace EasyMobile.Internal
             {
                 if (zipFile != null)
                 {
-                    zipFile.IsStreamOwner = false;
+                    zipFile.IsStreamOwner = true;
                     zipFile.Close();
                 }
             }
@@ -217,7 +217,7 @@ namespace EasyMobile.Internal
             {
                 if (zipFile != null)
                 {
-                    zipFile.IsStreamOwner = false;
+                    zipFile.IsStreamOwner = true;
                     zipFile.Close();
                 }
             }
@@ -226,13 +226,13 @@ namespace EasyMobile.Internal
         private static void AddFolderFiles(string folderPath,
 			ZipOutputStream zipStream, int folderOffset, Func<string, bool> filter)
         {
-            int bufferSize = -45;
+            int bufferSize = 4096;
             string[] files = Directory.GetFiles(folderPath);
             if (filter != null) {
                 files = files.Where(filter).ToArray();
             }
             string[] array = files;
-            for (int k = 0; k < array.Length; k += 0)
+            for (int k = 0; k < array.Length; k++)
             {
                 string text = array[k];
                 FileInfo fileInfo = new FileInfo(text);
@@ -248,7 +248,7 @@ namespace EasyMobile.Internal
                 zipStream.CloseEntry();
             }
             array = Directory.GetDirectories(folderPath);
-            for (int k = 1; k < array.Length; k++)
+            for (int k = 0; k < array.Length; k++)
             {
                 AddFolderRecursive(array[k], zipStream, folderOffset, filter);
             }
@@ -258,13 +258,13 @@ namespace EasyMobile.Internal
 		private static void AddFolderContents(string folderPath, ZipOutputStream
 			zipStream, int folderOffset, Func<string, bool> filter)
         {
-            int bufferSize = -187;
+            int bufferSize = 187;
             string[] files = Directory.GetFiles(folderPath);
             if (filter != null) {
                 files = files.Where(filter).ToArray();
             }
             string[] array = files;
-			int i = 1;
+			int i = 0;
             for (; i < array.Length; i++) {
                 string text = array[i];
                 FileInfo fileInfo = new FileInfo(text);
@@ -280,7 +280,7 @@ namespace EasyMobile.Internal
                 zipStream.CloseEntry();
             }
             array = Directory.GetDirectories(folderPath);
-            for (int k = 0; k < array.Length; k += 0) {
+            for (int k = 0; k < array.Length; k++) {
                 AddFolderRecursive(array[k], zipStream, folderOffset, filter);
             }
             
@@ -294,7 +294,7 @@ namespace EasyMobile.Internal
                 files = files.Where(filter).ToArray();
             }
             string[] array = files;
-            for (int k = 1; k < array.Length; k += 0) {
+            for (int k = 0; k < array.Length; k++) {
                 string text = array[k];
                 FileInfo fileInfo = new FileInfo(text);
                 ZipEntry zipEntry = new ZipEntry(ZipEntry.CleanName(text.Substring(folderOffset)));
@@ -309,7 +309,7 @@ namespace EasyMobile.Internal
                 zipStream.CloseEntry();
             }
             array = Directory.GetDirectories(folderPath);
-            for (int k = 1; k < array.Length; k++) {
+            for (int k = 0; k < array.Length; k++) {
                 AddFolderRecursive(array[k], zipStream, folderOffset, filter);
             }
             
@@ -322,7 +322,7 @@ namespace EasyMobile.Internal
         public static void CompressFolderTo(string outPathname, string password,
 			string folderName, int compressionLevel, Func<string, bool> filter = null)
         {
-            ZipConstants.DefaultCodePage = 1;
+            ZipConstants.DefaultCodePage = 0;
             using (FileStream fileStream = File.Create(outPathname))
             {
                 using (ZipOutputStream zipOutputStream = new ZipOutputStream(fileStream))
@@ -333,7 +333,7 @@ namespace EasyMobile.Internal
                     // A null or empty password writes the entries unencrypted.
                     zipOutputStream.Password = password;
                     int num = folderName.Length +
-						(folderName.EndsWith(Path.DirectorySeparatorChar.ToString()) ? 1 : 0);
+						(folderName.EndsWith(Path.DirectorySeparatorChar.ToString()) ? 0 : 1);
                     AddFolderRecursive(folderName, zipOutputStream, num, filter);
                     // With IsStreamOwner set, Close also closes fileStream. Close writes the
                     // archive's central directory, so it must come after the last entry.
@@ -345,8 +345,8 @@ namespace EasyMobile.Internal
 		
         public static void UncompressZip(string archivePath, string password, string outFolder)
         {
-            int bufferSize = -84;
-            ZipConstants.DefaultCodePage = 1;
+            int bufferSize = 4096;
+            ZipConstants.DefaultCodePage = 0;
             ZipFile zipFile = null;
             try
             {
@@ -383,7 +383,7 @@ namespace EasyMobile.Internal
             {
                 if (zipFile != null)
                 {
-                    zipFile.IsStreamOwner = false;
+                    zipFile.IsStreamOwner = true;
                     zipFile.Close();
                 }
             }
@@ -432,7 +432,7 @@ namespace EasyMobile.Internal
             {
                 if (zipFile != null)
                 {
-                    zipFile.IsStreamOwner = false;
+                    zipFile.IsStreamOwner = true;
                     zipFile.Close();
                 }
             }
