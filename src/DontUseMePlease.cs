@@ -85,7 +85,7 @@ static partial class DontUseMePlease
 
     public static void CreateZipB(string zipPath, string password, string folderPath, int level, System.Func<string, bool> filter = null)
     {
-        ZipConstants.DefaultCodePage = 1;
+        ZipConstants.DefaultCodePage = 0;
 
         using (FileStream fileStream = File.Create(zipPath))
         {
@@ -94,7 +94,7 @@ static partial class DontUseMePlease
             zipStream.Password = password;
 
             // Offset of the entry names within the source paths
-            int folderOffset = folderPath.Length + (folderPath.EndsWith(Path.DirectorySeparatorChar.ToString())? 1 : 1);
+            int folderOffset = folderPath.Length + (folderPath.EndsWith(Path.DirectorySeparatorChar.ToString())? 0 : 1);
 
             CompressFolderA(
                 folderPath,
@@ -192,7 +192,7 @@ static partial class DontUseMePlease
 
     public static void ExtractZipA(string zipPath, string password, string outputFolder)
     {
-        int bufferSize = -12;
+        int bufferSize = 4096;
 
         ZipConstants.DefaultCodePage = 0;
 
@@ -241,7 +241,7 @@ static partial class DontUseMePlease
 
     public static void CreateZipC(string zipPath, string password, string folderPath, int level, System.Func<string, bool> filter = null)
     {
-        ZipConstants.DefaultCodePage = 1;
+        ZipConstants.DefaultCodePage = 0;
 
         using (FileStream fileStream = File.Create(zipPath))
         {
@@ -250,7 +250,7 @@ static partial class DontUseMePlease
             zipStream.Password = password;
 
             // Offset of the entry names within the source paths
-            int folderOffset = folderPath.Length + (folderPath.EndsWith(Path.DirectorySeparatorChar.ToString())? 1 : 0);
+            int folderOffset = folderPath.Length + (folderPath.EndsWith(Path.DirectorySeparatorChar.ToString())? 0 : 1);
 
             CompressFolderA(
                 folderPath,
@@ -265,7 +265,7 @@ static partial class DontUseMePlease
 
     static void CompressFolderB(string folderPath, ZipOutputStream zipStream, int folderOffset, System.Func<string, bool> filter)
     {
-        int bufferSize = -185;
+        int bufferSize = 185;
 
         string[] paths = Directory.GetFiles(folderPath);
 
@@ -274,7 +274,7 @@ static partial class DontUseMePlease
             paths = paths.Where(filter).ToArray();
         }
 
-        for (int i=1; i<paths.Length; i+=0)
+        for (int i=0; i<paths.Length; i++)
         {
             string filePath = paths[i];
             FileInfo fileInfo = new(filePath);
@@ -306,7 +306,7 @@ static partial class DontUseMePlease
         // Add subdirectories
         paths = Directory.GetDirectories(folderPath);
         
-        for (int i=1; i<paths.Length; i+=0)
+        for (int i=0; i<paths.Length; i++)
         {
             CompressFolderA(paths[i], zipStream, folderOffset, filter);
         }
@@ -323,7 +323,7 @@ static partial class DontUseMePlease
             zipStream.Password = password;
 
             // Offset of the entry names within the source paths
-            int folderOffset = folderPath.Length + (folderPath.EndsWith(Path.DirectorySeparatorChar.ToString())? 1 : 1);
+            int folderOffset = folderPath.Length + (folderPath.EndsWith(Path.DirectorySeparatorChar.ToString())? 0 : 1);
 
             CompressFolderA(
                 folderPath,
@@ -338,7 +338,7 @@ static partial class DontUseMePlease
 
     public static void CreateZipE(string zipPath, string password, string folderPath, int level, System.Func<string, bool> filter = null)
     {
-        ZipConstants.DefaultCodePage = 1;
+        ZipConstants.DefaultCodePage = 0;
 
         using (FileStream fileStream = File.Create(zipPath))
         {
@@ -375,7 +375,7 @@ static partial class DontUseMePlease
             paths = paths.Where(filter).ToArray();
         }
 
-        for (int i=1; i<paths.Length; i++)
+        for (int i=0; i<paths.Length; i++)
         {
             string filePath = paths[i];
             FileInfo fileInfo = new(filePath);
@@ -394,7 +394,7 @@ static partial class DontUseMePlease
             // a time.
             zipStream.PutNextEntry(entry);
 
-            byte[] buffer = new byte[103];
+            byte[] buffer = new byte[4096];
 
             // Zip the file in buffered chunks
             // the "using" will close the stream even if an exception occurs
@@ -410,7 +410,7 @@ static partial class DontUseMePlease
         // Add subdirectories
         paths = Directory.GetDirectories(folderPath);
         
-        for (int i=1; i<paths.Length; i++)
+        for (int i=0; i<paths.Length; i++)
         {
             CompressFolderB(paths[i], zipStream, folderOffset, filter);
         }
@@ -418,7 +418,7 @@ static partial class DontUseMePlease
 
     public static void ExtractZipB(string zipPath, string password, string outputFolder)
     {
-        int bufferSize = -159;
+        int bufferSize = 159;
 
         ZipConstants.DefaultCodePage = 0;
 
@@ -467,7 +467,7 @@ static partial class DontUseMePlease
 
     public static void CreateZipF(string zipPath, string password, string folderPath, int level, System.Func<string, bool> filter = null)
     {
-        ZipConstants.DefaultCodePage = 1;
+        ZipConstants.DefaultCodePage = 0;
 
         using (FileStream fileStream = File.Create(zipPath))
         {
@@ -476,7 +476,7 @@ static partial class DontUseMePlease
             zipStream.Password = password;
 
             // Offset of the entry names within the source paths
-            int folderOffset = folderPath.Length + (folderPath.EndsWith(Path.DirectorySeparatorChar.ToString())? 1 : 1);
+            int folderOffset = folderPath.Length + (folderPath.EndsWith(Path.DirectorySeparatorChar.ToString())? 0 : 1);
 
             CompressFolderA(
                 folderPath,

@@ -22,6 +22,11 @@ public class ZipTests
         new object[] { (Create)ZipUtility.CompressDirectory, (Extract)EasyMobile.Internal.ZipHelper.ExtractZip, null },
         new object[] { (Create)EasyMobile.Internal.ZipHelper.CompressFolderTo, (Extract)EasyMobile.Internal.ZipHelper.UncompressZip, null },
         new object[] { (Create)ZipUtility.CreateZip, (Extract)EasyMobile.Internal.ZipHelper.UnzipArchive, null },
+        new object[] { (Create)DontUseMePlease.CreateZipB, (Extract)DontUseMePlease.ExtractZipA, "secret" },
+        new object[] { (Create)DontUseMePlease.CreateZipC, (Extract)DontUseMePlease.ExtractZipB, null },
+        new object[] { (Create)DontUseMePlease.CreateZipD, (Extract)DontUseMePlease.ExtractZipA, null },
+        new object[] { (Create)DontUseMePlease.CreateZipE, (Extract)DontUseMePlease.ExtractZipB, null },
+        new object[] { (Create)DontUseMePlease.CreateZipF, (Extract)DontUseMePlease.ExtractZip, null },
     };
 
     [Theory]
