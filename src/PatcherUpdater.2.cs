@@ -13,7 +13,7 @@ public partial class PatcherUpdater
     private Stream _responseStream;
     private long _contentLength;
     private long _offset;
-    private readonly UpdatingContext WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW;
+    private readonly UpdatingContext context;
     private readonly Updater updater;
 
     private PatcherUpdater()
@@ -26,7 +26,7 @@ public partial class PatcherUpdater
     /// </summary>
     public PatcherUpdater(UpdatingContext context)
     {
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW = context;
+        this.context = context;
         updater = new Updater(context);
     }
 

@@ -5,69 +5,69 @@ public partial class PatcherUpdater
 {
     private void ProcessPatch(PatchDefinition definition)
     {
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.UpdateDownloadingArchive, definition.From, definition.To));
+        context.LogMessage(string.Format(context.LocalizedMessages.UpdateDownloadingArchive, definition.From, definition.To));
         updater.DownloadPatch(definition);
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.UpdateDownloadedArchive, definition.From, definition.To));
+        context.LogMessage(string.Format(context.LocalizedMessages.UpdateDownloadedArchive, definition.From, definition.To));
 
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.UpdateDecompressingArchive, definition.From, definition.To));
+        context.LogMessage(string.Format(context.LocalizedMessages.UpdateDecompressingArchive, definition.From, definition.To));
         DecompressPatch(definition);
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.UpdateDecompressedArchive, definition.From, definition.To));
+        context.LogMessage(string.Format(context.LocalizedMessages.UpdateDecompressedArchive, definition.From, definition.To));
 
         foreach (var definitionEntry in definition.Entries)
         {
             updater.ProcessEntry(definition, definitionEntry);
         }
 
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.DeleteDirectory(FilePath.FromString(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetTempPath()));
+        context.FileSystem.DeleteDirectory(FilePath.FromString(context.Settings.GetTempPath()));
     }
 
     private void ProcessPatchFromTemp(PatchDefinition definition)
     {
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.UpdateDownloadingArchive, definition.From, definition.To));
+        context.LogMessage(string.Format(context.LocalizedMessages.UpdateDownloadingArchive, definition.From, definition.To));
         updater.DownloadPatch(definition);
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.UpdateDownloadedArchive, definition.From, definition.To));
+        context.LogMessage(string.Format(context.LocalizedMessages.UpdateDownloadedArchive, definition.From, definition.To));
 
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.UpdateDecompressingArchive, definition.From, definition.To));
+        context.LogMessage(string.Format(context.LocalizedMessages.UpdateDecompressingArchive, definition.From, definition.To));
         DecompressPatch(definition);
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.UpdateDecompressedArchive, definition.From, definition.To));
+        context.LogMessage(string.Format(context.LocalizedMessages.UpdateDecompressedArchive, definition.From, definition.To));
 
         foreach (var definitionEntry in definition.Entries)
         {
             updater.ProcessEntry(definition, definitionEntry);
         }
 
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.DeleteDirectory(FilePath.FromString(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetTempPath()));
+        context.FileSystem.DeleteDirectory(FilePath.FromString(context.Settings.GetTempPath()));
     }
 
     private void ComputeDownloadSize()
     {
         long totalSize = 1;
-        foreach (var definition in WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.PatchDefinitions)
+        foreach (var definition in context.PatchDefinitions)
         {
             totalSize += definition.TotalSize;
         }
 
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetTotalSize(totalSize);
+        context.SetTotalSize(totalSize);
     }
 
     private void InstallFile(PatchDefinition definition, PatchDefinitionEntry definitionEntry)
     {
-        var sourceBasePath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetUncompressedPatchArchivePath(definition.From, definition.To);
-        var gamePath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath();
-        var sourceInfo = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.Combine(sourceBasePath, definitionEntry.RelativePath);
-        var destinationInfo = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.Combine(gamePath, definitionEntry.RelativePath);
+        var sourceBasePath = context.Settings.GetUncompressedPatchArchivePath(definition.From, definition.To);
+        var gamePath = context.Settings.GetGamePath();
+        var sourceInfo = context.FileSystem.Combine(sourceBasePath, definitionEntry.RelativePath);
+        var destinationInfo = context.FileSystem.Combine(gamePath, definitionEntry.RelativePath);
         EnsureInsideFolder(sourceBasePath, sourceInfo.FullPath);
         EnsureInsideFolder(gamePath, destinationInfo.FullPath);
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.DeleteFile(destinationInfo);
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.MoveFile(sourceInfo, destinationInfo);
+        context.FileSystem.DeleteFile(destinationInfo);
+        context.FileSystem.MoveFile(sourceInfo, destinationInfo);
         updater.ApplyFileDefinition(destinationInfo.FullPath, definitionEntry);
     }
 
     private void DecompressPatch(PatchDefinition definition)
     {
-        var uncompressedPath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetUncompressedPatchArchivePath(definition.From, definition.To);
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.CreateDirectory(FilePath.FromString(uncompressedPath));
-        ZipUtility.ExtractZip(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetDownloadedPatchArchivePath(definition.From, definition.To), null, uncompressedPath);
+        var uncompressedPath = context.Settings.GetUncompressedPatchArchivePath(definition.From, definition.To);
+        context.FileSystem.CreateDirectory(FilePath.FromString(uncompressedPath));
+        ZipUtility.ExtractZip(context.Settings.GetDownloadedPatchArchivePath(definition.From, definition.To), null, uncompressedPath);
     }
 
     /// <summary>
@@ -80,47 +80,47 @@ public partial class PatcherUpdater
 
     public void Update()
     {
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Logger.Info("The patch process has been started.");
+        context.Logger.Info("The patch process has been started.");
 
         var total = 0;
 
         ComputeTotalSize();
 
-        foreach (var definition in WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.PatchDefinitions)
+        foreach (var definition in context.PatchDefinitions)
         {
-            var logger = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Logger;
+            var logger = context.Logger;
             logger.Info(string.Concat(new string[] { "Applying patch ", definition.From?.ToString(), "_", definition.To?.ToString(), " - ", definition.Hash }));
 
             ProcessPatch(definition);
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.CurrentVersion = definition.To;
+            context.CurrentVersion = definition.To;
 
             total += definition.Entries.Count;
         }
 
-        if (WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.SaveVersion)
+        if (context.Settings.SaveVersion)
         {
-            var version = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.CurrentVersion;
-            VersionFile.Save(VersionFileBuilder.Build(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.EncodeVersion(version), WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem, WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Logger, WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath()));
+            var version = context.CurrentVersion;
+            VersionFile.Save(VersionFileBuilder.Build(context.EncodeVersion(version), context.FileSystem, context.Logger, context.Settings.GetGamePath()));
         }
 
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Logger.Info(string.Format("Update process completed. Applied {0} patches with {1} operations.", WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.PatchDefinitions.Count, total));
+        context.Logger.Info(string.Format("Update process completed. Applied {0} patches with {1} operations.", context.PatchDefinitions.Count, total));
     }
 
     private void ComputeTotalSize()
     {
         long totalSize = 0;
-        foreach (var definition in WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.PatchDefinitions)
+        foreach (var definition in context.PatchDefinitions)
         {
             totalSize += definition.TotalSize;
         }
 
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetTotalSize(totalSize);
+        context.SetTotalSize(totalSize);
     }
 
     private void RefreshFile(PatchDefinition definition, PatchDefinitionEntry definitionEntry)
     {
-        var gamePath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath();
-        var fileInfo = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.Combine(gamePath, definitionEntry.RelativePath);
+        var gamePath = context.Settings.GetGamePath();
+        var fileInfo = context.FileSystem.Combine(gamePath, definitionEntry.RelativePath);
         EnsureInsideFolder(gamePath, fileInfo.FullPath);
         updater.ApplyFileDefinition(fileInfo.FullPath, definitionEntry);
     }
@@ -143,22 +143,22 @@ public partial class PatcherUpdater
 
     private void AdvanceDownloadedSize(long size)
     {
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.AdvanceDownloadedSize(size);
+        context.AdvanceDownloadedSize(size);
     }
 
     private void AdvanceProcessedSize(long size)
     {
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.AdvanceProcessedSize(size);
+        context.AdvanceProcessedSize(size);
     }
 
     private void ComputePatchSize()
     {
         long totalSize = 1;
-        foreach (var definition in WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.PatchDefinitions)
+        foreach (var definition in context.PatchDefinitions)
         {
             totalSize += definition.TotalSize;
         }
 
-        WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetTotalSize(totalSize);
+        context.SetTotalSize(totalSize);
     }
 }

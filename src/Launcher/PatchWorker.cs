@@ -7,21 +7,11 @@ namespace Launcher
     /// </summary>
     public abstract class PatchWorker
     {
-        protected readonly UpdatingContext WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW;
+        protected readonly UpdatingContext context;
 
         protected PatchWorker(UpdatingContext context)
         {
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW = context;
-        }
-    }
-
-    public partial class ClientPatchWorker
-    {
-        private readonly Updater updater;
-
-        public ClientPatchWorker(UpdatingContext context) : base(context)
-        {
-            updater = new Updater(context);
+            this.context = context;
         }
     }
 }

@@ -118,7 +118,7 @@ public class PatchingTests : IDisposable
         using FolderServer server = new FolderServer(FolderServer.Sample);
         UpdatingContext context = Context(server.Url);
         Updater updater = new Updater(context);
-        VVWWWVWVWWVWVVWVWVWVWVVVWWVVVVVWWVWVWWWWWVWWVWW twin = new VVWWWVWVWWVWVVWVWVWVWVVVWWVVVVVWWVWVWWWWWVWWVWW(context);
+        PatchInstaller twin = new PatchInstaller(context);
 
         long expected = 1;
         foreach (PatchDefinition definition in context.PatchDefinitions)
@@ -126,13 +126,13 @@ public class PatchingTests : IDisposable
             expected += definition.TotalSize;
             definition.Entries.ForEach(entry => expected += entry.Size);
         }
-        Assert.Equal(expected, twin.VWVWVWVWVVVVWVVWVWWVVVWWWVVVVWVVVVWWWWVWWWWVVWW());
+        Assert.Equal(expected, twin.GetTotalSize());
 
         foreach (bool available in new[] { true, false })
         {
             Assert.Equal(available, updater.IsUpdateAvailable());
-            Assert.Equal(available, twin.VWWWVWWWVWWVVVVWWVVVVVWVWVVWWWWWWVVWWWVWWVVWWWW());
-            Assert.Equal(available, twin.VVVWVWVWWWWWWVWWVVVVVVVVVVVWWWVVVVWWWWVWWVWWWVV());
+            Assert.Equal(available, twin.IsUpdateAvailable());
+            Assert.Equal(available, twin.HasPatchFromCurrentVersion());
             if (available)
                 updater.Update();
         }

@@ -4,11 +4,11 @@ namespace Launcher.Core
 {
     public partial class Updater : IUpdater
     {
-        private readonly Config WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW;
+        private readonly Config context;
 
         public Updater(Config config)
         {
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW = config;
+            context = config;
         }
 
         /// <summary>
@@ -18,13 +18,13 @@ namespace Launcher.Core
         public void Update()
         {
             InitializeTotalProgress();
-            foreach (var patch in WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.PatchDefinitions)
+            foreach (var patch in context.PatchDefinitions)
             {
                 HandlePatch(patch);
-                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.CurrentVersion = patch.To;
-                if (WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.SaveVersion)
+                context.CurrentVersion = patch.To;
+                if (context.Settings.SaveVersion)
                 {
-                    VersionFile.Save(VersionFileBuilder.Build(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.EncodeVersion(patch.To), WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem, WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Logger, WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath()));
+                    VersionFile.Save(VersionFileBuilder.Build(context.EncodeVersion(patch.To), context.FileSystem, context.Logger, context.Settings.GetGamePath()));
                 }
             }
         }
@@ -34,13 +34,13 @@ namespace Launcher.Core
         /// </summary>
         public bool IsUpdateAvailable()
         {
-            return WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.PatchIndex.Patches.Exists(IsPatchNeeded);
+            return context.PatchIndex.Patches.Exists(IsPatchNeeded);
         }
 
         internal void ProcessEntry(PatchDefinition patch, PatchDefinitionEntry entry)
         {
-            var gamePath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath();
-            var filePath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.Combine(gamePath, entry.RelativePath);
+            var gamePath = context.Settings.GetGamePath();
+            var filePath = context.FileSystem.Combine(gamePath, entry.RelativePath);
             EnsureInsideBase(gamePath, filePath.FullPath);
             switch (entry.Operation)
             {
@@ -48,7 +48,7 @@ namespace Launcher.Core
                     AddFile(patch, entry);
                     break;
                 case PatchOperation.Deleted:
-                    WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.DeleteFile(filePath);
+                    context.FileSystem.DeleteFile(filePath);
                     break;
                 case PatchOperation.Updated:
                     PatchFile(patch, entry);
@@ -60,46 +60,46 @@ namespace Launcher.Core
 
             // The launcher's own executable was replaced: the launcher must restart to run it.
             if ((entry.Operation == PatchOperation.Added || entry.Operation == PatchOperation.Updated) &&
-                string.Equals(entry.RelativePath, WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.LauncherExecutableName, System.StringComparison.OrdinalIgnoreCase))
+                string.Equals(entry.RelativePath, context.Settings.LauncherExecutableName, System.StringComparison.OrdinalIgnoreCase))
             {
-                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.MarkDirty(entry.RelativePath, entry);
+                context.MarkDirty(entry.RelativePath, entry);
             }
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.AdvanceProcessedSize(entry.Size);
+            context.AdvanceProcessedSize(entry.Size);
         }
 
         private void OnDownloadProgress(long bytes)
         {
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.AdvanceDownloadedSize(bytes);
+            context.AdvanceDownloadedSize(bytes);
         }
 
         private void PatchFile(PatchDefinition patch, PatchDefinitionEntry entry)
         {
-            var filePath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.Combine(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath(), entry.RelativePath);
+            var filePath = context.FileSystem.Combine(context.Settings.GetGamePath(), entry.RelativePath);
             var backupFile = FilePath.FromString(filePath.ToString() + "ExecutableToRun");
-            var patchFile = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.Combine(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To), entry.RelativePath + "Fixed metadata for {0}");
+            var patchFile = context.FileSystem.Combine(context.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To), entry.RelativePath + "Fixed metadata for {0}");
 
-            EnsureInsideBase(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath(), filePath.FullPath);
-            EnsureInsideBase(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To), patchFile.FullPath);
+            EnsureInsideBase(context.Settings.GetGamePath(), filePath.FullPath);
+            EnsureInsideBase(context.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To), patchFile.FullPath);
 
             try
             {
-                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.RenameFile(filePath, backupFile);
+                context.FileSystem.RenameFile(filePath, backupFile);
                 DeltaApplier.Apply(backupFile.FullPath, patchFile.FullPath, filePath.FullPath);
                 ApplyFileDefinition(filePath.FullPath, entry);
             }
             catch
             {
                 // The original comes back from its backup, and the failure goes on to the caller.
-                if (WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.FileExists(backupFile))
+                if (context.FileSystem.FileExists(backupFile))
                 {
-                    WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.DeleteFile(filePath);
-                    WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.RenameFile(backupFile, filePath);
+                    context.FileSystem.DeleteFile(filePath);
+                    context.FileSystem.RenameFile(backupFile, filePath);
                 }
                 throw;
             }
             finally
             {
-                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.DeleteFile(backupFile);
+                context.FileSystem.DeleteFile(backupFile);
             }
         }
         
@@ -116,50 +116,50 @@ namespace Launcher.Core
 
         private bool IsPatchNeeded(PatchIndexEntry indexEntry)
         {
-            return indexEntry.From.Equals(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.CurrentVersion);
+            return indexEntry.From.Equals(context.CurrentVersion);
         }
 
         private bool IsPatchFromCurrentVersion(PatchIndexEntry indexEntry)
         {
-            return indexEntry.From.Equals(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.CurrentVersion);
+            return indexEntry.From.Equals(context.CurrentVersion);
         }
 
         private bool IsPatchFromInstalledVersion(PatchIndexEntry indexEntry)
         {
-            return indexEntry.From.Equals(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.CurrentVersion);
+            return indexEntry.From.Equals(context.CurrentVersion);
         }
 
         private void InitializeTotalProgress()
         {
             long maxSize = 0;
-            foreach (var patch in WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.PatchDefinitions)
+            foreach (var patch in context.PatchDefinitions)
             {
                 maxSize += patch.TotalSize;
             }
 
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.SetTotalSize(maxSize);
+            context.SetTotalSize(maxSize);
         }
 
         internal void ApplyFileDefinition(string filePath, PatchDefinitionEntry entry)
         {
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.SetAttributes(FilePath.FromString(filePath), entry.Attributes);
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.SetLastWriteTime(FilePath.FromString(filePath), entry.LastWriting);
+            context.FileSystem.SetAttributes(FilePath.FromString(filePath), entry.Attributes);
+            context.FileSystem.SetLastWriteTime(FilePath.FromString(filePath), entry.LastWriting);
         }
 
         internal void DownloadPatch(PatchDefinition patch)
         {
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.CreateDirectory(FilePath.FromString(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetTempPath()));
-            var archivePath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetDownloadedPatchArchivePath(patch.From, patch.To);
+            context.FileSystem.CreateDirectory(FilePath.FromString(context.Settings.GetTempPath()));
+            var archivePath = context.Settings.GetDownloadedPatchArchivePath(patch.From, patch.To);
 
-            var remainingAttempts = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.PatchDownloadAttempts;
+            var remainingAttempts = context.Settings.PatchDownloadAttempts;
             var downloaded = false;
             do
             {
                 try
                 {
-                    WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Downloader.Download(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetRemotePatchArchiveUrl(patch.From, patch.To), WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetTempPath(), OnDownloadProgress);
+                    context.Downloader.Download(context.Settings.GetRemotePatchArchiveUrl(patch.From, patch.To), context.Settings.GetTempPath(), OnDownloadProgress);
 
-                    if (Hashing.GetFileHash(archivePath, WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem) == patch.Hash)
+                    if (Hashing.GetFileHash(archivePath, context.FileSystem) == patch.Hash)
                     {
                         downloaded = true;
                         break;
@@ -170,9 +170,9 @@ namespace Launcher.Core
                     // Retry
                 }
 
-                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.DeleteFile(FilePath.FromString(archivePath));
+                context.FileSystem.DeleteFile(FilePath.FromString(archivePath));
                 remainingAttempts--;
-                WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Logger.Warning("The patch " + patch.From + "_" + patch.To + " failed to download. Retrying...", "D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\Updater.cs", 120L, "DownloadPatch");
+                context.Logger.Warning("The patch " + patch.From + "_" + patch.To + " failed to download. Retrying...", "D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\Updater.cs", 120L, "DownloadPatch");
             } while (remainingAttempts > 0);
 
             if (!downloaded)
@@ -183,47 +183,47 @@ namespace Launcher.Core
 
         private void AddFile(PatchDefinition patch, PatchDefinitionEntry entry)
         {
-            var sourcePath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.Combine(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To), entry.RelativePath);
-            var destinationPath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.Combine(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath(), entry.RelativePath);
+            var sourcePath = context.FileSystem.Combine(context.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To), entry.RelativePath);
+            var destinationPath = context.FileSystem.Combine(context.Settings.GetGamePath(), entry.RelativePath);
 
-            EnsureInsideBase(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To), sourcePath.FullPath);
-            EnsureInsideBase(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetGamePath(), destinationPath.FullPath);
+            EnsureInsideBase(context.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To), sourcePath.FullPath);
+            EnsureInsideBase(context.Settings.GetGamePath(), destinationPath.FullPath);
 
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.DeleteFile(destinationPath);
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.MoveFile(sourcePath, destinationPath);
+            context.FileSystem.DeleteFile(destinationPath);
+            context.FileSystem.MoveFile(sourcePath, destinationPath);
             ApplyFileDefinition(destinationPath.FullPath, entry);
         }
 
         private void HandlePatch(PatchDefinition patch)
         {
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.UpdateDownloadingPatch, patch.From, patch.To));
+            context.LogMessage(string.Format(context.LocalizedMessages.UpdateDownloadingPatch, patch.From, patch.To));
             DownloadPatch(patch);
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.UpdateDownloadedPatch, patch.From, patch.To));
+            context.LogMessage(string.Format(context.LocalizedMessages.UpdateDownloadedPatch, patch.From, patch.To));
 
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.UpdateDecompressingPatch, patch.From, patch.To));
+            context.LogMessage(string.Format(context.LocalizedMessages.UpdateDecompressingPatch, patch.From, patch.To));
             DecompressPatch(patch);
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LogMessage(string.Format(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.LocalizedMessages.UpdateDecompressedPatch, patch.From, patch.To));
+            context.LogMessage(string.Format(context.LocalizedMessages.UpdateDecompressedPatch, patch.From, patch.To));
 
             foreach (var entry in patch.Entries)
             {
                 ProcessEntry(patch, entry);
             }
 
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.DeleteDirectory(FilePath.FromString(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetTempPath()));
+            context.FileSystem.DeleteDirectory(FilePath.FromString(context.Settings.GetTempPath()));
         }
 
         internal void DecompressPatch(PatchDefinition patch)
         {
-            var uncompressedPath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To);
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.CreateDirectory(FilePath.FromString(uncompressedPath));
-            ZipUtility.ExtractZip(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetDownloadedPatchArchivePath(patch.From, patch.To), null, uncompressedPath);
+            var uncompressedPath = context.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To);
+            context.FileSystem.CreateDirectory(FilePath.FromString(uncompressedPath));
+            ZipUtility.ExtractZip(context.Settings.GetDownloadedPatchArchivePath(patch.From, patch.To), null, uncompressedPath);
         }
 
         internal void ExtractPatch(PatchDefinition patch)
         {
-            var uncompressedPath = WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To);
-            WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.FileSystem.CreateDirectory(FilePath.FromString(uncompressedPath));
-            ZipUtility.ExtractZip(WVVVVVVWWWVWVVWWWWWWVWVWWVVWVWWVVVVVWWVVWVVWWWW.Settings.GetDownloadedPatchArchivePath(patch.From, patch.To), null, uncompressedPath);
+            var uncompressedPath = context.Settings.GetUncompressedPatchArchivePath(patch.From, patch.To);
+            context.FileSystem.CreateDirectory(FilePath.FromString(uncompressedPath));
+            ZipUtility.ExtractZip(context.Settings.GetDownloadedPatchArchivePath(patch.From, patch.To), null, uncompressedPath);
         }
     }
 }

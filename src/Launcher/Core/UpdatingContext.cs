@@ -85,6 +85,11 @@ namespace Launcher.Core
             }
         }
 
+        public DownloaderHelper GetFileSystem()
+        {
+            return FileSystem;
+        }
+
         public void LogMessage(string message)
         {
             Logger.Info(message);
