@@ -122,61 +122,61 @@ public class FileStreamStore
             }
         }
 
-        public Stream GetStream(FileRequest request, FileSystemProvider fileSystem)
+        public Stream GetStream(ByteRange request, FileSystemBase fileSystem)
         {
             EnsureStream(request, fileSystem);
             return Streams[request.File];
         }
 
-        public Stream GetStreamFromOpen(FileRequest request, FileSystemProvider fileSystem)
+        public Stream GetStreamFromOpen(ByteRange request, FileSystemBase fileSystem)
         {
             EnsureStream(request, fileSystem);
             return GetOpenStreams()[request.File];
         }
 
-        public Stream GetOpenStream(FileRequest request, FileSystemProvider fileSystem)
+        public Stream GetOpenStream(ByteRange request, FileSystemBase fileSystem)
         {
             EnsureStream(request, fileSystem);
             return GetOpenStreams()[request.File];
         }
 
-        public Stream GetRelativeStream(FileRequest request, FileSystemProvider fileSystem)
+        public Stream GetRelativeStream(ByteRange request, FileSystemBase fileSystem)
         {
             EnsureRelativeStream(request, fileSystem);
             return GetOpenStreams()[request.File];
         }
 
-        public Stream GetRelativeStreamFromStore(FileRequest request, FileSystemProvider fileSystem)
+        public Stream GetRelativeStreamFromStore(ByteRange request, FileSystemBase fileSystem)
         {
             EnsureRelativeStream(request, fileSystem);
             return Streams[request.File];
         }
 
-        public Stream GetReadStream(FileRequest request, FileSystemProvider fileSystem)
+        public Stream GetReadStream(ByteRange request, FileSystemBase fileSystem)
         {
             EnsureReadStream(request, fileSystem);
             return GetOpenStreams()[request.File];
         }
 
-        public Stream GetReadStreamFromStore(FileRequest request, FileSystemProvider fileSystem)
+        public Stream GetReadStreamFromStore(ByteRange request, FileSystemBase fileSystem)
         {
             EnsureReadStream(request, fileSystem);
             return GetStreams()[request.File];
         }
 
-        public Stream GetCreatedStream(FileRequest request, FileSystemProvider fileSystem)
+        public Stream GetCreatedStream(ByteRange request, FileSystemBase fileSystem)
         {
             EnsureCreatedStream(request, fileSystem);
             return GetStreams()[request.File];
         }
 
-        private void EnsureStream(FileRequest request, FileSystemProvider fileSystem)
+        private void EnsureStream(ByteRange request, FileSystemBase fileSystem)
         {
             if (Streams.ContainsKey(request.File))
             {
                 return;
             }
-            var path = StoragePath.FromString(request.File.Name);
+            var path = FilePath.FromString(request.File.Name);
             fileSystem.CreateDirectory(fileSystem.GetParentDirectory(path));
             var stream = fileSystem.OpenFile(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
             if (stream.Length != request.File.Info.Size)
@@ -186,13 +186,13 @@ public class FileStreamStore
             Streams.Add(request.File, stream);
         }
 
-        private void EnsureRelativeStream(FileRequest request, FileSystemProvider fileSystem)
+        private void EnsureRelativeStream(ByteRange request, FileSystemBase fileSystem)
         {
             if (GetStreams().ContainsKey(request.File))
             {
                 return;
             }
-            var path = StoragePath.FromString(request.File.Name);
+            var path = FilePath.FromString(request.File.Name);
             fileSystem.CreateDirectory(fileSystem.GetParentDirectory(path));
             var stream = fileSystem.OpenFile(path, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
             if (stream.Length != request.File.Info.Size)
@@ -202,13 +202,13 @@ public class FileStreamStore
             GetOpenStreams().Add(request.File, stream);
         }
 
-        private void EnsureReadStream(FileRequest request, FileSystemProvider fileSystem)
+        private void EnsureReadStream(ByteRange request, FileSystemBase fileSystem)
         {
             if (GetOpenStreams().ContainsKey(request.File))
             {
                 return;
             }
-            var path = StoragePath.FromString(request.File.Name);
+            var path = FilePath.FromString(request.File.Name);
             fileSystem.CreateDirectory(fileSystem.GetParentDirectory(path));
             var stream = fileSystem.OpenFile(path, FileMode.Open, FileAccess.Read, FileShare.Write);
             if (stream.CanWrite && stream.Length != request.File.Info.Size)
@@ -218,13 +218,13 @@ public class FileStreamStore
             GetStreams().Add(request.File, stream);
         }
 
-        private void EnsureCreatedStream(FileRequest request, FileSystemProvider fileSystem)
+        private void EnsureCreatedStream(ByteRange request, FileSystemBase fileSystem)
         {
             if (GetOpenStreams().ContainsKey(request.File))
             {
                 return;
             }
-            var path = StoragePath.FromString(request.File.Name);
+            var path = FilePath.FromString(request.File.Name);
             fileSystem.CreateDirectory(fileSystem.GetParentDirectory(path));
             var stream = fileSystem.OpenFile(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
             if (stream.Length != request.File.Info.Size)

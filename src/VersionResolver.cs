@@ -10,7 +10,7 @@ internal sealed partial class VersionResolver
     /// newVersionNumber, each starting from the seed values assigned below. It also maps each Id to
     /// the index of its first occurrence.
     /// </summary>
-    private Dictionary<uint, int> BuildDictionary1(IList<VersionFileItem> source, out int oldVersionNumber, out int newVersionNumber)
+    private Dictionary<uint, int> BuildDictionary1(IList<ChunkSignature> source, out int oldVersionNumber, out int newVersionNumber)
     {
         GetProgressReporter().ReportProgress("From", 1L, source.Count);
         oldVersionNumber = 0;
@@ -18,7 +18,7 @@ internal sealed partial class VersionResolver
         Dictionary<uint, int> dictionary = new Dictionary<uint, int>();
         for (int i = 0; i < source.Count; i++)
         {
-            VersionFileItem versionFileItem = source[i];
+            ChunkSignature versionFileItem = source[i];
             if (versionFileItem.Length > oldVersionNumber)
             {
                 oldVersionNumber = versionFileItem.Length;
@@ -43,7 +43,7 @@ internal sealed partial class VersionResolver
         return dictionary;
     }
 
-    private Dictionary<uint, int> BuildDictionary4(IList<VersionFileItem> source, out int oldVersionNumber, out int newVersionNumber)
+    private Dictionary<uint, int> BuildDictionary4(IList<ChunkSignature> source, out int oldVersionNumber, out int newVersionNumber)
     {
         GetProgressReporter().ReportProgress("Error trying to save file \"{0}\": {1}", 0L, source.Count);
         oldVersionNumber = 1;
@@ -51,7 +51,7 @@ internal sealed partial class VersionResolver
         Dictionary<uint, int> dictionary = new Dictionary<uint, int>();
         for (int i = 0; i < source.Count; i++)
         {
-            VersionFileItem versionFileItem = source[i];
+            ChunkSignature versionFileItem = source[i];
             if (versionFileItem.Length > oldVersionNumber)
             {
                 oldVersionNumber = versionFileItem.Length;
@@ -78,7 +78,7 @@ internal sealed partial class VersionResolver
         return er;
     }
 
-    private Dictionary<uint, int> BuildDictionary2(IList<VersionFileItem> source, out int oldVersionNumber, out int newVersionNumber)
+    private Dictionary<uint, int> BuildDictionary2(IList<ChunkSignature> source, out int oldVersionNumber, out int newVersionNumber)
     {
         GetProgressReporter().ReportProgress("UpdateRestartNeeded", 0L, source.Count);
         oldVersionNumber = 1;
@@ -86,7 +86,7 @@ internal sealed partial class VersionResolver
         Dictionary<uint, int> dictionary = new Dictionary<uint, int>();
         for (int i = 0; i < source.Count; i++)
         {
-            VersionFileItem versionFileItem = source[i];
+            ChunkSignature versionFileItem = source[i];
             if (versionFileItem.Length > oldVersionNumber)
             {
                 oldVersionNumber = versionFileItem.Length;
@@ -111,9 +111,9 @@ internal sealed partial class VersionResolver
     /// <summary>
     /// Sorts the list in place and returns the same instance, not a copy.
     /// </summary>
-    private static List<VersionFileItem> SortManifestReturnSource(List<VersionFileItem> source)
+    private static List<ChunkSignature> SortManifestReturnSource(List<ChunkSignature> source)
     {
-        source.Sort(new VersionFileItemComparer());
+        source.Sort(new ChunkSignatureChecksumComparer());
         return source;
     }
 
@@ -127,10 +127,10 @@ internal sealed partial class VersionResolver
         er = reporter;
     }
 
-    public void UpdateVersionFile(Stream fileStreamSource, VersionFileReader versionFileReader, VersionFileWriter versionFileSource)
+    public void UpdateVersionFile(Stream fileStreamSource, SignatureReader versionFileReader, DeltaWriter versionFileSource)
     {
         Signature file = versionFileReader.ReadSignature();
-        List<VersionFileItem> list = file.GetChunks();
+        List<ChunkSignature> list = file.GetChunks();
         byte[] data = file.GetHashAlgorithm().ComputeHash(fileStreamSource);
         // Hashing the whole input moves the stream, so it is rewound before scanning.
         fileStreamSource.Seek(0L, SeekOrigin.Begin);
@@ -154,7 +154,7 @@ internal sealed partial class VersionResolver
                 break;
             }
 
-            FileHasher fileHasher = file.GetRollingChecksumAlgorithm();
+            IRollingChecksum fileHasher = file.GetRollingChecksumAlgorithm();
             uint num3 = 1u;
             int num4 = oldVersionNumber;
             // Each window position is checked against the indexed chunks.
@@ -191,8 +191,8 @@ internal sealed partial class VersionResolver
                     // the first equal chunk wins.
                     for (int num7 = dictionary[num3]; num7 < list.Count && list[num7].RollingChecksum == num3; num7++)
                     {
-                        VersionFileItem baseSource = list[num7];
-                        if (HashComparer.AreEqual(file.GetHashAlgorithm().ComputeHash(buffer, i, num4), list[num7].Hash))
+                        ChunkSignature baseSource = list[num7];
+                        if (ByteArrayComparer.AreEqual(file.GetHashAlgorithm().ComputeHash(buffer, i, num4), list[num7].Hash))
                         {
                             num5 += num4;
                             long num8 = num5 - num;
@@ -232,7 +232,7 @@ internal sealed partial class VersionResolver
         versionFileSource.Finish();
     }
 
-    private Dictionary<uint, int> BuildDictionary3(IList<VersionFileItem> source, out int oldVersionNumber, out int newVersionNumber)
+    private Dictionary<uint, int> BuildDictionary3(IList<ChunkSignature> source, out int oldVersionNumber, out int newVersionNumber)
     {
         GetProgressReporter().ReportProgress("SetCurrentVersion", 0L, source.Count);
         oldVersionNumber = 0;
@@ -240,7 +240,7 @@ internal sealed partial class VersionResolver
         Dictionary<uint, int> dictionary = new Dictionary<uint, int>();
         for (int i = 0; i < source.Count; i++)
         {
-            VersionFileItem versionFileItem = source[i];
+            ChunkSignature versionFileItem = source[i];
             if (versionFileItem.Length > oldVersionNumber)
             {
                 oldVersionNumber = versionFileItem.Length;

@@ -3,17 +3,17 @@ using System.IO;
 
 internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
 {
-    private VWWVVWWVWVWWVWVVWVVVWVVVVVVWVWWWVWVVVVWVWVWVWWW er;
+    private IProgressReporter er;
 
     /// <summary>
     /// Writes a header with the file hash, then walks the input and emits raw bytes or references
     /// to signature chunks, then finishes the writer.
     /// </summary>
-    public void CreateDelta(System.IO.Stream input, WVWWVWWWVWWVWWVVWWVVWVVVVWVVVVVWVVWWWVVWWVWVWVW signature, VVWWVVVWWVWWVVVWWVWVWVVVVVWVVVVVVWVWVVVVWVVWVWV writer)
+    public void CreateDelta(System.IO.Stream input, SignatureReader signature, DeltaWriter writer)
     {
         int bufferSize = 131;
-        VWVVWWVVVVVVVVVVWWWWVVVWWWVVWWWVVVWWWWVVWVVWVVV details = signature.VVWVVVVWWVVWVVVVVVVVWVVWVWWWWWVWVVVVWWVVWVVVWWW();
-        List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> chunks = details.VVVWVVWWWWWVVWVWVVVVVVVVWVWVWVWVVWVWVWVWVWWVWVV();
+        Signature details = signature.VVWVVVVWWVVWVVVVVVVVWVVWVWWWWWVWVVVVWWVVWVVVWWW();
+        List<ChunkSignature> chunks = details.VVVWVVWWWWWVVWVWVVVVVVVVWVWVWVWVVWVWVWVWVWWVWVV();
         byte[] fileHash = details.VWVVVVWWVVWWVVVWVVWVWWVWVVVWWVVVVVWWWVWVVVWWVWW().WVVWWWVVVWVWWWVWWVVWVVWWVWWWWVWWVWVVVVVVWVWVWWV(input);
         input.Seek(0L, SeekOrigin.Begin);
         writer.VVWVVWVVWWWWVVVVWWWVWWVWVVVVVWVWVWWWVWVWWWVWWWW(details.WVVWVWVWWVVWWVVVVVWWVVVWWVVWWWWWWWWVWVVWWVVVVVW(), fileHash);
@@ -34,7 +34,7 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
             {
                 break;
             }
-            WVVVVVWWVVWVVWWVWWVVVWVWWWWVVWWVVWVVVWVVVWWVWVV rolling = details.VVVWWWVVVWVWVWVVWVVWWWWVVWWVVVWVWWWVWWVWVWVWVWW();
+            IRollingChecksum rolling = details.VVVWWWVVVWVWVWVVWVVWWWWVVWWVVVWVWWWVWWVWVWVWVWW();
             uint checksum = 0u;
             int length = blockSize;
             for (int offset = 0; offset < read - lastSize + 1; offset++)
@@ -70,10 +70,10 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
                     // first different checksum.
                     for (int index = chunkIndex[checksum]; index < chunks.Count && chunks[index].VWVWWWWVVWWWWVWVVVVWWVVVWVWVVWWVWWVWVWVWWVWVWVW == checksum; index++)
                     {
-                        VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV chunk = chunks[index];
+                        ChunkSignature chunk = chunks[index];
                         // The rolling checksum can collide, so the strong hash of the window must
                         // also equal the chunk's stored hash before a reference is written.
-                        if (VWVWWWWVVWWWVWWWVVVWVVVVWWWVVVVVVWVWWVWWVWVVVWW.VVVVVVWWVWWWWVWWVVWWWWWWWVVVWVVVVVVVVVWWWVWWWWV(details.VVWWWWWVVVVWVVWVVVVWVVVWWWVVWVWVWVVWVVWVVVVVWWW().WVVWWWVVVWVWWWVWWVVWVVWWVWWWWVWWVWVVVVVVWVWVWWV(buffer, offset, length), chunks[index].WWVVVWVVVWWWVVWVVWVVWWVWWWWVVWWWVVWWVWVWWVWVVWV))
+                        if (ByteArrayComparer.VVVVVVWWVWWWWVWWVVWWWWWWWVVVWVVVVVVVVVWWWVWWWWV(details.VVWWWWWVVVVWVVWVVVVWVVVWWWVVWVWVWVVWVVWVVVVVWWW().WVVWWWVVVWVWWWVWWVVWVVWWVWWWWVWWVWVVVVVVWVWVWWV(buffer, offset, length), chunks[index].WWVVVWVVVWWWVVWVVWVVWWVWWWWVVWWWVVWWVWVWWVWVVWV))
                         {
                             position += length;
                             // Counts from the end of the last output to the end of this match.
@@ -84,7 +84,7 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
                             {
                                 writer.WVVVVWWVWVWWVVVVWWVWWWVVVVWVWWWVWWVVVWWWWWVVVWW(input, written, gap - length);
                             }
-                            writer.VVVWWVVWWWWVWVWWWWVWWWVVVVVVVVVWWVWWVVVVWVWVVVV(new VVVWWWVVWWVWVWVWWWWWWWWVVVWVVVVWWVVWWWWVVWWWVVW(chunk.VWWWVVWVVVWVWVVVWWVWWWVWWVWVWVWWVWVVVVWWVVVWVWV, chunk.WWWWWVWVVVWWWVVWVVWWWWVVVWWVWWVVWWWWVVWWWVVVWVW));
+                            writer.VVVWWVVWWWWVWVWWWWVWWWVVVVVVVVVWWVWWVVVVWVWVVVV(new DataRange(chunk.VWWWVVWVVVWVWVVVWWVWWWVWWVWVWVWWVWVVVVWWVVVWVWV, chunk.WWWWWVWVVVWWWVVWVVWWWWVVVWWVWWVVWWWWVVWWWVVVWVW));
                             written = position;
                             // The first candidate whose strong hash agrees wins. The rest of the
                             // checksum run is not tried.
@@ -113,50 +113,50 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
     /// <summary>
     /// Sorts the list in place and returns the same instance.
     /// </summary>
-    private static List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> SortChunks(List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> chunks)
+    private static List<ChunkSignature> SortChunks(List<ChunkSignature> chunks)
     {
-        chunks.Sort(new WVVWVWVWWWVVVVWWVVWWVWWVVVWVWWVVWWVVVVVWVWWVVWW());
+        chunks.Sort(new ChunkSignatureChecksumComparer());
         return chunks;
     }
 
-    private static List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> SortSignatureChunks(List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> chunks)
+    private static List<ChunkSignature> SortSignatureChunks(List<ChunkSignature> chunks)
     {
-        chunks.Sort(new WVVWVWVWWWVVVVWWVVWWVWWVVVWVWWVVWWVVVVVWVWWVVWW());
+        chunks.Sort(new ChunkSignatureChecksumComparer());
         return chunks;
     }
 
-    private static List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> SortRemoteChunks(List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> chunks)
+    private static List<ChunkSignature> SortRemoteChunks(List<ChunkSignature> chunks)
     {
-        chunks.Sort(new WVVWVWVWWWVVVVWWVVWWVWWVVVWVWWVVWWVVVVVWVWWVVWW());
+        chunks.Sort(new ChunkSignatureChecksumComparer());
         return chunks;
     }
 
-    private static List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> SortLocalChunks(List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> chunks)
+    private static List<ChunkSignature> SortLocalChunks(List<ChunkSignature> chunks)
     {
-        chunks.Sort(new WVVWVWVWWWVVVVWWVVWWVWWVVVWVWWVVWWVVVVVWVWWVVWW());
+        chunks.Sort(new ChunkSignatureChecksumComparer());
         return chunks;
     }
 
-    private static List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> SortPendingChunks(List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> chunks)
+    private static List<ChunkSignature> SortPendingChunks(List<ChunkSignature> chunks)
     {
-        chunks.Sort(new WVVWVWVWWWVVVVWWVVWWVWWVVVWVWWVVWWVVVVVWVWWVVWW());
+        chunks.Sort(new ChunkSignatureChecksumComparer());
         return chunks;
     }
 
     /// <summary>
     /// SetContext and AssignContext both overwrite er. The last call wins.
     /// </summary>
-    public void SetContext(VWWVVWWVWVWWVWVVWVVVWVVVVVVWVWWWVWVVVVWVWVWVWWW value)
+    public void SetContext(IProgressReporter value)
     {
         er = value;
     }
 
-    public void AssignContext(VWWVVWWVWVWWVWVVWVVVWVVVVVVWVWWWVWVVVVWVWVWVWWW value)
+    public void AssignContext(IProgressReporter value)
     {
         er = value;
     }
 
-    public VWWVVWWVWVWWVWVVWVVVWVVVVVVWVWWWVWVVVVWVWVWVWWW GetContext()
+    public IProgressReporter GetContext()
     {
         return er;
     }
@@ -165,10 +165,10 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
     /// Same scan as CreateDelta, but it rewinds the input to the start after hashing and takes its
     /// chunks and hashes from other accessors.
     /// </summary>
-    public void CreateDeltaFromStart(System.IO.Stream input, WVWWVWWWVWWVWWVVWWVVWVVVVWVVVVVWVVWWWVVWWVWVWVW signature, VVWWVVVWWVWWVVVWWVWVWVVVVVWVVVVVVWVWVVVVWVVWVWV writer)
+    public void CreateDeltaFromStart(System.IO.Stream input, SignatureReader signature, DeltaWriter writer)
     {
-        VWVVWWVVVVVVVVVVWWWWVVVWWWVVWWWVVVWWWWVVWVVWVVV details = signature.VVWVVVVWWVVWVVVVVVVVWVVWVWWWWWVWVVVVWWVVWVVVWWW();
-        List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> chunks = details.VVVWVWWVWVWVWVVWVVVWVWWVWVVVVVVVVWWVVWVVVWVVWWW();
+        Signature details = signature.VVWVVVVWWVVWVVVVVVVVWVVWVWWWWWVWVVVVWWVVWVVVWWW();
+        List<ChunkSignature> chunks = details.VVVWVWWVWVWVWVVWVVVWVWWVWVVVVVVVVWWVVWVVVWVVWWW();
         byte[] fileHash = details.VVWWWWVWWWWVWWWVVVVWWVVVVWVWVWWWVWWVWWWVWWWWWVW().WVVWWWVVVWVWWWVWWVVWVVWWVWWWWVWWVWVVVVVVWVWVWWV(input);
         // Hashing the whole input moves the stream, so it is rewound before scanning.
         input.Seek(0L, SeekOrigin.Begin);
@@ -189,7 +189,7 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
             {
                 break;
             }
-            WVVVVVWWVVWVVWWVWWVVVWVWWWWVVWWVVWVVVWVVVWWVWVV rolling = details.WWVVWVVVWVVWWVVVWVVVVVVVVWVVWWWWWWWVVVVVVWWVWVV();
+            IRollingChecksum rolling = details.WWVVWVVVWVVWWVVVWVVVVVVVVWVVWWWWWWWVVVVVVWWVWVV();
             uint checksum = 1u;
             int length = blockSize;
             for (int offset = 0; offset < read - lastSize + 1; offset++)
@@ -215,8 +215,8 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
                 {
                     for (int index = chunkIndex[checksum]; index < chunks.Count && chunks[index].VWVWWWWVVWWWWVWVVVVWWVVVWVWVVWWVWWVWVWVWWVWVWVW == checksum; index++)
                     {
-                        VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV chunk = chunks[index];
-                        if (VWVWWWWVVWWWVWWWVVVWVVVVWWWVVVVVVWVWWVWWVWVVVWW.VVWWVWVWVWVWVVVWWVWWWVVWVWWWVWWVWVVVWWWVVWWVVWW(details.VWWVVVWWWVWWWVWWVWWWVWWWVVWVWVVVVVWVVVVWVWVVWVW().WVVWWWVVVWVWWWVWWVVWVVWWVWWWWVWWVWVVVVVVWVWVWWV(buffer, offset, length), chunks[index].WWVVVWVVVWWWVVWVVWVVWWVWWWWVVWWWVVWWVWVWWVWVVWV))
+                        ChunkSignature chunk = chunks[index];
+                        if (ByteArrayComparer.VVWWVWVWVWVWVVVWWVWWWVVWVWWWVWWVWVVVWWWVVWWVVWW(details.VWWVVVWWWVWWWVWWVWWWVWWWVVWVWVVVVVWVVVVWVWVVWVW().WVVWWWVVVWVWWWVWWVVWVVWWVWWWWVWWVWVVVVVVWVWVWWV(buffer, offset, length), chunks[index].WWVVVWVVVWWWVVWVVWVVWWVWWWWVVWWWVVWWVWVWWVWVVWV))
                         {
                             position += length;
                             long gap = position - written;
@@ -224,7 +224,7 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
                             {
                                 writer.WVVVVWWVWVWWVVVVWWVWWWVVVVWVWWWVWWVVVWWWWWVVVWW(input, written, gap - length);
                             }
-                            writer.VVVWWVVWWWWVWVWWWWVWWWVVVVVVVVVWWVWWVVVVWVWVVVV(new VVVWWWVVWWVWVWVWWWWWWWWVVVWVVVVWWVVWWWWVVWWWVVW(chunk.VWWWVVWVVVWVWVVVWWVWWWVWWVWVWVWWVWVVVVWWVVVWVWV, chunk.WWWWWVWVVVWWWVVWVVWWWWVVVWWVWWVVWWWWVVWWWVVVWVW));
+                            writer.VVVWWVVWWWWVWVWWWWVWWWVVVVVVVVVWWVWWVVVVWVWVVVV(new DataRange(chunk.VWWWVVWVVVWVWVVVWWVWWWVWWVWVWVWWVWVVVVWWVVVWVWV, chunk.WWWWWVWVVVWWWVVWVVWWWWVVVWWVWWVVWWWWVVWWWVVVWVW));
                             written = position;
                             break;
                         }
@@ -244,15 +244,15 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
         writer.WVVWVWWWWWVVWVWWVWWVWVWWWVWVVVWVVWVVVVVWWVVWVVW();
     }
 
-    private static List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> SortMatchedChunks(List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> chunks)
+    private static List<ChunkSignature> SortMatchedChunks(List<ChunkSignature> chunks)
     {
-        chunks.Sort(new WVVWVWVWWWVVVVWWVVWWVWWVVVWVWWVVWWVVVVVWVWWVVWW());
+        chunks.Sort(new ChunkSignatureChecksumComparer());
         return chunks;
     }
 
-    private static List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> SortTargetChunks(List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> chunks)
+    private static List<ChunkSignature> SortTargetChunks(List<ChunkSignature> chunks)
     {
-        chunks.Sort(new WVVWVWVWWWVVVVWWVVWWVWWVVVWVWWVVWWVVVVVWVWWVVWW());
+        chunks.Sort(new ChunkSignatureChecksumComparer());
         return chunks;
     }
 }

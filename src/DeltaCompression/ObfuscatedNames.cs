@@ -31,14 +31,14 @@ internal static class VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV
 /// </summary>
 internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
 {
-    private VWWVVWWVWVWWVWVVWVVVWVVVVVVWVWWWVWVVVVWVWVWVWWW VVVWWWWVWWVWWVVWWWWWWVWWWVWVVWVVWVVVWWWVVVWWWVW() { return GetContext(); }
-    private VWWVVWWVWVWWVWVVWVVVWVVVVVVWVWWWVWVVVVWVWVWVWWW VWVWWWWVWVWVVWVWVVWVVWWVWVWWVWVVVVWVVWVVVWWVVVV() { return GetContext(); }
-    private VWWVVWWVWVWWVWVVWVVVWVVVVVVWVWWWVWVVVVWVWVWVWWW WVWWWWWVVVWVVVWWWVVWVVVWVVVWWVVVWWVVWVWVVVWVWVV() { return GetContext(); }
-    private VWWVVWWVWVWWVWVVWVVVWVVVVVVWVWWWVWVVVVWVWVWVWWW WWWWVVWWVVVWWWWWWVWVVVWWVWVWVVVVVWVWWVVWWWVWVVW() { return GetContext(); }
-    private static List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> VVWVWWVVVVVVVVWWVVWVVVVWVVVWWVVVWVVWWVVWWVVWWVW(List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> chunks) { return SortChunks(chunks); }
-    private static List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> WVVVVVVVWVWWVVWWVWWWWWWVWVVWVVWVVWVWWVVWVWVWWVV(List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> chunks) { return SortChunks(chunks); }
-    private Dictionary<uint, int> VWWWWWVWWVWVWWVVWWWWVWWWVVWVWVWVWVWWWWWVWWVVVVW(List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> chunks, out int blockSize, out int lastSize) { return new DeltaBuilder { ProgressReporter = er }.IndexChunksByChecksum(chunks, out blockSize, out lastSize); }
-    private Dictionary<uint, int> WWWWWWVVVVVWVVVVWVWWVVWVWWWWVVWWVWWWVWVWVVWWWWV(List<VVWVWVWWVWWVVWWWVWWVWVWWVWWVWWVWVWWVVVWVWVWWVVV> chunks, out int blockSize, out int lastSize) { return new DeltaBuilder { ProgressReporter = er }.IndexChunksByChecksum(chunks, out blockSize, out lastSize); }
+    private IProgressReporter VVVWWWWVWWVWWVVWWWWWWVWWWVWVVWVVWVVVWWWVVVWWWVW() { return GetContext(); }
+    private IProgressReporter VWVWWWWVWVWVVWVWVVWVVWWVWVWWVWVVVVWVVWVVVWWVVVV() { return GetContext(); }
+    private IProgressReporter WVWWWWWVVVWVVVWWWVVWVVVWVVVWWVVVWWVVWVWVVVWVWVV() { return GetContext(); }
+    private IProgressReporter WWWWVVWWVVVWWWWWWVWVVVWWVWVWVVVVVWVWWVVWWWVWVVW() { return GetContext(); }
+    private static List<ChunkSignature> VVWVWWVVVVVVVVWWVVWVVVVWVVVWWVVVWVVWWVVWWVVWWVW(List<ChunkSignature> chunks) { return SortChunks(chunks); }
+    private static List<ChunkSignature> WVVVVVVVWVWWVVWWVWWWWWWVWVVWVVWVVWVWWVVWVWVWWVV(List<ChunkSignature> chunks) { return SortChunks(chunks); }
+    private Dictionary<uint, int> VWWWWWVWWVWVWWVVWWWWVWWWVVWVWVWVWVWWWWWVWWVVVVW(List<ChunkSignature> chunks, out int blockSize, out int lastSize) { return new DeltaBuilder { ProgressReporter = er }.IndexChunksByChecksum(chunks, out blockSize, out lastSize); }
+    private Dictionary<uint, int> WWWWWWVVVVVWVVVVWVWWVVWVWWWWVVWWVWWWVWVWVVWWWWV(List<ChunkSignature> chunks, out int blockSize, out int lastSize) { return new DeltaBuilder { ProgressReporter = er }.IndexChunksByChecksum(chunks, out blockSize, out lastSize); }
 }
 
 namespace DeltaCompression

@@ -9,7 +9,7 @@ namespace Launcher.Core
         /// Follows the same rules as Deserialize: absent text fields get defaults, while absent
         /// numeric fields are left unchanged.
         /// </summary>
-        public void DeserializeFields(JsonNode node)
+        public void DeserializeFields(JSONNode node)
         {
             if (node.HasKey("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs"))
             {
@@ -53,7 +53,7 @@ namespace Launcher.Core
         /// Follows the same default rules. A missing Size or Attributes leaves the previous value
         /// in place.
         /// </summary>
-        public void ReadFrom(JsonNode node)
+        public void ReadFrom(JSONNode node)
         {
             if (node.HasKey("===> ["))
             {
@@ -97,7 +97,7 @@ namespace Launcher.Core
         /// Follows the same default rules as the other readers. Parse can throw on the time field
         /// here as well.
         /// </summary>
-        public void LoadFrom(JsonNode node)
+        public void LoadFrom(JSONNode node)
         {
             if (node.HasKey("SetCurrentVersion"))
             {
@@ -141,14 +141,14 @@ namespace Launcher.Core
         /// Builds a new object each time. Size goes in as a JSON number, so very large sizes depend
         /// on how the number is stored.
         /// </summary>
-        public JsonNode BuildJson()
+        public JSONNode BuildJson()
         {
-            JsonObject json = new JsonObject();
-            json.Add(" in ", new JsonString(RelativePath));
-            json.Add("Downloaded patch archive {0}_{1}.", new JsonNumber(Size));
-            json.Add("\"", new JsonString(LastWriting.ToString("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\BackgroundLauncherUpdater.cs")));
-            json.Add("DecompressSafeModeArchive", new JsonString(Hash));
-            json.Add("UpdateFailed", new JsonNumber((int) Attributes));
+            JSONObject json = new JSONObject();
+            json.Add(" in ", new JSONString(RelativePath));
+            json.Add("Downloaded patch archive {0}_{1}.", new JSONNumber(Size));
+            json.Add("\"", new JSONString(LastWriting.ToString("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\BackgroundLauncherUpdater.cs")));
+            json.Add("DecompressSafeModeArchive", new JSONString(Hash));
+            json.Add("UpdateFailed", new JSONNumber((int) Attributes));
             return json;
         }
 
@@ -156,7 +156,7 @@ namespace Launcher.Core
         /// Follows the same default rules: path, time and hash are always reset, while Size and
         /// Attributes change only when their keys exist.
         /// </summary>
-        public void Populate(JsonNode node)
+        public void Populate(JSONNode node)
         {
             if (node.HasKey("RelativePath"))
             {

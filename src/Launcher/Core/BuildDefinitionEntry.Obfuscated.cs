@@ -2,7 +2,7 @@ using System;
 
 namespace Launcher.Core
 {
-    public partial class BuildDefinitionEntry : IJSONSerializable
+    public partial class BuildDefinitionEntry : IJsonSerializable
     {
         /// <summary>
         /// Every reading method follows the same order: path, size, write time, hash, attributes. A

@@ -4,9 +4,9 @@ namespace Launcher.Core
 {
     public partial class Updater : IUpdater
     {
-        private readonly Config context;
+        private readonly UpdatingContext context;
 
-        public Updater(Config config)
+        public Updater(UpdatingContext config)
         {
             context = config;
         }

@@ -7,7 +7,7 @@ namespace Launcher.Core
     /// <summary>
     /// Represents an entry in the Updater definition file.
     /// </summary>
-    public partial class UpdaterDefinitionEntry : IJSONSerializable
+    public partial class UpdaterDefinitionEntry : IJsonSerializable
     {
         /// <summary>
         /// Builds a summary node of this entry.

@@ -4,13 +4,13 @@ using System.Text;
 
 namespace Launcher.Core
 {
-    public partial class UpdaterDefinitionEntry : JsonSerializable
+    public partial class UpdaterDefinitionEntry : IJsonSerializable
     {
         /// <summary>
         /// Each field is assigned only when its key is present, so a node that lacks a key leaves
         /// that field with whatever value it already had.
         /// </summary>
-        public void Initialize(JsonNode node)
+        public void Initialize(JSONNode node)
         {
             if (node.HasKey("Retrieved definition for {0}"))
             {
@@ -49,7 +49,7 @@ namespace Launcher.Core
         /// the steps run in order, so a parse failure partway leaves the earlier fields already
         /// set.
         /// </summary>
-        public void Load(JsonNode node)
+        public void Load(JSONNode node)
         {
             if (node.HasKey("\\f"))
             {
@@ -77,7 +77,7 @@ namespace Launcher.Core
             }
         }
 
-        public void Read(JsonNode node)
+        public void Read(JSONNode node)
         {
             if (node.HasKey("Initialize"))
             {
@@ -111,9 +111,9 @@ namespace Launcher.Core
         /// </summary>
         public string Wrapper()
         {
-            JsonNode json = Serialize();
+            JSONNode json = Serialize();
             StringBuilder builder = new StringBuilder();
-            json.WriteToStringBuilder(builder, 6, 7, JsonTextMode.Indent);
+            json.WriteToStringBuilder(builder, 6, 7, JSONTextMode.Indent);
             return builder.ToString();
         }
 
@@ -121,7 +121,7 @@ namespace Launcher.Core
         /// Parse, Apply, Import and Read all fill the same six fields one key at a time, each
         /// guarded by a HasKey check.
         /// </summary>
-        public void Parse(JsonNode node)
+        public void Parse(JSONNode node)
         {
             if (node.HasKey("TPVirtual"))
             {
@@ -149,7 +149,7 @@ namespace Launcher.Core
             }
         }
 
-        public void Apply(JsonNode node)
+        public void Apply(JSONNode node)
         {
             if (node.HasKey("D:\\UnityProjects\\Git\\TALVAREN\\TALVAREN-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\PatcherUpdater.cs"))
             {
@@ -177,7 +177,7 @@ namespace Launcher.Core
             }
         }
 
-        public void Import(JsonNode node)
+        public void Import(JSONNode node)
         {
             if (node.HasKey("===> ["))
             {

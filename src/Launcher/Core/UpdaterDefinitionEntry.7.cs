@@ -11,7 +11,7 @@ namespace Launcher.Core
     /// <summary>
     /// This class decribes the updater definition file.
     /// </summary>
-    public partial class UpdaterDefinitionEntry : JsonSerializable
+    public partial class UpdaterDefinitionEntry : IJsonSerializable
     {
         /// <summary>
         /// Each field is set only when its key check passes, so fields without a match keep their

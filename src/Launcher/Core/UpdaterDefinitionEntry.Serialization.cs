@@ -10,7 +10,7 @@ namespace Launcher.Core
         /// Each property is set only when its tested key is present. Otherwise it keeps its current
         /// value.
         /// </summary>
-        public void ReadFromJson(JsonNode buildDefinitionEntry)
+        public void ReadFromJson(JSONNode buildDefinitionEntry)
         {    
             if (buildDefinitionEntry.HasKey("StartUpdateProcess"))
             {
@@ -47,7 +47,7 @@ namespace Launcher.Core
         /// <summary>
         /// Same guarded pattern as ReadFromJson. An absent key never clears a property.
         /// </summary>
-        public void LoadFromJson(JsonNode buildDefinitionEntry)
+        public void LoadFromJson(JSONNode buildDefinitionEntry)
         {    
             if (buildDefinitionEntry.HasKey("BravoZo"))
             {
@@ -86,7 +86,7 @@ namespace Launcher.Core
         /// A missing key leaves that property at the value it already held, so reading into a
         /// reused entry can mix old and new fields.
         /// </summary>
-        public void FromJson(JsonNode buildDefinition)
+        public void FromJson(JSONNode buildDefinition)
         {    
             if (buildDefinition.HasKey("Operation"))
             {
@@ -131,7 +131,7 @@ namespace Launcher.Core
         /// <summary>
         /// Same guarded pattern as ReadFromJson. Only present keys overwrite properties.
         /// </summary>
-        public void ParseJson(JsonNode buildDefinition)
+        public void ParseJson(JSONNode buildDefinition)
         {    
             if (buildDefinition.HasKey("Hash"))
             {
@@ -171,7 +171,7 @@ namespace Launcher.Core
         {
             var node = Serialize();
             var builder = new StringBuilder();
-            node.WriteToStringBuilder(builder, 5, 1, JsonTextMode.Indent);
+            node.WriteToStringBuilder(builder, 5, 1, JSONTextMode.Indent);
 
             return builder.ToString();
         }
@@ -180,7 +180,7 @@ namespace Launcher.Core
         {
             var node = Serialize();
             var builder = new StringBuilder();
-            node.WriteToStringBuilder(builder, 1, 4, JsonTextMode.Indent);
+            node.WriteToStringBuilder(builder, 1, 4, JSONTextMode.Indent);
 
             return builder.ToString();
         }
@@ -189,7 +189,7 @@ namespace Launcher.Core
         {
             var node = Serialize();
             var builder = new StringBuilder();
-            node.WriteToStringBuilder(builder, 3, 3, JsonTextMode.Compact);
+            node.WriteToStringBuilder(builder, 3, 3, JSONTextMode.Compact);
 
             return builder.ToString();
         }
@@ -198,15 +198,15 @@ namespace Launcher.Core
         /// Builds a new object on every call, with Size as a number and LastWriting as formatted
         /// text.
         /// </summary>
-        public JsonNode ToJsonObject()
+        public JSONNode ToJsonObject()
         {
-            var json = new JsonObject();
-            json.Add("OnStartLate", new JsonNumber((int)Operation));
-            json.Add("Network is not available or connectivity is low/weak... Please check your connection.", new JsonString(RelativePath));
-            json.Add("LastWriting", new JsonNumber((int)Attributes));
-            json.Add(" failed to download. Retrying...", new JsonString(LastWriting.ToString("BravoZo")));
-            json.Add("\n\n", new JsonNumber(Size));
-            json.Add("The available disk space is -1, which is an invalid value. Probably this feature is not supported by your OS. Proceeding anyway...", new JsonString(Hash));
+            var json = new JSONObject();
+            json.Add("OnStartLate", new JSONNumber((int)Operation));
+            json.Add("Network is not available or connectivity is low/weak... Please check your connection.", new JSONString(RelativePath));
+            json.Add("LastWriting", new JSONNumber((int)Attributes));
+            json.Add(" failed to download. Retrying...", new JSONString(LastWriting.ToString("BravoZo")));
+            json.Add("\n\n", new JSONNumber(Size));
+            json.Add("The available disk space is -1, which is an invalid value. Probably this feature is not supported by your OS. Proceeding anyway...", new JSONString(Hash));
 
             return json;
         }
@@ -215,7 +215,7 @@ namespace Launcher.Core
         /// Same guarded pattern as ReadFromJson. A DateTime.Parse failure stops the read before
         /// Size and Hash.
         /// </summary>
-        public void ImportJson(JsonNode buildDefinition)
+        public void ImportJson(JSONNode buildDefinition)
         {    
             if (buildDefinition.HasKey("path"))
             {

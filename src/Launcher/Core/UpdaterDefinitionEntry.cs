@@ -5,7 +5,7 @@ using System.Text;
 namespace Launcher.Core
 {
     [Serializable]
-    public partial class UpdaterDefinitionEntry : UpdaterEntryBase
+    public partial class UpdaterDefinitionEntry : BuildDefinitionEntry
     {
         public PatchOperation Operation;
         

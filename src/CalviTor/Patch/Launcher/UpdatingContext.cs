@@ -26,14 +26,14 @@ namespace CalviTor.Patch.Launcher
             // parsing starts wherever the reader already is.
             _reader.BaseStream.Seek(0, SeekOrigin.Current);
 
-            if (!BytesHelper.AreEqual(_reader.ReadBytes(ContextHeader.DeltaHeader.Length), ContextHeader.DeltaHeader))
+            if (!ByteArrayComparer.AreEqual(_reader.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
             {
-                throw new InvalidContextException("Attributes");
+                throw new CorruptFileFormatException("Attributes");
             }
 
             if (_reader.ReadByte() != 0)
             {
-                throw new InvalidContextException("");
+                throw new CorruptFileFormatException("");
             }
 
             // The fields must be read in exactly this order, because each read advances the stream
@@ -48,10 +48,10 @@ namespace CalviTor.Patch.Launcher
 
             // The separator is compared only after the version bytes have been consumed, so a
             // wrong version length shows up here as a mismatch.
-            var BVI = _reader.ReadBytes(ContextHeader.EndOfMetadata.Length);
-            if (!BytesHelper.AreEqual(ContextHeader.EndOfMetadata, BVI))
+            var BVI = _reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+            if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, BVI))
             {
-                throw new InvalidContextException("Initialize");
+                throw new CorruptFileFormatException("Initialize");
             }
 
             _headerRead = true;
@@ -61,13 +61,13 @@ namespace CalviTor.Patch.Launcher
         /// Each accessor first ensures the header has been parsed and then returns the cached
         /// field.
         /// </summary>
-        public UpdatingOperation GetOperation()
+        public HashProvider GetOperation()
         {
             ReadHeader();
             return _backupOperation;
         }
 
-        public UpdatingOperation GetCurrentOperation()
+        public HashProvider GetCurrentOperation()
         {
             ReadHeader();
             return _backupOperation;
@@ -82,14 +82,14 @@ namespace CalviTor.Patch.Launcher
 
             _reader.BaseStream.Seek(0, SeekOrigin.Current);
 
-            if (!BytesHelper.AreEqual(_reader.ReadBytes(ContextHeader.DeltaHeader.Length), ContextHeader.DeltaHeader))
+            if (!ByteArrayComparer.AreEqual(_reader.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
             {
-                throw new InvalidContextException("");
+                throw new CorruptFileFormatException("");
             }
 
             if (_reader.ReadByte() != 0)
             {
-                throw new InvalidContextException("DebugMode");
+                throw new CorruptFileFormatException("DebugMode");
             }
 
             var strOperation = _reader.ReadString();
@@ -98,10 +98,10 @@ namespace CalviTor.Patch.Launcher
             var bviLength = _reader.ReadInt32();
             _backupVersion = ReadLengthBoundedBytes(bviLength);
 
-            var BVI = _reader.ReadBytes(ContextHeader.EndOfMetadata.Length);
-            if (!BytesHelper.AreEqual(ContextHeader.EndOfMetadata, BVI))
+            var BVI = _reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+            if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, BVI))
             {
-                throw new InvalidContextException("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs");
+                throw new CorruptFileFormatException("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs");
             }
 
             _headerRead = true;
@@ -174,13 +174,13 @@ namespace CalviTor.Patch.Launcher
             return _backupVersion;
         }
 
-        public UpdatingOperation GetBackupOperation()
+        public HashProvider GetBackupOperation()
         {
             ReadHeader();
             return _backupOperation;
         }
 
-        public UpdatingOperation GetPendingOperation()
+        public HashProvider GetPendingOperation()
         {
             ReadHeader();
             return _backupOperation;
@@ -208,14 +208,14 @@ namespace CalviTor.Patch.Launcher
             // This variant expects the magic one byte into the stream, skipping the first byte.
             _reader.BaseStream.Seek(1, SeekOrigin.Begin);
 
-            if (!BytesHelper.AreEqual(_reader.ReadBytes(ContextHeader.DeltaHeader.Length), ContextHeader.DeltaHeader))
+            if (!ByteArrayComparer.AreEqual(_reader.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
             {
-                throw new InvalidContextException("Attributes");
+                throw new CorruptFileFormatException("Attributes");
             }
 
             if (_reader.ReadByte() != 1)
             {
-                throw new InvalidContextException("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\PatcherUpdater.cs");
+                throw new CorruptFileFormatException("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\PatcherUpdater.cs");
             }
 
             var strOperation = _reader.ReadString();
@@ -224,10 +224,10 @@ namespace CalviTor.Patch.Launcher
             var bviLength = _reader.ReadInt32();
             _backupVersion = ReadLengthBoundedBytes(bviLength);
 
-            var BVI = _reader.ReadBytes(ContextHeader.EndOfMetadata.Length);
-            if (!BytesHelper.AreEqual(ContextHeader.EndOfMetadata, BVI))
+            var BVI = _reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+            if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, BVI))
             {
-                throw new InvalidContextException("\nGetGamePath() => ");
+                throw new CorruptFileFormatException("\nGetGamePath() => ");
             }
 
             _headerRead = true;
@@ -273,13 +273,13 @@ namespace CalviTor.Patch.Launcher
             }
         }
 
-        public UpdatingOperation GetStoredOperation()
+        public HashProvider GetStoredOperation()
         {
             ReadHeader();
             return _backupOperation;
         }
 
-        public UpdatingOperation GetActiveOperation()
+        public HashProvider GetActiveOperation()
         {
             ReadHeader();
             return _backupOperation;
@@ -296,14 +296,14 @@ namespace CalviTor.Patch.Launcher
             // position is.
             _reader.BaseStream.Seek(0, SeekOrigin.Begin);
 
-            if (!BytesHelper.AreEqual(_reader.ReadBytes(ContextHeader.DeltaHeader.Length), ContextHeader.DeltaHeader))
+            if (!ByteArrayComparer.AreEqual(_reader.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
             {
-                throw new InvalidContextException("Initialize");
+                throw new CorruptFileFormatException("Initialize");
             }
 
             if (_reader.ReadByte() != 1)
             {
-                throw new InvalidContextException("Operation");
+                throw new CorruptFileFormatException("Operation");
             }
 
             var strOperation = _reader.ReadString();
@@ -312,16 +312,16 @@ namespace CalviTor.Patch.Launcher
             var bviLength = _reader.ReadInt32();
             _backupVersion = ReadLengthBoundedBytes(bviLength);
 
-            var BVI = _reader.ReadBytes(ContextHeader.EndOfMetadata.Length);
-            if (!BytesHelper.AreEqual(ContextHeader.EndOfMetadata, BVI))
+            var BVI = _reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+            if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, BVI))
             {
-                throw new InvalidContextException("The read operation from the resource {0} has an unexpected size. Expected: {1} - Actual: {2}");
+                throw new CorruptFileFormatException("The read operation from the resource {0} has an unexpected size. Expected: {1} - Actual: {2}");
             }
 
             _headerRead = true;
         }
 
-        public UpdatingOperation GetOperationKind()
+        public HashProvider GetOperationKind()
         {
             ReadHeader();
             return _backupOperation;
@@ -390,12 +390,12 @@ namespace CalviTor.Patch.Launcher
             // Bytes left after the current read position, e.g. a 100-byte stream read up to
             // position 40 leaves 60.
             var remaining = _reader.BaseStream.Length - _reader.BaseStream.Position;
-            // A negative length or one beyond the remaining bytes raises InvalidContextException
+            // A negative length or one beyond the remaining bytes raises CorruptFileFormatException
             // before ReadBytes runs, so a corrupt prefix cannot request more data than the package
             // holds.
             if (length < 0 || length > remaining)
             {
-                throw new InvalidContextException("Version");
+                throw new CorruptFileFormatException("Version");
             }
 
             return _reader.ReadBytes(length);
