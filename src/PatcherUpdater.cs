@@ -88,8 +88,7 @@ public partial class PatcherUpdater
 
         foreach (var definition in context.PatchDefinitions)
         {
-            var logger = context.Logger;
-            logger.Info(string.Concat(new string[] { "Applying patch ", definition.From?.ToString(), "_", definition.To?.ToString(), " - ", definition.Hash }));
+            context.Logger.Info("Applying patch " + definition.From + "_" + definition.To + " - " + definition.Hash);
 
             ProcessPatch(definition);
             context.CurrentVersion = definition.To;
@@ -99,8 +98,7 @@ public partial class PatcherUpdater
 
         if (context.Settings.SaveVersion)
         {
-            var version = context.CurrentVersion;
-            VersionFile.Save(VersionFileBuilder.Build(context.EncodeVersion(version), context.FileSystem, context.Logger, context.Settings.GetGamePath()));
+            VersionFile.Save(VersionFileBuilder.Build(context.EncodeVersion(context.CurrentVersion), context.FileSystem, context.Logger, context.Settings.GetGamePath()));
         }
 
         context.Logger.Info(string.Format("Update process completed. Applied {0} patches with {1} operations.", context.PatchDefinitions.Count, total));

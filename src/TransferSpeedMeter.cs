@@ -74,14 +74,14 @@ public class TransferSpeedMeter : TransferSpeedMeterBase
     {
         // Takes and zeroes the pending count in one step, so bytes added by other threads
         // mid-update land in the next sample.
-        long e = Interlocked.Exchange(ref pendingBytes, 0);
+        long bytes = Interlocked.Exchange(ref pendingBytes, 0);
         if (speedSamples.Count >= SampleCount)
         {
             speedSamples.Dequeue();
         }
 
         // Rate since the previous update; e.g. 3,000,000 bytes over 1.5 s gives 2,000,000 bytes/s.
-        speedSamples.Enqueue((long)(e / (DateTime.UtcNow - lastUpdateTime).TotalSeconds));
+        speedSamples.Enqueue((long)(bytes / (DateTime.UtcNow - lastUpdateTime).TotalSeconds));
 
         long sum = 0;
         foreach (var i in speedSamples)
@@ -91,7 +91,7 @@ public class TransferSpeedMeter : TransferSpeedMeterBase
 
         averageBytesPerSecond = sum / speedSamples.Count;
 
-        if ((averageBytesPerSecond > peakBytesPerSecond))
+        if (averageBytesPerSecond > peakBytesPerSecond)
         {
             peakBytesPerSecond = averageBytesPerSecond;
         }

@@ -7,7 +7,7 @@ namespace Launcher.Core
     /// Downloads the server's files into local folders through the resumable download, counting
     /// the bytes for the update's progress and the transfer speed.
     /// </summary>
-    public partial class Downloader
+    public class Downloader
     {
         public readonly TransferSpeedMeter Metrics = new TransferSpeedMeter();
 

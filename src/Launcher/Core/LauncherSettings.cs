@@ -8,7 +8,7 @@ namespace Launcher.Core
     /// Where the launcher works: the root it sits in (the game's folder), the server it asks, and
     /// the paths and URLs made from them.
     /// </summary>
-    public partial class LauncherSettings
+    public class LauncherSettings
     {
         public string RootPath;
         public string RemoteUrl;

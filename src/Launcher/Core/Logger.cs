@@ -6,7 +6,7 @@ namespace Launcher.Core
     /// <summary>
     /// Appends timestamped lines to the launcher's log file in the logs folder.
     /// </summary>
-    public partial class Logger
+    public class Logger
     {
         public const string FileName = "launcher.log";
 

@@ -12,7 +12,7 @@ namespace Launcher.Core
     /// What one launcher's update works with: its settings, the local file system, the log, the
     /// messages, the downloader, the installed version and the patches the server offers from it.
     /// </summary>
-    public partial class UpdatingContext
+    public class UpdatingContext
     {
         public const string SettingsOverrideFileName = "settings_override.json";
 

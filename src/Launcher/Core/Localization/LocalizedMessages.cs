@@ -4,7 +4,7 @@ namespace Launcher.Core.Localization
     /// The texts the launcher shows and logs, in English. Patch texts take the patch's From and To,
     /// file texts the file's path.
     /// </summary>
-    public partial class LocalizedMessages
+    public class LocalizedMessages
     {
         public string NotAvailableNetwork = "The network is not available. Please check your connection.";
         public string NotAvailableServers = "The update servers are not available. Please try again later.";
