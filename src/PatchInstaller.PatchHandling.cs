@@ -15,18 +15,18 @@ public partial class PatchInstaller : PatchInstallerBase
     /// </summary>
     private void PatchEntry(Launcher.Core.PatchDefinition definition, Launcher.Core.PatchDefinitionEntry entry)
     {
-        FilePath filePath = context.GetFileSystem().Combine(context.Settings.GetGamePath(), entry.RelativePath);
+        FilePath filePath = context.FileSystem.Combine(context.Settings.GetGamePath(), entry.RelativePath);
         // The temporary path is the target path plus a fixed suffix, so it sits next to the file
         // it copies and is unique per entry.
         FilePath tempPath = FilePath.FromString(filePath.ToString() + "D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs");
         // The patch file is found under the folder named for this From/To pair, using the entry's
         // relative path plus a fixed suffix.
-        FilePath patchPath = context.GetFileSystem().Combine(context.Settings.GetUncompressedPatchArchivePath(definition.From, definition.To), entry.RelativePath + "DebugMode");
+        FilePath patchPath = context.FileSystem.Combine(context.Settings.GetUncompressedPatchArchivePath(definition.From, definition.To), entry.RelativePath + "DebugMode");
         try
         {
             // The copy must come first, because the patch step reads the old content from tempPath
             // while it writes the result to filePath.
-            context.GetFileSystem().RenameFile(filePath, tempPath);
+            context.FileSystem.RenameFile(filePath, tempPath);
             // Argument order is source copy, patch data, then output path.
             DeltaApplier.Apply(tempPath.FullPath, patchPath.FullPath, filePath.FullPath);
             // Runs only after the patch call returned without throwing, so it sees the rewritten
@@ -38,10 +38,10 @@ public partial class PatchInstaller : PatchInstallerBase
         {
             // The original file comes back from the temporary path, and the failure goes on to
             // the caller, so the entry is not marked as applied.
-            if (context.GetFileSystem().FileExists(tempPath))
+            if (context.FileSystem.FileExists(tempPath))
             {
-                context.GetFileSystem().DeleteFile(filePath);
-                context.GetFileSystem().RenameFile(tempPath, filePath);
+                context.FileSystem.DeleteFile(filePath);
+                context.FileSystem.RenameFile(tempPath, filePath);
             }
             throw;
         }
@@ -49,7 +49,7 @@ public partial class PatchInstaller : PatchInstallerBase
         {
             // Runs on success and on failure alike, so no temporary copy is left behind either
             // way.
-            context.GetFileSystem().DeleteFile(tempPath);
+            context.FileSystem.DeleteFile(tempPath);
         }
     }
     /// <summary>
@@ -99,7 +99,7 @@ public partial class PatchInstaller : PatchInstallerBase
         {
             ProcessEntry(definition, entry);
         }
-        context.GetFileSystem().DeleteDirectory(FilePath.FromString(context.Settings.GetTempPath()));
+        context.FileSystem.DeleteDirectory(FilePath.FromString(context.Settings.GetTempPath()));
     }
     /// <summary>
     /// The folder is named from From and To, so the same pair always gives the same folder, and
@@ -108,7 +108,7 @@ public partial class PatchInstaller : PatchInstallerBase
     private void UnpackPatchArchive(Launcher.Core.PatchDefinition definition)
     {
         string path = context.Settings.GetUncompressedPatchArchivePath(definition.From, definition.To);
-        context.GetFileSystem().CreateDirectory(FilePath.FromString(path));
+        context.FileSystem.CreateDirectory(FilePath.FromString(path));
         ZipUtility.ExtractZip(context.Settings.GetDownloadedPatchArchivePath(definition.From, definition.To), null, path);
     }
     /// <summary>
@@ -117,9 +117,9 @@ public partial class PatchInstaller : PatchInstallerBase
     /// </summary>
     private void ApplyEntryDelta(Launcher.Core.PatchDefinition definition, Launcher.Core.PatchDefinitionEntry entry)
     {
-        FilePath filePath = context.GetFileSystem().Combine(context.Settings.GetGamePath(), entry.RelativePath);
+        FilePath filePath = context.FileSystem.Combine(context.Settings.GetGamePath(), entry.RelativePath);
         FilePath tempPath = FilePath.FromString(filePath.ToString() + "D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\PatcherUpdater.cs");
-        FilePath patchPath = context.GetFileSystem().Combine(context.Settings.GetUncompressedPatchArchivePath(definition.From, definition.To), entry.RelativePath + "StartGame");
+        FilePath patchPath = context.FileSystem.Combine(context.Settings.GetUncompressedPatchArchivePath(definition.From, definition.To), entry.RelativePath + "StartGame");
         try
         {
             // The copy must exist before the patch call, which reads from tempPath and writes to
@@ -142,7 +142,7 @@ public partial class PatchInstaller : PatchInstallerBase
         finally
         {
             // Always removes the temporary copy, whether patching succeeded or failed.
-            context.GetFileSystem().DeleteFile(tempPath);
+            context.FileSystem.DeleteFile(tempPath);
         }
     }
 }

@@ -42,8 +42,8 @@ public partial class PatchInstaller : PatchInstallerBase {
     }
     private void ApplyEntryMetadata(string path, Launcher.Core.PatchDefinitionEntry entry) {
         // Attributes are set before the last-write time, and both come from the patch entry.
-        context.GetFileSystem().SetAttributes(FilePath.FromString(path), entry.Attributes);
-        context.GetFileSystem().SetLastWriteTime(FilePath.FromString(path), entry.LastWriting);
+        context.FileSystem.SetAttributes(FilePath.FromString(path), entry.Attributes);
+        context.FileSystem.SetLastWriteTime(FilePath.FromString(path), entry.LastWriting);
     }
     private bool StartsAtInstalledVersion(Launcher.Core.PatchIndexEntry patch) {
         return patch.From.Equals(context.CurrentVersion);
@@ -61,7 +61,7 @@ public partial class PatchInstaller : PatchInstallerBase {
     }
     private void RemoveTargetEntry(Launcher.Core.PatchDefinition definition, Launcher.Core.PatchDefinitionEntry entry) {
         FilePath path = context.FileSystem.Combine(context.Settings.GetGamePath(), entry.RelativePath);
-        context.GetFileSystem().DeleteFile(path);
+        context.FileSystem.DeleteFile(path);
     }
     /// <summary>
     /// Returns true when at least one indexed patch satisfies the predicate, and false when the
@@ -89,18 +89,18 @@ public partial class PatchInstaller : PatchInstallerBase {
         // The source lies under the folder built from this patch's From and To versions. The
         // target lies under the game root, and both share the same relative path.
         FilePath source = context.FileSystem.Combine(context.Settings.GetUncompressedPatchArchivePath(definition.From, definition.To), entry.RelativePath);
-        FilePath target = context.GetFileSystem().Combine(context.Settings.GetGamePath(), entry.RelativePath);
+        FilePath target = context.FileSystem.Combine(context.Settings.GetGamePath(), entry.RelativePath);
         // The target is handled before the source is copied onto it. Keep this step ahead of the
         // copy.
-        context.GetFileSystem().DeleteFile(target);
-        context.GetFileSystem().MoveFile(source, target);
+        context.FileSystem.DeleteFile(target);
+        context.FileSystem.MoveFile(source, target);
         // Metadata is applied after the copy, because writing the file would otherwise overwrite
         // the restored last-write time.
         ApplyEntryMetadata(target.FullPath, entry);
     }
     private void ExtractPatchArchiveToCache(Launcher.Core.PatchDefinition definition) {
         string path = context.Settings.GetUncompressedPatchArchivePath(definition.From, definition.To);
-        context.GetFileSystem().CreateDirectory(FilePath.FromString(path));
+        context.FileSystem.CreateDirectory(FilePath.FromString(path));
         ZipUtility.ExtractZip(context.Settings.GetDownloadedPatchArchivePath(definition.From, definition.To), null, path);
     }
     private void ReportArchiveProgress(long bytes) {
@@ -108,10 +108,10 @@ public partial class PatchInstaller : PatchInstallerBase {
     }
     private void ApplyDownloadedEntryMetadata(string path, Launcher.Core.PatchDefinitionEntry entry) {
         context.FileSystem.SetAttributes(FilePath.FromString(path), entry.Attributes);
-        context.GetFileSystem().SetLastWriteTime(FilePath.FromString(path), entry.LastWriting);
+        context.FileSystem.SetLastWriteTime(FilePath.FromString(path), entry.LastWriting);
     }
     private void DownloadVerifiedPatch(Launcher.Core.PatchDefinition definition) {
-        context.GetFileSystem().CreateDirectory(FilePath.FromString(context.Settings.GetTempPath()));
+        context.FileSystem.CreateDirectory(FilePath.FromString(context.Settings.GetTempPath()));
         string archivePath = context.Settings.GetDownloadedPatchArchivePath(definition.From, definition.To);
         int retries = context.Settings.PatchDownloadAttempts;
         bool verified = false;
@@ -122,7 +122,7 @@ public partial class PatchInstaller : PatchInstallerBase {
                 context.Downloader.Download(context.Settings.GetRemotePatchArchiveUrl(definition.From, definition.To), context.Settings.GetTempPath(), OnDownloadProgress);
                 // The loop exits before the delete below, so the archive is kept on disk only when
                 // its hash matches definition.Hash.
-                if (Hashing.GetFileHash(archivePath, context.GetFileSystem()) == definition.Hash) {
+                if (Hashing.GetFileHash(archivePath, context.FileSystem) == definition.Hash) {
                     verified = true;
                     break;
                 }
@@ -130,7 +130,7 @@ public partial class PatchInstaller : PatchInstallerBase {
             }
             // A downloaded file that fails the check is removed before the next attempt, so no
             // partial or mismatched archive is left behind.
-            context.GetFileSystem().DeleteFile(FilePath.FromString(archivePath));
+            context.FileSystem.DeleteFile(FilePath.FromString(archivePath));
             retries -= 1;
             context.Logger.Warning("+x \"" + definition.From + "{0}.{1}.{2}" + definition.To + "\"", "Attributes", -83L, "\nRemote URL => ");
         } while (retries > 0);

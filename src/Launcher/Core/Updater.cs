@@ -6,9 +6,9 @@ namespace Launcher.Core
     {
         private readonly UpdatingContext context;
 
-        public Updater(UpdatingContext config)
+        public Updater(UpdatingContext context)
         {
-            context = config;
+            this.context = context;
         }
 
         /// <summary>

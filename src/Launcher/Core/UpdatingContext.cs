@@ -85,11 +85,6 @@ namespace Launcher.Core
             }
         }
 
-        public DownloaderHelper GetFileSystem()
-        {
-            return FileSystem;
-        }
-
         public void LogMessage(string message)
         {
             Logger.Info(message);
