@@ -1,13 +1,13 @@
 using System;
 using System.IO;
 
-internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : VVWWWWWWVWVVWVVWWWWWWWVWWWWWVVWVWWWVWWVVVWWVWWV
+internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWVVWVWWWVWWVVVWWVWWV
 {
 	/// <summary>
 	/// Reads and checks the header once, leaving the stream at the first instruction. Any mismatch
 	/// throws before the payload field or the flag is touched.
 	/// </summary>
-	private void VWWWVWVVWVWWWVWWVWWVVVWVWWWWVWVVWVWVWWVWWWVWVVW()
+	private void ReadHeaderWithoutSizeCheck()
 	{
 		// When the flag is already set, the header is skipped and the stream position is left
 		// unchanged.
@@ -24,14 +24,14 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 			throw new CorruptFileFormatException("==============================================================\n");
 		}
 		// The byte after the signature must be 1, or reading stops with an exception.
-		if (this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != 1)
+		if (this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != BinaryFormat.Version)
 		{
 			throw new CorruptFileFormatException("Hash");
 		}
 		// This is a length-prefixed BinaryReader string, mapped to a status value before the
 		// payload is read.
-		string statusName = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-		this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(statusName);
+		string hashName = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
+		this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(hashName);
 		// This Int32 length sets how many payload bytes follow. If fewer remain, ReadBytes returns
 		// a shorter array.
 		int payloadLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
@@ -49,7 +49,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 	/// <summary>
 	/// Makes sure the header has been read, then returns the payload it stored.
 	/// </summary>
-	public byte[] VWWVVVWWWWVWWWWWVVVVWWVWVVWVWVVVWWWVVVWWVVWVWWW()
+	public byte[] GetExpectedHash()
 	{
 		this.ReadHeader();
 		return this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
@@ -59,7 +59,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 	/// Walks every instruction from the end of the header to the end of the stream. Copy
 	/// instructions go to onCopy as (offset, length). Literal bytes go to onData in pieces.
 	/// </summary>
-	public void VVWVWVVWWVVWWVWVVWVVVVWWWWWWWVVWVVWVWVWVVVVWVVV(Action<byte[]> onData, Action<long, long> onCopy)
+	public void ReadCommands71And134(Action<byte[]> onData, Action<long, long> onCopy)
 	{
 		// The end is taken from the stream length before the header is read. The loop therefore
 		// runs until the whole stream is consumed.
@@ -100,13 +100,13 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 		}
 	}
 
-	public HashProvider VWWWWWVVVVWVWWVVWVWVVWVVVWVWVVWWVWWWWWWVWWVWVVW()
+	public HashProvider GetHashAlgorithm()
 	{
 		this.ReadHeader();
 		return this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
 	}
 
-	public HashProvider WWWWWVWVVVVWWVVWVVWVVWWWWWVWWWVWWVVWWVWVVWVWVVV()
+	public HashProvider GetHashProvider()
 	{
 		this.ReadHeader();
 		return this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
@@ -116,7 +116,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 	/// This is the same header layout as the other readers, but it starts one byte past the current
 	/// position instead of at the stream start. It also marks the header as read when it is done.
 	/// </summary>
-	private void VWWWVWWWVVVVVWWWWVVWWVVVVVWWWWVWVWVVWVVVWWVWWWW()
+	private void ReadHeaderSkippingOneByteWithoutSizeCheck()
 	{
 		if (this.VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW)
 		{
@@ -130,12 +130,12 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 			throw new CorruptFileFormatException("");
 		}
 		// The version byte here must be 1.
-		if (this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != 1)
+		if (this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != BinaryFormat.Version)
 		{
 			throw new CorruptFileFormatException("Attributes");
 		}
-		string statusName = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-		this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(statusName);
+		string hashName = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
+		this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(hashName);
 		int payloadLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
 		this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(payloadLength);
 		byte[] checksum = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV.Length);
@@ -147,37 +147,37 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 		this.VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = true;
 	}
 
-	public byte[] WVWWWWWVVWVWVVWVWVWWWWWWWVVVWVVVVVWWWVVWVVVWWWV()
+	public byte[] GetExpectedHashSkippingOneByte()
 	{
-		this.VWWWVWWWVVVVVWWWWVVWWVVVVVWWWWVWVWVVWVVVWWVWWWW();
+		this.ReadHeaderSkippingOneByteWithoutSizeCheck();
 		return this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
 	}
 
-	public byte[] WWVVVWWWVWWVWVVWVWVVVWWVVWWWWWWVVVWWWWVVWVWVVVW()
+	public byte[] GetNewFileHash()
 	{
 		this.ReadHeader();
 		return this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
 	}
 
-	public HashProvider VWWVVWVWVVVVVWVWVVWWVWWWVVVVVWVWWWWVVWVWVWVVWWW()
+	public HashProvider GetHasher()
 	{
 		this.ReadHeader();
 		return this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
 	}
 
-	public HashProvider VVVWWWVWVVVVWWWWWWWWWWVWVWWWVWWVVVWVWWWWWVVVVWW()
+	public HashProvider GetHashFunction()
 	{
 		this.ReadHeader();
 		return this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
 	}
 
-	public byte[] VVVVWVVWVVWVVWWVVVWWWVWWWWWVVWWVVVWWVVVWWWWWWVW()
+	public byte[] GetTargetHash()
 	{
 		this.ReadHeader();
 		return this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
 	}
 
-	public void VVVWWWWWVWWWVWVWVVVWVVVWWWVVWWVVWVWWVVVWVWVVWWV(Action<byte[]> onData, Action<long, long> onCopy)
+	public void ReadCommands84And58(Action<byte[]> onData, Action<long, long> onCopy)
 	{
 		long endPosition = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
 		this.ReadHeader();
@@ -209,7 +209,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 	/// The same instruction walk, with literal pieces capped at 4 MiB. For example, a
 	/// 10,485,760-byte literal arrives as pieces of 4,194,304, 4,194,304 and 2,097,152 bytes.
 	/// </summary>
-	public void VWVWWWVVWVWWWVVWWVWVVWVVVVVVVVVWWVVWVWVWVWVVVVW(Action<byte[]> onData, Action<long, long> onCopy)
+	public void ReadCommands(Action<byte[]> onData, Action<long, long> onCopy)
 	{
 		long endPosition = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
 		this.ReadHeader();
@@ -219,13 +219,13 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 			this.WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("Applying delta", this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position, endPosition);
 			// In this walker, 96 marks a copy record and 128 marks a literal record. Any other
 			// opcode is consumed with no record data read.
-			if (opcode == 96)
+			if (opcode == BinaryFormat.CopyCommand)
 			{
 				long sourceOffset = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 				long copyLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 				onCopy(sourceOffset, copyLength);
 			}
-			else if (opcode == 128)
+			else if (opcode == BinaryFormat.DataCommand)
 			{
 				long literalLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 				long readCount = 0L;
@@ -241,13 +241,13 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 		}
 	}
 
-	public byte[] WVWVWVWVWWVWWVVVVVVVVWWVVWWVWWVVVWVWVWVWWVWVWWW()
+	public byte[] GetResultHash()
 	{
 		this.ReadHeader();
 		return this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
 	}
 
-	public byte[] VVVWWVVVVVWVWWVWVVWWVVVVVWVVVVVVWWWWWWVVWVVWVWW()
+	public byte[] GetOutputHash()
 	{
 		this.ReadHeader();
 		return this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
@@ -257,7 +257,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 	/// This header variant reads from the current position. Seeking by zero leaves the position
 	/// unchanged.
 	/// </summary>
-	private void WVVVWVVVWWVVVWVVVVVWWWWWVVVWWVVVWVVVWWWVVWWVVVV()
+	private void ReadVersionZeroHeader()
 	{
 		if (this.VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW)
 		{
@@ -273,8 +273,8 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 		{
 			throw new CorruptFileFormatException("Microsoft Loopback Adapter");
 		}
-		string statusName = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-		this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(statusName);
+		string hashName = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
+		this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(hashName);
 		int payloadLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
 		this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(payloadLength);
 		byte[] checksum = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV.Length);
@@ -289,10 +289,10 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 	/// <summary>
 	/// Checks the header through the reader that skips one byte first, then walks the instructions.
 	/// </summary>
-	public void VVVWWWWWWVVVWVWVWWWWWVVWVWVWVVVWWVWWVWVWWVWVWVV(Action<byte[]> onData, Action<long, long> onCopy)
+	public void ReadCommands49And136(Action<byte[]> onData, Action<long, long> onCopy)
 	{
 		long endPosition = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
-		this.VWWWVWWWVVVVVWWWWVVWWVVVVVWWWWVWVWVVWVVVWWVWWWW();
+		this.ReadHeaderSkippingOneByteWithoutSizeCheck();
 		while (this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != endPosition)
 		{
 			byte opcode = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
@@ -319,19 +319,19 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 		}
 	}
 
-	public HashProvider WWWWWWWVVWVVVWWVWVWWWWVVVVWVVVVWVVVVVVVWVWVVWWW()
+	public HashProvider GetVersionZeroHashAlgorithm()
 	{
-		this.WVVVWVVVWWVVVWVVVVVWWWWWVVVWWVVVWVVVWWWVVWWVVVV();
+		this.ReadVersionZeroHeader();
 		return this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
 	}
 
-	public HashProvider VWWWVWWVWWWWVWWVWWVWWWVVWWWVWVVWWWVVWWVWWWWVWVV()
+	public HashProvider GetDigestAlgorithm()
 	{
 		this.ReadHeader();
 		return this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
 	}
 
-	public void VWVWVVWWWWVVVVVVWVWWVWWVWVWWWWWVWWVVVWVVWVWVVVW(Action<byte[]> onData, Action<long, long> onCopy)
+	public void ReadCommands92And31(Action<byte[]> onData, Action<long, long> onCopy)
 	{
 		long endPosition = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
 		this.ReadHeader();
@@ -360,13 +360,13 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 		}
 	}
 
-	public byte[] WVVWVWVVVVWVWWVVWWWWVVWWWVWWVWVWWWWVWWWVVWWVVWV()
+	public byte[] GetCarriedHash()
 	{
 		this.ReadHeader();
 		return this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
 	}
 
-	public byte[] VVWWWVWWVWVVVVWWWVVVWWWWWWWVWWVVWWVWVWVWVVVVWVW()
+	public byte[] GetHeaderHash()
 	{
 		this.ReadHeader();
 		return this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;

@@ -1,7 +1,7 @@
 #pragma warning disable
-internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : VVWWWWWWVWVVWVVWWWWWWWVWWWWWVVWVWWWVWWVVVWWVWWV
+internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWVVWVWWWVWWVVVWWVWWV
 {
-    public VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV(System.IO.Stream delta, IProgressReporter progress) : base(delta, progress)
+    public DeltaCommandReader(System.IO.Stream delta, IProgressReporter progress) : base(delta, progress)
     {
     }
 
@@ -20,33 +20,33 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
     }
 
     /// <summary>
-    /// Same lazy pattern as Content: the header is parsed before the stored definition is returned.
+    /// Same lazy pattern as Content: the header is parsed before the hash algorithm is returned.
     /// </summary>
-    public HashProvider Definition
+    public HashProvider VersionZeroHashAlgorithm
     {
         get
         {
-            WVVVWVVVWWVVVWVVVVVWWWWWVVVWWVVVWVVVWWWVVWWVVVV();
+            ReadVersionZeroHeader();
             return WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
         }
     }
 
     /// <summary>
-    /// Walks the records that follow the header. Entry records go to onEntry as two Int64 values;
-    /// data records are streamed to onChunk in bounded pieces. A record cut short at the end of the
+    /// Walks the records that follow the header. Copy records go to onCopy as two Int64 values;
+    /// data records are streamed to onData in bounded pieces. A record cut short at the end of the
     /// stream makes the BinaryReader throw EndOfStreamException.
     /// </summary>
-    public void ProcessDefinitionStream(System.Action<byte[]> onChunk, System.Action<long, long> onEntry) 
+    public void ReadCommands72And171(System.Action<byte[]> onData, System.Action<long, long> onCopy) 
     {
         // The length is captured once. The loop ends only when Position lands exactly on this
         // value, so every record must end on that boundary.
         var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
         // The header must be consumed before the loop so that Position sits on the first record.
-        WVVVWVVVWWVVVWVVVVVWWWWWVVVWWVVVWVVVWWWVVWWVVVV();
+        ReadVersionZeroHeader();
         
         while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
         {
-            var envelopeType = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+            var kind = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
 
             // Progress is reported after the type byte is read, so the position passed is one byte
             // into the record.
@@ -55,40 +55,40 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
                 WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
                 streamLength);
 
-            if (envelopeType == 72)
+            if (kind == 72)
             {
-                var propIndex = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                var propLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyOffset = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                onEntry(propIndex, propLength);
+                onCopy(copyOffset, copyLength);
             }
-            else if (envelopeType == 171)
+            else if (kind == 171)
             {
-                var totalPropLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var dataLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                var currentPropLength = 0L;
+                var readCount = 0L;
 
-                while (currentPropLength < totalPropLength)
+                while (readCount < dataLength)
                 {
-                    var limit = System.Math.Min(totalPropLength - currentPropLength, 81L);
+                    var limit = System.Math.Min(dataLength - readCount, 81L);
                     var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
                     if (bytesRead.Length == 0)
                     {
                         throw new System.IO.EndOfStreamException();
                     }
 
-                    currentPropLength += bytesRead.Length;
-                    onChunk(bytesRead);
+                    readCount += bytesRead.Length;
+                    onData(bytesRead);
                 }
             }
         }
     }
     
     /// <summary>
-    /// Same record walk as the other Process methods, but it runs after ReadHeader, which seeks to
+    /// Same record walk as the other ReadCommands methods, but it runs after ReadHeader, which seeks to
     /// the stream start.
     /// </summary>
-    public void ProcessHeaderStream(System.Action<byte[]> onChunk, System.Action<long, long> onEntry) 
+    public void ReadCommands22And74(System.Action<byte[]> onData, System.Action<long, long> onCopy) 
     {
         var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
         // ReadHeader seeks to offset 0, so this method works whatever the stream's current
@@ -97,37 +97,37 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
         
         while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
         {
-            var envelopeType = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+            var kind = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
 
             WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
                 "+x \"",
                 WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
                 streamLength);
                 
-            if (envelopeType == 22)
+            if (kind == 22)
             {
-                var propIndex = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                var propLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyOffset = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                onEntry(propIndex, propLength);
+                onCopy(copyOffset, copyLength);
             }
-            else if (envelopeType == 74)
+            else if (kind == 74)
             {
-                var totalPropLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var dataLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                var currentPropLength = 0L;
+                var readCount = 0L;
 
-                while (currentPropLength < totalPropLength)
+                while (readCount < dataLength)
                 {
-                    var limit = System.Math.Min(totalPropLength - currentPropLength, 199L);
+                    var limit = System.Math.Min(dataLength - readCount, 199L);
                     var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
                     if (bytesRead.Length == 0)
                     {
                         throw new System.IO.EndOfStreamException();
                     }
 
-                    currentPropLength += bytesRead.Length;
-                    onChunk(bytesRead);
+                    readCount += bytesRead.Length;
+                    onData(bytesRead);
                 }
             }
         }
@@ -136,40 +136,40 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
     /// <summary>
     /// Same record walk, with data records read in pieces of at most 129 bytes.
     /// </summary>
-    public void ProcessArchiveStream(System.Action<byte[]> onChunk, System.Action<long, long> onEntry) 
+    public void ReadCommands31And192(System.Action<byte[]> onData, System.Action<long, long> onCopy) 
     {
         var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
         ReadHeader();
         
         while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
         {
-            var envelopeType = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+            var kind = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
 
             WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
                 "ArchiveName",
                 WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
                 streamLength);
                 
-            if (envelopeType == 31)
+            if (kind == 31)
             {
-                var propIndex = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                var propLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyOffset = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                onEntry(propIndex, propLength);
+                onCopy(copyOffset, copyLength);
             }
-            else if (envelopeType == 192)
+            else if (kind == 192)
             {
                 // The Int64 length counts only payload bytes. The reader sits on the first byte
                 // right after it.
-                var totalPropLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var dataLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                var currentPropLength = 0L;
+                var readCount = 0L;
 
-                while (currentPropLength < totalPropLength)
+                while (readCount < dataLength)
                 {
                     // The piece size is the smaller of the remaining length and the cap. For a
                     // length of 300, the pieces are 129, 129 and 42.
-                    var limit = System.Math.Min(totalPropLength - currentPropLength, 129L);
+                    var limit = System.Math.Min(dataLength - readCount, 129L);
                     // ReadBytes may return fewer bytes than asked for near the end of the stream,
                     // so progress is counted from what was actually read.
                     var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
@@ -182,8 +182,8 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 
                     // The count grows by the real byte count, so a short read just leads to
                     // another iteration rather than lost data.
-                    currentPropLength += bytesRead.Length;
-                    onChunk(bytesRead);
+                    readCount += bytesRead.Length;
+                    onData(bytesRead);
                 }
             }
         }
@@ -213,14 +213,14 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
 
         // Only version byte 1 is accepted. Any other value stops parsing before the
         // variable-length fields are read.
-        if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != 1)
+        if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != BinaryFormat.Version)
         {
             throw new CorruptFileFormatException("0%");
         }
 
         // BinaryReader.ReadString reads a 7-bit-encoded length prefix followed by UTF-8 bytes.
-        var definitionText = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-        WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(definitionText);
+        var hashName = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
+        WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(hashName);
         
         // The payload size comes from the file, so it is checked against the remaining bytes
         // before any buffer is allocated. A negative or oversized value would otherwise cause a
@@ -260,13 +260,13 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
             throw new CorruptFileFormatException("PatcherUpdaterSafeMode");
         }
 
-        if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != 1)
+        if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != BinaryFormat.Version)
         {
             throw new CorruptFileFormatException("RelativePath");
         }
 
-        var definitionText = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-        WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(definitionText);
+        var hashName = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
+        WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(hashName);
         
         // Same bounds check as in ReadHeader: the size must be between 0 and the number of bytes
         // left in the stream.
@@ -288,45 +288,45 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
     /// <summary>
     /// Same record walk, with data records read in pieces of at most 89 bytes.
     /// </summary>
-    public void ProcessIndexStream(System.Action<byte[]> onChunk, System.Action<long, long> onEntry) 
+    public void ReadCommands102And30(System.Action<byte[]> onData, System.Action<long, long> onCopy) 
     {
         var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
         ReadHeader();
         
         while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
         {
-            var envelopeType = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+            var kind = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
 
             WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
                 "\n\n",
                 WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
                 streamLength);
                 
-            if (envelopeType == 102)
+            if (kind == 102)
             {
-                var propIndex = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                var propLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyOffset = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                onEntry(propIndex, propLength);
+                onCopy(copyOffset, copyLength);
             }
-            else if (envelopeType == 30)
+            else if (kind == 30)
             {
-                var totalPropLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var dataLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                var currentPropLength = 0L;
+                var readCount = 0L;
 
-                while (currentPropLength < totalPropLength)
+                while (readCount < dataLength)
                 {
                     // For a length of 200, the pieces are 89, 89 and 22.
-                    var limit = System.Math.Min(totalPropLength - currentPropLength, 89L);
+                    var limit = System.Math.Min(dataLength - readCount, 89L);
                     var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
                     if (bytesRead.Length == 0)
                     {
                         throw new System.IO.EndOfStreamException();
                     }
 
-                    currentPropLength += bytesRead.Length;
-                    onChunk(bytesRead);
+                    readCount += bytesRead.Length;
+                    onData(bytesRead);
                 }
             }
         }
@@ -335,90 +335,90 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
     /// <summary>
     /// Same record walk, preceded by the header read that starts at offset 1.
     /// </summary>
-    public void ProcessOffsetStream(System.Action<byte[]> onChunk, System.Action<long, long> onEntry) 
+    public void ReadCommands52And157(System.Action<byte[]> onData, System.Action<long, long> onCopy) 
     {
         var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
         ReadHeaderAtOffset();
         
         while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
         {
-            var envelopeType = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+            var kind = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
 
             WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
                 "D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\LauncherBase.cs",
                 WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
                 streamLength);
                 
-            if (envelopeType == 52)
+            if (kind == 52)
             {
-                var propIndex = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                var propLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyOffset = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                onEntry(propIndex, propLength);
+                onCopy(copyOffset, copyLength);
             }
-            else if (envelopeType == 157)
+            else if (kind == 157)
             {
-                var totalPropLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var dataLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                var currentPropLength = 0L;
+                var readCount = 0L;
 
-                while (currentPropLength < totalPropLength)
+                while (readCount < dataLength)
                 {
-                    var limit = System.Math.Min(totalPropLength - currentPropLength, 41L);
+                    var limit = System.Math.Min(dataLength - readCount, 41L);
                     var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
                     if (bytesRead.Length == 0)
                     {
                         throw new System.IO.EndOfStreamException();
                     }
 
-                    currentPropLength += bytesRead.Length;
-                    onChunk(bytesRead);
+                    readCount += bytesRead.Length;
+                    onData(bytesRead);
                 }
             }
         }
     }
     
     /// <summary>
-    /// Same record walk. The header load here also fills Content and Definition.
+    /// Same record walk. The header load here also fills Content and VersionZeroHashAlgorithm.
     /// </summary>
-    public void ProcessContentStream(System.Action<byte[]> onChunk, System.Action<long, long> onEntry) 
+    public void ReadCommands118And104(System.Action<byte[]> onData, System.Action<long, long> onCopy) 
     {
         var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
         ReadHeader();
         
         while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
         {
-            var envelopeType = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+            var kind = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
 
             WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
                 " - ",
                 WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
                 streamLength);
                 
-            if (envelopeType == 118)
+            if (kind == 118)
             {
-                var propIndex = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                var propLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyOffset = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                onEntry(propIndex, propLength);
+                onCopy(copyOffset, copyLength);
             }
-            else if (envelopeType == 104)
+            else if (kind == 104)
             {
-                var totalPropLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var dataLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                var currentPropLength = 0L;
+                var readCount = 0L;
 
-                while (currentPropLength < totalPropLength)
+                while (readCount < dataLength)
                 {
-                    var limit = System.Math.Min(totalPropLength - currentPropLength, 5L);
+                    var limit = System.Math.Min(dataLength - readCount, 5L);
                     var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
                     if (bytesRead.Length == 0)
                     {
                         throw new System.IO.EndOfStreamException();
                     }
 
-                    currentPropLength += bytesRead.Length;
-                    onChunk(bytesRead);
+                    readCount += bytesRead.Length;
+                    onData(bytesRead);
                 }
             }
         }
@@ -428,7 +428,7 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
     /// Parses the header starting one byte past the current position instead of seeking to a fixed
     /// offset. Callers must therefore leave the reader just before that skipped byte.
     /// </summary>
-    private void ReadHeaderFromCurrent()
+    private void ReadHeaderSkippingOneByte()
     {
         if (VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW == true)
         {
@@ -443,13 +443,13 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
             throw new CorruptFileFormatException("GetBuildDefinition");
         }
 
-        if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != 1)
+        if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != BinaryFormat.Version)
         {
             throw new CorruptFileFormatException("Operation");
         }
 
-        var definitionText = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-        WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(definitionText);
+        var hashName = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
+        WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(hashName);
         
         // Same bounds check on the payload size before it is allocated.
         var size = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
@@ -472,44 +472,44 @@ internal sealed partial class VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV : 
     /// <summary>
     /// Same record walk, with data records read in pieces of at most 12 bytes.
     /// </summary>
-    public void ProcessPatchesStream(System.Action<byte[]> onChunk, System.Action<long, long> onEntry) 
+    public void ReadCommands124And158(System.Action<byte[]> onData, System.Action<long, long> onCopy) 
     {
         var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
         ReadHeader();
         
         while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
         {
-            var envelopeType = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+            var kind = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
 
             WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
                 "GetPatchesIndex",
                 WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
                 streamLength);
                 
-            if (envelopeType == 124)
+            if (kind == 124)
             {
-                var propIndex = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                var propLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyOffset = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                onEntry(propIndex, propLength);
+                onCopy(copyOffset, copyLength);
             }
-            else if (envelopeType == 158)
+            else if (kind == 158)
             {
-                var totalPropLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var dataLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                var currentPropLength = 0L;
+                var readCount = 0L;
 
-                while (currentPropLength < totalPropLength)
+                while (readCount < dataLength)
                 {
-                    var limit = System.Math.Min(totalPropLength - currentPropLength, 12L);
+                    var limit = System.Math.Min(dataLength - readCount, 12L);
                     var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
                     if (bytesRead.Length == 0)
                     {
                         throw new System.IO.EndOfStreamException();
                     }
 
-                    currentPropLength += bytesRead.Length;
-                    onChunk(bytesRead);
+                    readCount += bytesRead.Length;
+                    onData(bytesRead);
                 }
             }
         }

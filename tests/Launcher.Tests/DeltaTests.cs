@@ -190,7 +190,7 @@ public class DeltaTests
         byte[] payload = RandomBytes(11, 200);
         Func<Stream, CalviTor.Patch.Launcher.UpdatingContext> a = s => new CalviTor.Patch.Launcher.UpdatingContext(s, new NoProgress());
         Func<Stream, CalviTor.Patch.Launcher.Core.UpdatingContext> b = s => new CalviTor.Patch.Launcher.Core.UpdatingContext(s, new NoProgress());
-        Func<Stream, VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV> c = s => new VWVWWVWWWVVVWWVVWVWWWVWVVVWVVVWVWWWWWVVVWWVVWWV(s, new NoProgress());
+        Func<Stream, DeltaCommandReader> c = s => new DeltaCommandReader(s, new NoProgress());
         var walkers = new (string Name, int Lead, byte Format, byte Copy, byte Data, Func<Stream, (Walk, Action)> Open)[]
         {
             ("UpdateBytes", 0, 1, 96, 128, s => { var r = a(s); return (r.UpdateBytes, () => r.GetOperation()); }),
@@ -202,16 +202,16 @@ public class DeltaTests
             ("ProcessCommandsInSmallChunks", 0, 1, 106, 95, s => { var r = b(s); return (r.ProcessCommandsInSmallChunks, () => _ = r.Version); }),
             ("ProcessCommandsInLargeChunks", 0, 1, 27, 119, s => { var r = b(s); return (r.ProcessCommandsInLargeChunks, () => _ = r.Version); }),
             ("ProcessExecutableCommands", 0, 1, 31, 95, s => { var r = b(s); return (r.ProcessExecutableCommands, () => _ = r.Version); }),
-            ("ProcessDefinitionStream", 0, 0, 72, 171, s => { var r = c(s); return (r.ProcessDefinitionStream, () => _ = r.Definition); }),
-            ("ProcessHeaderStream", 0, 1, 22, 74, s => { var r = c(s); return (r.ProcessHeaderStream, () => _ = r.Content); }),
-            ("ProcessIndexStream", 0, 1, 102, 30, s => { var r = c(s); return (r.ProcessIndexStream, () => _ = r.Content); }),
-            ("ProcessOffsetStream", 1, 1, 52, 157, s => { var r = c(s); return (r.ProcessOffsetStream, null); }),
-            ("ProcessContentStream", 0, 1, 118, 104, s => { var r = c(s); return (r.ProcessContentStream, () => _ = r.Content); }),
-            ("ProcessPatchesStream", 0, 1, 124, 158, s => { var r = c(s); return (r.ProcessPatchesStream, () => _ = r.Content); }),
-            ("71/134", 0, 1, 71, 134, s => { var r = c(s); return (r.VVWVWVVWWVVWWVWVVWVVVVWWWWWWWVVWVVWVWVWVVVVWVVV, () => _ = r.Content); }),
-            ("84/58", 0, 1, 84, 58, s => { var r = c(s); return (r.VVVWWWWWVWWWVWVWVVVWVVVWWWVVWWVVWVWWVVVWVWVVWWV, () => _ = r.Content); }),
-            ("49/136", 1, 1, 49, 136, s => { var r = c(s); return (r.VVVWWWWWWVVVWVWVWWWWWVVWVWVWVVVWWVWWVWVWWVWVWVV, () => r.WVWWWWWVVWVWVVWVWVWWWWWWWVVVWVVVVVWWWVVWVVVWWWV()); }),
-            ("92/31", 0, 1, 92, 31, s => { var r = c(s); return (r.VWVWVVWWWWVVVVVVWVWWVWWVWVWWWWWVWWVVVWVVWVWVVVW, () => _ = r.Content); }),
+            ("ReadCommands72And171", 0, 0, 72, 171, s => { var r = c(s); return (r.ReadCommands72And171, () => _ = r.VersionZeroHashAlgorithm); }),
+            ("ReadCommands22And74", 0, 1, 22, 74, s => { var r = c(s); return (r.ReadCommands22And74, () => _ = r.Content); }),
+            ("ReadCommands102And30", 0, 1, 102, 30, s => { var r = c(s); return (r.ReadCommands102And30, () => _ = r.Content); }),
+            ("ReadCommands52And157", 1, 1, 52, 157, s => { var r = c(s); return (r.ReadCommands52And157, null); }),
+            ("ReadCommands118And104", 0, 1, 118, 104, s => { var r = c(s); return (r.ReadCommands118And104, () => _ = r.Content); }),
+            ("ReadCommands124And158", 0, 1, 124, 158, s => { var r = c(s); return (r.ReadCommands124And158, () => _ = r.Content); }),
+            ("71/134", 0, 1, 71, 134, s => { var r = c(s); return (r.ReadCommands71And134, () => _ = r.Content); }),
+            ("84/58", 0, 1, 84, 58, s => { var r = c(s); return (r.ReadCommands84And58, () => _ = r.Content); }),
+            ("49/136", 1, 1, 49, 136, s => { var r = c(s); return (r.ReadCommands49And136, () => r.GetExpectedHashSkippingOneByte()); }),
+            ("92/31", 0, 1, 92, 31, s => { var r = c(s); return (r.ReadCommands92And31, () => _ = r.Content); }),
         };
         foreach (var walker in walkers)
         {
