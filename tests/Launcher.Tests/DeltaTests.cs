@@ -193,9 +193,9 @@ public class DeltaTests
         Func<Stream, DeltaCommandReader> c = s => new DeltaCommandReader(s, new NoProgress());
         var walkers = new (string Name, int Lead, byte Format, byte Copy, byte Data, Func<Stream, (Walk, Action)> Open)[]
         {
-            ("UpdateBytes", 0, 1, 96, 128, s => { var r = a(s); return (r.UpdateBytes, () => r.GetOperation()); }),
-            ("StreamBytes", 0, 1, 88, 142, s => { var r = a(s); return (r.StreamBytes, () => r.GetOperation()); }),
-            ("ReadChunks", 0, 1, 59, 91, s => { var r = a(s); return (r.ReadChunks, () => r.GetOperation()); }),
+            ("ReadCommands", 0, 1, 96, 128, s => { var r = a(s); return (r.ReadCommands, () => r.GetHashAlgorithm()); }),
+            ("ReadCommands88And142", 0, 1, 88, 142, s => { var r = a(s); return (r.ReadCommands88And142, () => r.GetHashAlgorithm()); }),
+            ("ReadCommands59And91", 0, 1, 59, 91, s => { var r = a(s); return (r.ReadCommands59And91, () => r.GetHashAlgorithm()); }),
             ("ProcessCommands", 0, 1, 19, 21, s => { var r = b(s); return (r.ProcessCommands, () => _ = r.Version); }),
             ("ProcessCommandsSecondary", 0, 1, 43, 51, s => { var r = b(s); return (r.ProcessCommandsSecondary, () => _ = r.Version); }),
             ("ProcessPatchCommands", 1, 1, 8, 129, s => { var r = b(s); return (r.ProcessPatchCommands, () => _ = r.Version); }),

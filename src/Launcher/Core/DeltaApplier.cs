@@ -17,9 +17,9 @@ namespace Launcher.Core
             using (FileStream output = File.Create(outputPath))
             {
                 global::CalviTor.Patch.Launcher.UpdatingContext reader = new global::CalviTor.Patch.Launcher.UpdatingContext(delta, new NoProgress());
-                reader.UpdateBytes(data => output.Write(data, 0, data.Length), (offset, length) => new DataRange(offset, length).Copy(basis, output));
+                reader.ReadCommands(data => output.Write(data, 0, data.Length), (offset, length) => new DataRange(offset, length).Copy(basis, output));
                 output.Seek(0L, SeekOrigin.Begin);
-                if (!ByteArrayComparer.AreEqual(reader.GetOperation().ComputeHash(output), reader.GetVersionBytes()))
+                if (!ByteArrayComparer.AreEqual(reader.GetHashAlgorithm().ComputeHash(output), reader.GetExpectedHash()))
                 {
                     throw new CorruptFileFormatException("The file made from the delta does not have the hash the delta expects");
                 }

@@ -5,14 +5,14 @@ namespace CalviTor.Patch.Launcher
 {
     internal sealed partial class UpdatingContext : UpdatingContextBase
     {
-        public UpdatingContext(Stream delta, IProgressReporter context) : base(delta, context)
+        public UpdatingContext(Stream delta, IProgressReporter progress) : base(delta, progress)
         {
         }
 
         /// <summary>
-        /// Header layout as read here: magic bytes, one flag byte, the operation name as a
-        /// length-prefixed string, an Int32 version length, the version bytes, then the operation
-        /// separator.
+        /// Header layout as read here: magic bytes, one format byte, the hash algorithm's name as a
+        /// length-prefixed string, an Int32 hash length, the hash bytes, then the end of
+        /// metadata.
         /// </summary>
         private void ReadLegacyHeader()
         {
@@ -38,18 +38,18 @@ namespace CalviTor.Patch.Launcher
 
             // The fields must be read in exactly this order, because each read advances the stream
             // to where the next field begins.
-            var strOperation = _reader.ReadString();
-            _backupOperation = UpdatingOperationParser.Instance.Parse(strOperation);
+            var hashName = _reader.ReadString();
+            _hashAlgorithm = UpdatingOperationParser.Instance.Parse(hashName);
 
-            // The version length is read separately because the version bytes themselves carry no
+            // The hash length is read separately because the hash bytes themselves carry no
             // terminator.
-            var bviLength = _reader.ReadInt32();
-            _backupVersion = ReadLengthBoundedBytes(bviLength);
+            var hashLength = _reader.ReadInt32();
+            _expectedHash = ReadLengthBoundedBytes(hashLength);
 
-            // The separator is compared only after the version bytes have been consumed, so a
-            // wrong version length shows up here as a mismatch.
-            var BVI = _reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
-            if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, BVI))
+            // The end of metadata is compared only after the hash bytes have been consumed, so a
+            // wrong hash length shows up here as a mismatch.
+            var endOfMetadata = _reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+            if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, endOfMetadata))
             {
                 throw new CorruptFileFormatException("Initialize");
             }
@@ -61,16 +61,16 @@ namespace CalviTor.Patch.Launcher
         /// Each accessor first ensures the header has been parsed and then returns the cached
         /// field.
         /// </summary>
-        public HashProvider GetOperation()
+        public HashProvider GetHashAlgorithm()
         {
             ReadHeader();
-            return _backupOperation;
+            return _hashAlgorithm;
         }
 
-        public HashProvider GetCurrentOperation()
+        public HashProvider GetHashProvider()
         {
             ReadHeader();
-            return _backupOperation;
+            return _hashAlgorithm;
         }
 
         private void ReadDebugHeader()
@@ -92,14 +92,14 @@ namespace CalviTor.Patch.Launcher
                 throw new CorruptFileFormatException("DebugMode");
             }
 
-            var strOperation = _reader.ReadString();
-            _backupOperation = UpdatingOperationParser.Instance.Parse(strOperation);
+            var hashName = _reader.ReadString();
+            _hashAlgorithm = UpdatingOperationParser.Instance.Parse(hashName);
 
-            var bviLength = _reader.ReadInt32();
-            _backupVersion = ReadLengthBoundedBytes(bviLength);
+            var hashLength = _reader.ReadInt32();
+            _expectedHash = ReadLengthBoundedBytes(hashLength);
 
-            var BVI = _reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
-            if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, BVI))
+            var endOfMetadata = _reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+            if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, endOfMetadata))
             {
                 throw new CorruptFileFormatException("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs");
             }
@@ -107,7 +107,7 @@ namespace CalviTor.Patch.Launcher
             _headerRead = true;
         }
 
-        public void UpdateBytes(Action<byte[]> onBytesRead, Action<long, long> onLengthAvailable)
+        public void ReadCommands(Action<byte[]> onData, Action<long, long> onCopy)
         {
             // The stream length is captured once. The loop below ends only when the position lands
             // exactly on it, so every record must end flush with the stream.
@@ -121,28 +121,28 @@ namespace CalviTor.Patch.Launcher
             {
                 // Each record starts with a one-byte kind; records of an unrecognised kind consume
                 // only this byte.
-                var datakind = _reader.ReadByte();
-                _context.ReportProgress("The server does not support chunked downloading. Consider using a different downloader.", _reader.BaseStream.Position, length);
+                var kind = _reader.ReadByte();
+                _progress.ReportProgress("The server does not support chunked downloading. Consider using a different downloader.", _reader.BaseStream.Position, length);
 
-                if (datakind == BinaryFormat.CopyCommand)
+                if (kind == BinaryFormat.CopyCommand)
                 {
-                    // A length record carries two Int64 values, passed to onLengthAvailable in the
+                    // A copy record carries two Int64 values, passed to onCopy in the
                     // order they were read.
-                    var datalength = _reader.ReadInt64();
-                    var location = _reader.ReadInt64();
+                    var copyOffset = _reader.ReadInt64();
+                    var copyLength = _reader.ReadInt64();
 
-                    onLengthAvailable(datalength, location);
+                    onCopy(copyOffset, copyLength);
                 }
-                else if (datakind == BinaryFormat.DataCommand)
+                else if (kind == BinaryFormat.DataCommand)
                 {
-                    var expectedDataLength = _reader.ReadInt64();
+                    var dataLength = _reader.ReadInt64();
 
-                    long currentLength = 0;
+                    long readCount = 0;
                     // The payload is delivered in pieces until the running count reaches the
                     // declared length.
-                    while (currentLength < expectedDataLength)
+                    while (readCount < dataLength)
                     {
-                        var buffer = _reader.ReadBytes((int)Math.Min(expectedDataLength - currentLength, 145L));
+                        var buffer = _reader.ReadBytes((int)Math.Min(dataLength - readCount, 145L));
                         // ReadBytes returns an empty array only at the end of the stream, so a
                         // payload shorter than its declared length fails here instead of looping
                         // forever.
@@ -152,50 +152,50 @@ namespace CalviTor.Patch.Launcher
                         }
                         // The count advances by the bytes actually returned, which can be fewer
                         // than requested near the end of the stream.
-                        currentLength += buffer.Length;
+                        readCount += buffer.Length;
 
                         // The callback receives each piece as soon as it is read, so the whole
                         // payload is never buffered.
-                        onBytesRead(buffer);
+                        onData(buffer);
                     }
                 }
             }
         }
 
-        public byte[] GetVersionBytes()
+        public byte[] GetExpectedHash()
         {
             ReadHeader();
-            return _backupVersion;
+            return _expectedHash;
         }
 
-        public byte[] GetBackupVersion()
+        public byte[] GetNewFileHash()
         {
             ReadHeader();
-            return _backupVersion;
+            return _expectedHash;
         }
 
-        public HashProvider GetBackupOperation()
+        public HashProvider GetHasher()
         {
             ReadHeader();
-            return _backupOperation;
+            return _hashAlgorithm;
         }
 
-        public HashProvider GetPendingOperation()
+        public HashProvider GetHashFunction()
         {
             ReadHeader();
-            return _backupOperation;
+            return _hashAlgorithm;
         }
 
-        public byte[] GetStoredVersion()
+        public byte[] GetTargetHash()
         {
             ReadHeader();
-            return _backupVersion;
+            return _expectedHash;
         }
 
-        public byte[] GetPendingVersion()
+        public byte[] GetResultHash()
         {
             ReadHeader();
-            return _backupVersion;
+            return _expectedHash;
         }
 
         private void ReadOffsetHeader()
@@ -213,19 +213,19 @@ namespace CalviTor.Patch.Launcher
                 throw new CorruptFileFormatException("Attributes");
             }
 
-            if (_reader.ReadByte() != 1)
+            if (_reader.ReadByte() != BinaryFormat.Version)
             {
                 throw new CorruptFileFormatException("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\PatcherUpdater.cs");
             }
 
-            var strOperation = _reader.ReadString();
-            _backupOperation = UpdatingOperationParser.Instance.Parse(strOperation);
+            var hashName = _reader.ReadString();
+            _hashAlgorithm = UpdatingOperationParser.Instance.Parse(hashName);
 
-            var bviLength = _reader.ReadInt32();
-            _backupVersion = ReadLengthBoundedBytes(bviLength);
+            var hashLength = _reader.ReadInt32();
+            _expectedHash = ReadLengthBoundedBytes(hashLength);
 
-            var BVI = _reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
-            if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, BVI))
+            var endOfMetadata = _reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+            if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, endOfMetadata))
             {
                 throw new CorruptFileFormatException("\nGetGamePath() => ");
             }
@@ -233,56 +233,56 @@ namespace CalviTor.Patch.Launcher
             _headerRead = true;
         }
 
-        public void StreamBytes(Action<byte[]> onBytesRead, Action<long, long> onLengthAvailable)
+        public void ReadCommands88And142(Action<byte[]> onData, Action<long, long> onCopy)
         {
-            // The same record loop as UpdateBytes, but the header is consumed through
-            // ReadContextHeader.
+            // The same record loop as ReadCommands, with its own command kinds and piece
+            // size.
             var length = _reader.BaseStream.Length;
 
             ReadHeader();
 
             while (_reader.BaseStream.Position != length)
             {
-                var datakind = _reader.ReadByte();
-                _context.ReportProgress("Attributes", _reader.BaseStream.Position, length);
+                var kind = _reader.ReadByte();
+                _progress.ReportProgress("Attributes", _reader.BaseStream.Position, length);
 
-                if (datakind == 88)
+                if (kind == 88)
                 {
-                    var datalength = _reader.ReadInt64();
-                    var location = _reader.ReadInt64();
+                    var copyOffset = _reader.ReadInt64();
+                    var copyLength = _reader.ReadInt64();
 
-                    onLengthAvailable(datalength, location);
+                    onCopy(copyOffset, copyLength);
                 }
-                else if (datakind == 142)
+                else if (kind == 142)
                 {
-                    var expectedDataLength = _reader.ReadInt64();
+                    var dataLength = _reader.ReadInt64();
 
-                    long currentLength = 0;
-                    while (currentLength < expectedDataLength)
+                    long readCount = 0;
+                    while (readCount < dataLength)
                     {
-                        var buffer = _reader.ReadBytes((int)Math.Min(expectedDataLength - currentLength, 70L));
+                        var buffer = _reader.ReadBytes((int)Math.Min(dataLength - readCount, 70L));
                         if (buffer.Length == 0)
                         {
                             throw new EndOfStreamException();
                         }
-                        currentLength += buffer.Length;
+                        readCount += buffer.Length;
 
-                        onBytesRead(buffer);
+                        onData(buffer);
                     }
                 }
             }
         }
 
-        public HashProvider GetStoredOperation()
+        public HashProvider GetDigestAlgorithm()
         {
             ReadHeader();
-            return _backupOperation;
+            return _hashAlgorithm;
         }
 
-        public HashProvider GetActiveOperation()
+        public HashProvider GetHashMethod()
         {
             ReadHeader();
-            return _backupOperation;
+            return _hashAlgorithm;
         }
 
         private void ReadHeader()
@@ -301,19 +301,19 @@ namespace CalviTor.Patch.Launcher
                 throw new CorruptFileFormatException("Initialize");
             }
 
-            if (_reader.ReadByte() != 1)
+            if (_reader.ReadByte() != BinaryFormat.Version)
             {
                 throw new CorruptFileFormatException("Operation");
             }
 
-            var strOperation = _reader.ReadString();
-            _backupOperation = UpdatingOperationParser.Instance.Parse(strOperation);
+            var hashName = _reader.ReadString();
+            _hashAlgorithm = UpdatingOperationParser.Instance.Parse(hashName);
 
-            var bviLength = _reader.ReadInt32();
-            _backupVersion = ReadLengthBoundedBytes(bviLength);
+            var hashLength = _reader.ReadInt32();
+            _expectedHash = ReadLengthBoundedBytes(hashLength);
 
-            var BVI = _reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
-            if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, BVI))
+            var endOfMetadata = _reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+            if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, endOfMetadata))
             {
                 throw new CorruptFileFormatException("The read operation from the resource {0} has an unexpected size. Expected: {1} - Actual: {2}");
             }
@@ -321,64 +321,64 @@ namespace CalviTor.Patch.Launcher
             _headerRead = true;
         }
 
-        public HashProvider GetOperationKind()
+        public HashProvider GetHashKind()
         {
             ReadHeader();
-            return _backupOperation;
+            return _hashAlgorithm;
         }
 
-        public void ReadChunks(Action<byte[]> onBytesRead, Action<long, long> onLengthAvailable)
+        public void ReadCommands59And91(Action<byte[]> onData, Action<long, long> onCopy)
         {
-            // The same record loop again, with the header consumed through ReadStreamHeader.
+            // The same record loop again, with the header consumed through ReadHeader.
             var length = _reader.BaseStream.Length;
 
             ReadHeader();
 
             while (_reader.BaseStream.Position != length)
             {
-                var datakind = _reader.ReadByte();
-                _context.ReportProgress("Cannot retrieve local version: ", _reader.BaseStream.Position, length);
+                var kind = _reader.ReadByte();
+                _progress.ReportProgress("Cannot retrieve local version: ", _reader.BaseStream.Position, length);
 
-                if (datakind == 59)
+                if (kind == 59)
                 {
-                    var datalength = _reader.ReadInt64();
-                    var location = _reader.ReadInt64();
+                    var copyOffset = _reader.ReadInt64();
+                    var copyLength = _reader.ReadInt64();
 
-                    onLengthAvailable(datalength, location);
+                    onCopy(copyOffset, copyLength);
                 }
-                else if (datakind == 91)
+                else if (kind == 91)
                 {
-                    var expectedDataLength = _reader.ReadInt64();
+                    var dataLength = _reader.ReadInt64();
 
-                    long currentLength = 0;
-                    while (currentLength < expectedDataLength)
+                    long readCount = 0;
+                    while (readCount < dataLength)
                     {
-                        var buffer = _reader.ReadBytes((int)Math.Min(expectedDataLength - currentLength, 87L));
+                        var buffer = _reader.ReadBytes((int)Math.Min(dataLength - readCount, 87L));
                         if (buffer.Length == 0)
                         {
                             throw new EndOfStreamException();
                         }
-                        currentLength += buffer.Length;
+                        readCount += buffer.Length;
 
-                        onBytesRead(buffer);
+                        onData(buffer);
                     }
                 }
             }
         }
 
-        public byte[] OperationBytes
+        public byte[] CarriedHash
         {
             get
             {
                 ReadHeader();
-                return _backupVersion;
+                return _expectedHash;
             }
         }
 
-        public byte[] GetActiveVersion()
+        public byte[] GetOutputHash()
         {
             ReadHeader();
-            return _backupVersion;
+            return _expectedHash;
         }
 
         /// <summary>

@@ -9,15 +9,15 @@ namespace CalviTor.Patch.Launcher
     internal abstract class UpdatingContextBase
     {
         protected readonly BinaryReader _reader;
-        protected readonly IProgressReporter _context;
+        protected readonly IProgressReporter _progress;
         protected bool _headerRead;
-        protected HashProvider _backupOperation;
-        protected byte[] _backupVersion;
+        protected HashProvider _hashAlgorithm;
+        protected byte[] _expectedHash;
 
-        protected UpdatingContextBase(Stream delta, IProgressReporter context)
+        protected UpdatingContextBase(Stream delta, IProgressReporter progress)
         {
             _reader = new BinaryReader(delta);
-            _context = context;
+            _progress = progress;
         }
     }
 }
