@@ -10,8 +10,8 @@ namespace CalviTor.Patch.Launcher.Core
         }
 
         /// <summary>
-        /// Reading this property triggers a header read first, so the returned version reflects the
-        /// stream header rather than a stale default.
+        /// Reading this property triggers a header read first, so the returned hash algorithm
+        /// reflects the stream header rather than a stale default.
         /// </summary>
         public HashProvider Version
         {
@@ -23,9 +23,9 @@ namespace CalviTor.Patch.Launcher.Core
         }
 
         /// <summary>
-        /// Same pattern as Version: a header read runs before the cached version field is returned.
+        /// Same pattern as Version: a header read runs before the cached hash algorithm is returned.
         /// </summary>
-        public HashProvider SourceVersion
+        public HashProvider HashAlgorithm
         {
             get
             {
@@ -38,7 +38,7 @@ namespace CalviTor.Patch.Launcher.Core
         /// Reads the header starting at wherever the stream currently is, so the result depends on
         /// the reader's position at the time of access.
         /// </summary>
-        public HashProvider CurrentVersion
+        public HashProvider DeltaHashAlgorithm
         {
             get
             {
@@ -48,10 +48,10 @@ namespace CalviTor.Patch.Launcher.Core
         }
 
         /// <summary>
-        /// Triggers a header read before returning the same cached version field as the other
-        /// version properties.
+        /// Triggers a header read before returning the same cached hash algorithm as the other
+        /// hash algorithm properties.
         /// </summary>
-        public HashProvider TargetVersion
+        public HashProvider NewFileHashAlgorithm
         {
             get
             {
@@ -84,7 +84,7 @@ namespace CalviTor.Patch.Launcher.Core
 
         /// <summary>
         /// Returns the hash bytes that the header reader stores from the length-prefixed field
-        /// after the version string.
+        /// after the hash algorithm's name.
         /// </summary>
         public byte[] TargetHash
         {
@@ -99,7 +99,7 @@ namespace CalviTor.Patch.Launcher.Core
         /// Walks the command stream from after the header to the end of the stream, one type byte
         /// per command. The loop stops only when Position equals the stream length exactly.
         /// </summary>
-        public void ProcessCommands(Action<byte[]> processContentHandler, Action<long, long> processFullContentHandler)
+        public void ReadCommands19And21(Action<byte[]> onData, Action<long, long> onCopy)
         {
             var length = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
             // The header must be consumed before the loop, so the first ReadByte lands on a
@@ -114,14 +114,14 @@ namespace CalviTor.Patch.Launcher.Core
                 // is one past the start of the command.
                 WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("UpdateRestartNeeded", WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position, length);
 
-                // A file-count command carries two Int64 values, the file index and then the
-                // total. They must be read in that order to keep the stream aligned.
+                // A copy command carries two Int64 values, the offset and then the length. They
+                // must be read in that order to keep the stream aligned.
                 if (type == 19)
                 {
-                    var fileIndex  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                    var totalFiles = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var copyStart  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                    processFullContentHandler.Invoke(fileIndex, totalFiles);
+                    onCopy.Invoke(copyStart, copyLength);
                 }
                 else if (type == 21)
                 {
@@ -135,17 +135,17 @@ namespace CalviTor.Patch.Launcher.Core
                         var buffer = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int) Math.Min(total - progress, 134L)); // We read data in small chunks, not the whole file
                         progress += buffer.Length;
 
-                        processContentHandler.Invoke(buffer);
+                        onData.Invoke(buffer);
                     }
                 }
             }
         }
 
         /// <summary>
-        /// Same layout as ProcessCommands, with a different header routine and different command
+        /// Same layout as ReadCommands19And21, with a different header routine and different command
         /// codes.
         /// </summary>
-        public void ProcessCommandsSecondary(Action<byte[]> processContentHandler, Action<long, long> processFullContentHandler)
+        public void ReadCommands43And51(Action<byte[]> onData, Action<long, long> onCopy)
         {
             var length = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
             ReadHeaderFromCurrentPosition();
@@ -158,10 +158,10 @@ namespace CalviTor.Patch.Launcher.Core
 
                 if (type == 43)
                 {
-                    var fileIndex  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                    var totalFiles = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var copyStart  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                    processFullContentHandler.Invoke(fileIndex, totalFiles);
+                    onCopy.Invoke(copyStart, copyLength);
                 }
                 else if (type == 51)
                 {
@@ -173,20 +173,20 @@ namespace CalviTor.Patch.Launcher.Core
                         var buffer = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int) Math.Min(total - progress, 83L));
                         progress += buffer.Length;
 
-                        processContentHandler.Invoke(buffer);
+                        onData.Invoke(buffer);
                     }
                 }
             }
         }
 
         /// <summary>
-        /// Uses ReadHeader, which skips one byte from the current position before checking the
+        /// Uses ReadHeaderSkippingOneByte, which skips one byte from the current position before checking the
         /// signature.
         /// </summary>
-        public void ProcessPatchCommands(Action<byte[]> processContentHandler, Action<long, long> processFullContentHandler)
+        public void ReadCommands8And129(Action<byte[]> onData, Action<long, long> onCopy)
         {
             var length = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
-            ReadHeader();
+            ReadHeaderSkippingOneByte();
 
             while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != length)
             {
@@ -194,14 +194,14 @@ namespace CalviTor.Patch.Launcher.Core
 
                 WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(".patch", WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position, length);
 
-                // Same index-then-total layout as the other variants. The handler receives the
+                // Same offset-then-length layout as the other variants. The handler receives the
                 // values exactly as they were read.
                 if (type == 8)
                 {
-                    var fileIndex  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                    var totalFiles = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var copyStart  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                    processFullContentHandler.Invoke(fileIndex, totalFiles);
+                    onCopy.Invoke(copyStart, copyLength);
                 }
                 else if (type == 129)
                 {
@@ -213,7 +213,7 @@ namespace CalviTor.Patch.Launcher.Core
                         var buffer = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int) Math.Min(total - progress, 83L));
                         progress += buffer.Length;
 
-                        processContentHandler.Invoke(buffer);
+                        onData.Invoke(buffer);
                     }
                 }
             }
@@ -223,7 +223,7 @@ namespace CalviTor.Patch.Launcher.Core
         /// Content is delivered in pieces of at most 51 bytes. For example, total 120 gives pieces
         /// of 51, 51 and 18.
         /// </summary>
-        public void ProcessCommandsInSmallChunks(Action<byte[]> processContentHandler, Action<long, long> processFullContentHandler)
+        public void ReadCommands106And95(Action<byte[]> onData, Action<long, long> onCopy)
         {
             var length = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
             ReadHeaderFromCurrentPosition();
@@ -236,10 +236,10 @@ namespace CalviTor.Patch.Launcher.Core
 
                 if (type == 106)
                 {
-                    var fileIndex  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                    var totalFiles = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var copyStart  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                    processFullContentHandler.Invoke(fileIndex, totalFiles);
+                    onCopy.Invoke(copyStart, copyLength);
                 }
                 else if (type == 95)
                 {
@@ -253,7 +253,7 @@ namespace CalviTor.Patch.Launcher.Core
                         var buffer = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int) Math.Min(total - progress, 51L));
                         progress += buffer.Length;
 
-                        processContentHandler.Invoke(buffer);
+                        onData.Invoke(buffer);
                     }
                 }
             }
@@ -263,7 +263,7 @@ namespace CalviTor.Patch.Launcher.Core
         /// Content is delivered in pieces of at most 128 bytes. For example, total 300 gives pieces
         /// of 128, 128 and 44.
         /// </summary>
-        public void ProcessCommandsInLargeChunks(Action<byte[]> processContentHandler, Action<long, long> processFullContentHandler)
+        public void ReadCommands27And119(Action<byte[]> onData, Action<long, long> onCopy)
         {
             var length = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
             ReadHeaderFromCurrentPosition();
@@ -276,10 +276,10 @@ namespace CalviTor.Patch.Launcher.Core
 
                 if (type == 27)
                 {
-                    var fileIndex  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                    var totalFiles = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var copyStart  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                    processFullContentHandler.Invoke(fileIndex, totalFiles);
+                    onCopy.Invoke(copyStart, copyLength);
                 }
                 else if (type == 119)
                 {
@@ -293,7 +293,7 @@ namespace CalviTor.Patch.Launcher.Core
                         var buffer = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int) Math.Min(total - progress, 128L));
                         progress += buffer.Length;
 
-                        processContentHandler.Invoke(buffer);
+                        onData.Invoke(buffer);
                     }
                 }
             }
@@ -302,7 +302,7 @@ namespace CalviTor.Patch.Launcher.Core
         /// <summary>
         /// Same command layout, with a header routine and codes specific to this variant.
         /// </summary>
-        public void ProcessExecutableCommands(Action<byte[]> processContentHandler, Action<long, long> processFullContentHandler)
+        public void ReadCommands31And95(Action<byte[]> onData, Action<long, long> onCopy)
         {
             var length = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
             ReadHeaderFromCurrentPosition();
@@ -315,10 +315,10 @@ namespace CalviTor.Patch.Launcher.Core
 
                 if (type == 31)
                 {
-                    var fileIndex  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                    var totalFiles = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var copyStart  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
 
-                    processFullContentHandler.Invoke(fileIndex, totalFiles);
+                    onCopy.Invoke(copyStart, copyLength);
                 }
                 else if (type == 95)
                 {
@@ -330,7 +330,7 @@ namespace CalviTor.Patch.Launcher.Core
                         var buffer = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int) Math.Min(total - progress, 45L));
                         progress += buffer.Length;
 
-                        processContentHandler.Invoke(buffer);
+                        onData.Invoke(buffer);
                     }
                 }
             }
@@ -338,10 +338,10 @@ namespace CalviTor.Patch.Launcher.Core
 
         /// <summary>
         /// The header fields are read in a fixed order: signature, a format byte that must be 1,
-        /// the version string, a length-prefixed hash, and then a hash of fixed length. Changing
-        /// this order misaligns every field that follows.
+        /// the hash algorithm's name, a length-prefixed hash, and then the end of metadata.
+        /// Changing this order misaligns every field that follows.
         /// </summary>
-        private void ReadHeader()
+        private void ReadHeaderSkippingOneByte()
         {
             // The flag makes repeated calls cheap and keeps the header from being consumed twice,
             // which would read command bytes as header data.
@@ -357,25 +357,25 @@ namespace CalviTor.Patch.Launcher.Core
                 throw new CorruptFileFormatException("Unchanged file: {0}");
             }
 
-            // Any format byte other than 1 aborts before any version or hash field is parsed.
-            if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != 1)
+            // Any format byte other than 1 aborts before the hash algorithm or the hash is parsed.
+            if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != BinaryFormat.Version)
             {
                 throw new CorruptFileFormatException("UpdateCompleted");
             }
 
             // BinaryReader.ReadString expects a 7-bit-encoded length prefix followed by UTF-8
             // bytes.
-            var sourceVersionString = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-            WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(sourceVersionString);
+            var hashName = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
+            WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(hashName);
 
             // The hash length is taken from the stream, so the hash field's size is set by the
             // data rather than being fixed here.
-            var targetHashLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
-            VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(targetHashLength);
-            // The second hash has no length prefix. Its size comes from the length of the stored
-            // reference value.
-            var currentHash = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV.Length);
-            if (!ByteArrayComparer.WVWVVVVVWVWWWVVWVWWWWVWVWWVWWWVWWVWWVVVWWVWWWVW(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV, currentHash))
+            var hashLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
+            VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(hashLength);
+            // The end of metadata has no length prefix. Its size comes from the length of the
+            // expected marker.
+            var endOfMetadata = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV.Length);
+            if (!ByteArrayComparer.WVWVVVVVWVWWWVVWVWWWWVWVWWVWWWVWWVWWVVVWWVWWWVW(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV, endOfMetadata))
             {
                 throw new CorruptFileFormatException("===> [");
             }
@@ -386,8 +386,8 @@ namespace CalviTor.Patch.Launcher.Core
         }
 
         /// <summary>
-        /// Same field order as ReadHeader, but reading starts at the current position with no byte
-        /// skipped.
+        /// Same field order as ReadHeaderSkippingOneByte, but reading starts at the current position
+        /// with no byte skipped.
         /// </summary>
         private void ReadHeaderFromCurrentPosition()
         {
@@ -401,18 +401,18 @@ namespace CalviTor.Patch.Launcher.Core
                 throw new CorruptFileFormatException("Operation");
             }
 
-            if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != 1)
+            if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != BinaryFormat.Version)
             {
                 throw new CorruptFileFormatException("chmod");
             }
 
-            var sourceVersionString = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-            WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(sourceVersionString);
+            var hashName = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
+            WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(hashName);
 
-            var targetHashLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
-            VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(targetHashLength);
-            var currentHash = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV.Length);
-            if (!ByteArrayComparer.VWVWWVVWWWWVWWVVWWWWWVVWVVWVWVWWWVWVVWWVVWVVWVV(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV, currentHash))
+            var hashLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
+            VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(hashLength);
+            var endOfMetadata = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV.Length);
+            if (!ByteArrayComparer.VWVWWVVWWWWVWWVVWWWWWVVWVVWVWVWWWVWVVWWVVWVVWVV(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV, endOfMetadata))
             {
                 throw new CorruptFileFormatException("\\u");
             }
@@ -424,7 +424,7 @@ namespace CalviTor.Patch.Launcher.Core
         /// Seeks to offset 1 from the beginning, so this routine works no matter where the stream
         /// currently is.
         /// </summary>
-        private void ReadHeaderFromStart()
+        private void ReadHeaderAtOffset()
         {
             if (VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW)
                 return;
@@ -436,18 +436,18 @@ namespace CalviTor.Patch.Launcher.Core
                 throw new CorruptFileFormatException("From");
             }
 
-            if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != 1)
+            if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != BinaryFormat.Version)
             {
                 throw new CorruptFileFormatException("Updating process in progress...");
             }
 
-            var sourceVersionString = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-            WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(sourceVersionString);
+            var hashName = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
+            WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(hashName);
 
-            var targetHashLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
-            VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(targetHashLength);
-            var currentHash = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV.Length);
-            if (!ByteArrayComparer.WWVVWVWWWVVWWWWVVWWVWVWVWVVVVVWWWWWVWWWVWVWWWWV(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV, currentHash))
+            var hashLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
+            VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(hashLength);
+            var endOfMetadata = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV.Length);
+            if (!ByteArrayComparer.WWVVWVWWWVVWWWWVVWWVWVWVWVVVVVWWWWWVWWWVWVWWWWV(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV, endOfMetadata))
             {
                 throw new CorruptFileFormatException("\"");
             }
