@@ -28,7 +28,7 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
 		{
 			throw new CorruptFileFormatException("Hash");
 		}
-		// This is a length-prefixed BinaryReader string, mapped to a status value before the
+		// This is a length-prefixed BinaryReader string, mapped to a hash algorithm before the
 		// payload is read.
 		string hashName = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
 		this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(hashName);

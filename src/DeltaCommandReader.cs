@@ -190,7 +190,7 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
     }
     
     /// <summary>
-    /// Parses the fixed header in this order: marker, version byte, definition string, Int32
+    /// Parses the fixed header in this order: marker, version byte, hash algorithm name, Int32
     /// payload size, payload, then signature. Each step depends on the reader position left by the
     /// one before, so the order cannot change.
     /// </summary>

@@ -198,7 +198,7 @@ namespace CalviTor.Patch.Launcher
             return _expectedHash;
         }
 
-        private void ReadOffsetHeader()
+        private void ReadHeaderAtOffset()
         {
             if (_headerRead)
             {
