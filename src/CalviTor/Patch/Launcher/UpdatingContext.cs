@@ -122,7 +122,7 @@ namespace CalviTor.Patch.Launcher
                 // Each record starts with a one-byte kind; records of an unrecognised kind consume
                 // only this byte.
                 var kind = _reader.ReadByte();
-                _progress.ReportProgress("The server does not support chunked downloading. Consider using a different downloader.", _reader.BaseStream.Position, length);
+                _progressReporter.ReportProgress("The server does not support chunked downloading. Consider using a different downloader.", _reader.BaseStream.Position, length);
 
                 if (kind == BinaryFormat.CopyCommand)
                 {
@@ -244,7 +244,7 @@ namespace CalviTor.Patch.Launcher
             while (_reader.BaseStream.Position != length)
             {
                 var kind = _reader.ReadByte();
-                _progress.ReportProgress("Attributes", _reader.BaseStream.Position, length);
+                _progressReporter.ReportProgress("Attributes", _reader.BaseStream.Position, length);
 
                 if (kind == 88)
                 {
@@ -337,7 +337,7 @@ namespace CalviTor.Patch.Launcher
             while (_reader.BaseStream.Position != length)
             {
                 var kind = _reader.ReadByte();
-                _progress.ReportProgress("Cannot retrieve local version: ", _reader.BaseStream.Position, length);
+                _progressReporter.ReportProgress("Cannot retrieve local version: ", _reader.BaseStream.Position, length);
 
                 if (kind == 59)
                 {

@@ -9,7 +9,7 @@ namespace CalviTor.Patch.Launcher
     internal abstract class UpdatingContextBase
     {
         protected readonly BinaryReader _reader;
-        protected readonly IProgressReporter _progress;
+        protected readonly IProgressReporter _progressReporter;
         protected bool _headerRead;
         protected HashProvider _hashAlgorithm;
         protected byte[] _expectedHash;
@@ -17,7 +17,7 @@ namespace CalviTor.Patch.Launcher
         protected UpdatingContextBase(Stream delta, IProgressReporter progress)
         {
             _reader = new BinaryReader(delta);
-            _progress = progress;
+            _progressReporter = progress;
         }
     }
 }
