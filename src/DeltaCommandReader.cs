@@ -85,7 +85,7 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
     }
     
     /// <summary>
-    /// Same record walk as the other ReadCommands methods, but it runs after ReadHeader, which seeks to
+    /// Same record walk as the other walkers, but it runs after ReadHeader, which seeks to
     /// the stream start.
     /// </summary>
     public void ReadCommands22And74(System.Action<byte[]> onData, System.Action<long, long> onCopy) 

@@ -142,8 +142,7 @@ namespace CalviTor.Patch.Launcher.Core
         }
 
         /// <summary>
-        /// Same layout as ReadCommands19And21, with a different header routine and different command
-        /// codes.
+        /// Same layout as ReadCommands19And21, with different command codes.
         /// </summary>
         public void ReadCommands43And51(Action<byte[]> onData, Action<long, long> onCopy)
         {
@@ -180,8 +179,8 @@ namespace CalviTor.Patch.Launcher.Core
         }
 
         /// <summary>
-        /// Uses ReadHeaderSkippingOneByte, which skips one byte from the current position before checking the
-        /// signature.
+        /// Uses ReadHeaderSkippingOneByte, which skips one byte from the current position before
+        /// checking the signature.
         /// </summary>
         public void ReadCommands8And129(Action<byte[]> onData, Action<long, long> onCopy)
         {
@@ -300,7 +299,7 @@ namespace CalviTor.Patch.Launcher.Core
         }
 
         /// <summary>
-        /// Same command layout, with a header routine and codes specific to this variant.
+        /// Same command layout, with codes specific to this variant.
         /// </summary>
         public void ReadCommands31And95(Action<byte[]> onData, Action<long, long> onCopy)
         {
