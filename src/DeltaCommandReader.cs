@@ -206,7 +206,7 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
 
         // The marker is read at the length of the expected constant and checked before anything
         // else is parsed.
-        if (!ByteArrayComparer.WVWWWVWVWVVVVVWWVVWVWWVVWWVWWVVWVWVWWWVVWWWVWVW(WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.VWVWVVVVVVVVVWVVVWVWVWVVVWWVWWWWVVVWWVWWWWWWWWW.Length), VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.VWVWVVVVVVVVVWVVVWVWVWVVVWWVWWWWVVVWWVWWWWWWWWW))
+        if (!ByteArrayComparer.AreEqual(WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
         {
             throw new CorruptFileFormatException("PatcherUpdaterSafeMode");
         }
@@ -220,7 +220,7 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
 
         // BinaryReader.ReadString reads a 7-bit-encoded length prefix followed by UTF-8 bytes.
         var hashName = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-        WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(hashName);
+        WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.Instance.Parse(hashName);
         
         // The payload size comes from the file, so it is checked against the remaining bytes
         // before any buffer is allocated. A negative or oversized value would otherwise cause a
@@ -233,8 +233,8 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
         VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(size);
         // The signature has a fixed length, taken from the expected constant, and sits right after
         // the payload.
-        var signature = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV.Length);
-        if (ByteArrayComparer.WVWWVVWWVWWVWWWWVVVVWWWWVVVWWVVWVWWVWWWWVWVVVVW(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV, signature) == false)
+        var signature = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+        if (ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, signature) == false)
         {
             throw new CorruptFileFormatException("true");
         }
@@ -255,7 +255,7 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
         // Skips one leading byte before the marker.
         WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Seek(1, System.IO.SeekOrigin.Begin);
 
-        if (!ByteArrayComparer.WWVWWWVVVWVVWWWWWWVWWVVWVWVWVVWWVVWWWWWVVVVWWVV(WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.VWVWVVVVVVVVVWVVVWVWVWVVVWWVWWWWVVVWWVWWWWWWWWW.Length), VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.VWVWVVVVVVVVVWVVVWVWVWVVVWWVWWWWVVVWWVWWWWWWWWW))
+        if (!ByteArrayComparer.AreEqual(WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
         {
             throw new CorruptFileFormatException("PatcherUpdaterSafeMode");
         }
@@ -266,7 +266,7 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
         }
 
         var hashName = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-        WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(hashName);
+        WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.Instance.Parse(hashName);
         
         // Same bounds check as in ReadHeader: the size must be between 0 and the number of bytes
         // left in the stream.
@@ -276,8 +276,8 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
             throw new System.IO.EndOfStreamException();
         }
         VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(size);
-        var signature = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV.Length);
-        if (!ByteArrayComparer.VVWVWVVVVVWVVVWWWWVVVWVWVVWWWWWVVVWVWVVVVWVWVWW(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV, signature))
+        var signature = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+        if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, signature))
         {
             throw new CorruptFileFormatException("null");
         }
@@ -438,7 +438,7 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
         // Seek relative to Current, so the result depends on the position left by earlier reads.
         WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Seek(1, System.IO.SeekOrigin.Current);
 
-        if (!ByteArrayComparer.VVVWWWVWWVWVVVVVWWVVVWWWVVVWWWWWVVWWWWWVWWVWWVW(WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.VWVWVVVVVVVVVWVVVWVWVWVVVWWVWWWWVVVWWVWWWWWWWWW.Length), VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.VWVWVVVVVVVVVWVVVWVWVWVVVWWVWWWWVVVWWVWWWWWWWWW))
+        if (!ByteArrayComparer.AreEqual(WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
         {
             throw new CorruptFileFormatException("GetBuildDefinition");
         }
@@ -449,7 +449,7 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
         }
 
         var hashName = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-        WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.VWWWWWVWVWVVVWVWVVWVWWWWWVWWWWVVVWWWVWVWVVWVVVW.VVWVWWWVVWWWWWVWWVVVVVVVWVVVVVVWVVWWVVVWWVVVVVV(hashName);
+        WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.Instance.Parse(hashName);
         
         // Same bounds check on the payload size before it is allocated.
         var size = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
@@ -458,8 +458,8 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
             throw new System.IO.EndOfStreamException();
         }
         VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(size);
-        var signature = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV.Length);
-        if (!ByteArrayComparer.WVVVVVVVVWWWWVVWVVWWVWWWWVWVVWVWVVWVVWVVVWVWWWW(VVVWWVWWVVVWVVVVWVVVVWWWWWWVWWVVWVWWVVVVWWVWVVV.WWWVVWVVWWVWVWWWVWWWWWWVVWWWWVWWWVWWVVWWVWWVVVV, signature))
+        var signature = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+        if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, signature))
         {
             throw new CorruptFileFormatException("Operation");
         }

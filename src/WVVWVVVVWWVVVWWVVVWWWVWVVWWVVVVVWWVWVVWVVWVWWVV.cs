@@ -12,11 +12,11 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
     public void CreateDelta(System.IO.Stream input, SignatureReader signature, DeltaWriter writer)
     {
         int bufferSize = 131;
-        Signature details = signature.VVWVVVVWWVVWVVVVVVVVWVVWVWWWWWVWVVVVWWVVWVVVWWW();
-        List<ChunkSignature> chunks = details.VVVWVVWWWWWVVWVWVVVVVVVVWVWVWVWVVWVWVWVWVWWVWVV();
-        byte[] fileHash = details.VWVVVVWWVVWWVVVWVVWVWWVWVVVWWVVVVVWWWVWVVVWWVWW().WVVWWWVVVWVWWWVWWVVWVVWWVWWWWVWWVWVVVVVVWVWVWWV(input);
+        Signature details = signature.ReadSignature();
+        List<ChunkSignature> chunks = details.GetChunks();
+        byte[] fileHash = details.GetHashAlgorithm().ComputeHash(input);
         input.Seek(0L, SeekOrigin.Begin);
-        writer.VVWVVWVVWWWWVVVVWWWVWWVWVVVVVWVWVWWWVWVWWWVWWWW(details.WVVWVWVWWVVWWVVVVVWWVVVWWVVWWWWWWWWVWVVWWVVVVVW(), fileHash);
+        writer.WriteMetadata(details.GetHashAlgorithm(), fileHash);
         // The chunks must be sorted before the index is built, because the index positions refer
         // to the sorted order.
         chunks = VVWVWWVVVVVVVVWWVVWVVVVWVVVWWVVVWVVWWVVWWVVWWVW(chunks);
@@ -34,7 +34,7 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
             {
                 break;
             }
-            IRollingChecksum rolling = details.VVVWWWVVVWVWVWVVWVVWWWWVVWWVVVWVWWWVWWVWVWVWVWW();
+            IRollingChecksum rolling = details.GetRollingChecksumAlgorithm();
             uint checksum = 0u;
             int length = blockSize;
             for (int offset = 0; offset < read - lastSize + 1; offset++)
@@ -49,7 +49,7 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
                 // tail window are summed in full.
                 if (offset == 0 || remaining < blockSize)
                 {
-                    checksum = rolling.VVWWVVVVVWVVWWWWVVVVWWVVWWWVWWWVWWWWVVWWVVVVWVV(buffer, offset, length);
+                    checksum = rolling.Calculate(buffer, offset, length);
                 }
                 else
                 {
@@ -57,7 +57,7 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
                     // entering it, at the current window length.
                     byte outgoing = buffer[offset - 1];
                     byte incoming = buffer[offset + length - 1];
-                    checksum = rolling.VVVVVVVWWVWVWVVWVWWVVWWWWWVVWVWWWVWWVVVWWWVWWWW(checksum, outgoing, incoming, length);
+                    checksum = rolling.Rotate(checksum, outgoing, incoming, length);
                 }
                 VWVWWWWVWVWVVWVWVVWVVWWVWVWWVWVVVVWVVWVVVWWVVVV().VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("", position, total);
                 // Same as position >= written, so a match never overlaps bytes already emitted.
@@ -68,12 +68,12 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
                     // Only chunks with equal checksums sitting next to each other after sorting
                     // are reached, since the scan starts at the indexed entry and stops at the
                     // first different checksum.
-                    for (int index = chunkIndex[checksum]; index < chunks.Count && chunks[index].VWVWWWWVVWWWWVWVVVVWWVVVWVWVVWWVWWVWVWVWWVWVWVW == checksum; index++)
+                    for (int index = chunkIndex[checksum]; index < chunks.Count && chunks[index].RollingChecksum == checksum; index++)
                     {
                         ChunkSignature chunk = chunks[index];
                         // The rolling checksum can collide, so the strong hash of the window must
                         // also equal the chunk's stored hash before a reference is written.
-                        if (ByteArrayComparer.VVVVVVWWVWWWWVWWVVWWWWWWWVVVWVVVVVVVVVWWWVWWWWV(details.VVWWWWWVVVVWVVWVVVVWVVVWWWVVWVWVWVVWVVWVVVVVWWW().WVVWWWVVVWVWWWVWWVVWVVWWVWWWWVWWVWVVVVVVWVWVWWV(buffer, offset, length), chunks[index].WWVVVWVVVWWWVVWVVWVVWWVWWWWVVWWWVVWWVWVWWVWVVWV))
+                        if (ByteArrayComparer.AreEqual(details.GetHashAlgorithm().ComputeHash(buffer, offset, length), chunks[index].Hash))
                         {
                             position += length;
                             // Counts from the end of the last output to the end of this match.
@@ -82,9 +82,9 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
                             long gap = position - written;
                             if (gap > length)
                             {
-                                writer.WVVVVWWVWVWWVVVVWWVWWWVVVVWVWWWVWWVVVWWWWWVVVWW(input, written, gap - length);
+                                writer.WriteDataCommand(input, written, gap - length);
                             }
-                            writer.VVVWWVVWWWWVWVWWWWVWWWVVVVVVVVVWWVWWVVVVWVWVVVV(new DataRange(chunk.VWWWVVWVVVWVWVVVWWVWWWVWWVWVWVWWVWVVVVWWVVVWVWV, chunk.WWWWWVWVVVWWWVVWVVWWWWVVVWWVWWVVWWWWVVWWWVVVWVW));
+                            writer.WriteCopyCommand(new DataRange(chunk.StartOffset, chunk.Length));
                             written = position;
                             // The first candidate whose strong hash agrees wins. The rest of the
                             // checksum run is not tried.
@@ -105,9 +105,9 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
         // Any unmatched tail after the last reference is written as raw bytes.
         if (input.Length != written)
         {
-            writer.WVVVVWWVWVWWVVVVWWVWWWVVVVWVWWWVWWVVVWWWWWVVVWW(input, written, input.Length - written);
+            writer.WriteDataCommand(input, written, input.Length - written);
         }
-        writer.WVVWVWWWWWVVWVWWVWWVWVWWWVWVVVWVVWVVVVVWWVVWVVW();
+        writer.Finish();
     }
 
     /// <summary>
@@ -167,12 +167,12 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
     /// </summary>
     public void CreateDeltaFromStart(System.IO.Stream input, SignatureReader signature, DeltaWriter writer)
     {
-        Signature details = signature.VVWVVVVWWVVWVVVVVVVVWVVWVWWWWWVWVVVVWWVVWVVVWWW();
-        List<ChunkSignature> chunks = details.VVVWVWWVWVWVWVVWVVVWVWWVWVVVVVVVVWWVVWVVVWVVWWW();
-        byte[] fileHash = details.VVWWWWVWWWWVWWWVVVVWWVVVVWVWVWWWVWWVWWWVWWWWWVW().WVVWWWVVVWVWWWVWWVVWVVWWVWWWWVWWVWVVVVVVWVWVWWV(input);
+        Signature details = signature.ReadSignature();
+        List<ChunkSignature> chunks = details.GetChunks();
+        byte[] fileHash = details.GetHashAlgorithm().ComputeHash(input);
         // Hashing the whole input moves the stream, so it is rewound before scanning.
         input.Seek(0L, SeekOrigin.Begin);
-        writer.VVWVVWVVWWWWVVVVWWWVWWVWVVVVVWVWVWWWVWVWWWVWWWW(details.WWWWVVWVWWWWWWWWWWWWWWVWWWVVWWWVWVWVWWWWVWWVWWW(), fileHash);
+        writer.WriteMetadata(details.GetHashAlgorithm(), fileHash);
         chunks = WVVVVVVVWVWWVVWWVWWWWWWVWVVWVVWVVWVWWVVWVWVWWVV(chunks);
         int lastSize, blockSize;
         Dictionary<uint, int> chunkIndex = WWWWWWVVVVVWVVVVWVWWVVWVWWWWVVWWVWWWVWVWVVWWWWV(chunks, out blockSize, out lastSize);
@@ -189,7 +189,7 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
             {
                 break;
             }
-            IRollingChecksum rolling = details.WWVVWVVVWVVWWVVVWVVVVVVVVWVVWWWWWWWVVVVVVWWVWVV();
+            IRollingChecksum rolling = details.GetRollingChecksumAlgorithm();
             uint checksum = 1u;
             int length = blockSize;
             for (int offset = 0; offset < read - lastSize + 1; offset++)
@@ -202,29 +202,29 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
                 }
                 if (offset == 0 || remaining < blockSize)
                 {
-                    checksum = rolling.VVWWVVVVVWVVWWWWVVVVWWVVWWWVWWWVWWWWVVWWVVVVWVV(buffer, offset, length);
+                    checksum = rolling.Calculate(buffer, offset, length);
                 }
                 else
                 {
                     byte outgoing = buffer[offset - 1];
                     byte incoming = buffer[offset + length - 1];
-                    checksum = rolling.VVVVVVVWWVWVWVVWVWWVVWWWWWVVWVWWWVWWVVVWWWVWWWW(checksum, outgoing, incoming, length);
+                    checksum = rolling.Rotate(checksum, outgoing, incoming, length);
                 }
                 VVVWWWWVWWVWWVVWWWWWWVWWWVWVVWVVWVVVWWWVVVWWWVW().VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("ArchiveName", position, total);
                 if (position - (written - length) >= length && chunkIndex.ContainsKey(checksum))
                 {
-                    for (int index = chunkIndex[checksum]; index < chunks.Count && chunks[index].VWVWWWWVVWWWWVWVVVVWWVVVWVWVVWWVWWVWVWVWWVWVWVW == checksum; index++)
+                    for (int index = chunkIndex[checksum]; index < chunks.Count && chunks[index].RollingChecksum == checksum; index++)
                     {
                         ChunkSignature chunk = chunks[index];
-                        if (ByteArrayComparer.VVWWVWVWVWVWVVVWWVWWWVVWVWWWVWWVWVVVWWWVVWWVVWW(details.VWWVVVWWWVWWWVWWVWWWVWWWVVWVWVVVVVWVVVVWVWVVWVW().WVVWWWVVVWVWWWVWWVVWVVWWVWWWWVWWVWVVVVVVWVWVWWV(buffer, offset, length), chunks[index].WWVVVWVVVWWWVVWVVWVVWWVWWWWVVWWWVVWWVWVWWVWVVWV))
+                        if (ByteArrayComparer.AreEqual(details.GetHashAlgorithm().ComputeHash(buffer, offset, length), chunks[index].Hash))
                         {
                             position += length;
                             long gap = position - written;
                             if (gap > length)
                             {
-                                writer.WVVVVWWVWVWWVVVVWWVWWWVVVVWVWWWVWWVVVWWWWWVVVWW(input, written, gap - length);
+                                writer.WriteDataCommand(input, written, gap - length);
                             }
-                            writer.VVVWWVVWWWWVWVWWWWVWWWVVVVVVVVVWWVWWVVVVWVWVVVV(new DataRange(chunk.VWWWVVWVVVWVWVVVWWVWWWVWWVWVWVWWVWVVVVWWVVVWVWV, chunk.WWWWWVWVVVWWWVVWVVWWWWVVVWWVWWVVWWWWVVWWWVVVWVW));
+                            writer.WriteCopyCommand(new DataRange(chunk.StartOffset, chunk.Length));
                             written = position;
                             break;
                         }
@@ -239,9 +239,9 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
         }
         if (input.Length != written)
         {
-            writer.WVVVVWWVWVWWVVVVWWVWWWVVVVWVWWWVWWVVVWWWWWVVVWW(input, written, input.Length - written);
+            writer.WriteDataCommand(input, written, input.Length - written);
         }
-        writer.WVVWVWWWWWVVWVWWVWWVWVWWWVWVVVWVVWVVVVVWWVVWVVW();
+        writer.Finish();
     }
 
     private static List<ChunkSignature> SortMatchedChunks(List<ChunkSignature> chunks)

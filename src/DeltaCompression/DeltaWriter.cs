@@ -35,7 +35,7 @@ namespace DeltaCompression
     /// CopyCommand, the offset and the length in the basis file (Int64 each); a data command is
     /// DataCommand, the length (Int64) and the bytes.
     /// </summary>
-    internal sealed partial class DeltaWriter
+    internal sealed class DeltaWriter
     {
         private readonly BinaryWriter writer;
 

@@ -3,7 +3,7 @@ namespace DeltaCompression
     /// <summary>
     /// A hash algorithm under the name that signatures and deltas record for it.
     /// </summary>
-    internal partial interface HashProvider
+    internal interface HashProvider
     {
         string Name { get; }
         int HashSizeInBytes { get; }
@@ -15,18 +15,19 @@ namespace DeltaCompression
     /// A checksum over a window of bytes that can be moved by one byte without reading the window
     /// again.
     /// </summary>
-    internal partial interface IRollingChecksum
+    internal interface IRollingChecksum
     {
         uint Calculate(byte[] block, int offset, int count);
         uint Rotate(uint checksum, byte remove, byte add, int chunkSize);
     }
 
-    internal partial interface IProgressReporter
+    internal interface IProgressReporter
     {
         void ReportProgress(string operation, long currentPosition, long total);
+        void VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(string operation, long currentPosition, long total) { ReportProgress(operation, currentPosition, total); }
     }
 
-    internal static partial class ByteArrayComparer
+    internal static class ByteArrayComparer
     {
         public static bool AreEqual(byte[] first, byte[] second)
         {
@@ -37,7 +38,7 @@ namespace DeltaCompression
     /// <summary>
     /// Gives the hash algorithm that a signature or a delta names.
     /// </summary>
-    internal sealed partial class UpdatingOperationParser
+    internal sealed class UpdatingOperationParser
     {
         public static readonly UpdatingOperationParser Instance = new UpdatingOperationParser();
 

@@ -7,7 +7,7 @@ namespace DeltaCompression
     /// The signature of a basis file: the hash algorithm and rolling checksum it was made with, and
     /// one ChunkSignature per chunk in file order.
     /// </summary>
-    internal sealed partial class Signature
+    internal sealed class Signature
     {
         private readonly HashProvider hashAlgorithm;
         private readonly IRollingChecksum rollingChecksumAlgorithm;
@@ -35,7 +35,7 @@ namespace DeltaCompression
         }
     }
 
-    internal sealed partial class ChunkSignature
+    internal sealed class ChunkSignature
     {
         public long StartOffset { get; set; }
         public int Length { get; set; }
@@ -43,7 +43,7 @@ namespace DeltaCompression
         public uint RollingChecksum { get; set; }
     }
 
-    internal sealed partial class SignatureReader
+    internal sealed class SignatureReader
     {
         private readonly BinaryReader reader;
 
