@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWVVWVWWWVWWVVVWWVWWV
+internal sealed partial class DeltaCommandReader : DeltaReaderBase
 {
 	/// <summary>
 	/// Reads and checks the header once, leaving the stream at the first instruction. Any mismatch
@@ -11,39 +11,39 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
 	{
 		// When the flag is already set, the header is skipped and the stream position is left
 		// unchanged.
-		if (this.VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW)
+		if (this._headerRead)
 		{
 			return;
 		}
 		// The header is read from the very start of the stream, whatever the current position.
-		this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Seek(0L, SeekOrigin.Begin);
+		this._reader.BaseStream.Seek(0L, SeekOrigin.Begin);
 		// The signature is exactly as long as the expected byte array, so no separate length field
 		// is read.
-		if (!ByteArrayComparer.AreEqual(this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
+		if (!ByteArrayComparer.AreEqual(this._reader.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
 		{
 			throw new CorruptFileFormatException("==============================================================\n");
 		}
 		// The byte after the signature must be 1, or reading stops with an exception.
-		if (this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != BinaryFormat.Version)
+		if (this._reader.ReadByte() != BinaryFormat.Version)
 		{
 			throw new CorruptFileFormatException("Hash");
 		}
 		// This is a length-prefixed BinaryReader string, mapped to a hash algorithm before the
 		// payload is read.
-		string hashName = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-		this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.Instance.Parse(hashName);
+		string hashName = this._reader.ReadString();
+		this._hashAlgorithm = UpdatingOperationParser.Instance.Parse(hashName);
 		// This Int32 length sets how many payload bytes follow. If fewer remain, ReadBytes returns
 		// a shorter array.
-		int payloadLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
-		this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(payloadLength);
+		int payloadLength = this._reader.ReadInt32();
+		this._expectedHash = this._reader.ReadBytes(payloadLength);
 		// The checksum has the same length as the reference array it is compared against. Its
 		// bytes follow the payload directly.
-		byte[] checksum = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+		byte[] checksum = this._reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
 		if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, checksum))
 		{
 			throw new CorruptFileFormatException(".patch");
 		}
-		this.VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = true;
+		this._headerRead = true;
 	}
 
 	/// <summary>
@@ -52,7 +52,7 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
 	public byte[] GetExpectedHash()
 	{
 		this.ReadHeader();
-		return this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
+		return this._expectedHash;
 	}
 
 	/// <summary>
@@ -63,34 +63,34 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
 	{
 		// The end is taken from the stream length before the header is read. The loop therefore
 		// runs until the whole stream is consumed.
-		long endPosition = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+		long endPosition = this._reader.BaseStream.Length;
 		this.ReadHeader();
 		// Every instruction must end exactly on the stream end. A record that overruns it keeps
 		// the comparison from ever matching.
-		while (this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != endPosition)
+		while (this._reader.BaseStream.Position != endPosition)
 		{
-			byte opcode = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+			byte opcode = this._reader.ReadByte();
 			// Progress is reported after the opcode byte, as position against total length.
-			this.WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("Attributes", this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position, endPosition);
+			this._progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("Attributes", this._reader.BaseStream.Position, endPosition);
 			if (opcode == 71)
 			{
 				// A copy record is two Int64 values, offset then length, with no data bytes of its
 				// own.
-				long sourceOffset = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-				long copyLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+				long sourceOffset = this._reader.ReadInt64();
+				long copyLength = this._reader.ReadInt64();
 				onCopy(sourceOffset, copyLength);
 			}
 			else if (opcode == 134)
 			{
 				// A literal record is an Int64 length followed by that many raw bytes. It is
 				// streamed in pieces, so it never needs to fit in one array.
-				long literalLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+				long literalLength = this._reader.ReadInt64();
 				long readCount = 0L;
 				while (readCount < literalLength)
 				{
 					// Each piece is capped by the constant. The cast to int only sees values no
 					// larger than the cap.
-					byte[] chunk = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)Math.Min(literalLength - readCount, 149L));
+					byte[] chunk = this._reader.ReadBytes((int)Math.Min(literalLength - readCount, 149L));
 					// The count grows by the bytes actually returned, which can be fewer than
 					// requested.
 					readCount += chunk.Length;
@@ -103,13 +103,13 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
 	public HashProvider GetHashAlgorithm()
 	{
 		this.ReadHeader();
-		return this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
+		return this._hashAlgorithm;
 	}
 
 	public HashProvider GetHashProvider()
 	{
 		this.ReadHeader();
-		return this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
+		return this._hashAlgorithm;
 	}
 
 	/// <summary>
@@ -118,86 +118,86 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
 	/// </summary>
 	private void ReadHeaderSkippingOneByteWithoutSizeCheck()
 	{
-		if (this.VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW)
+		if (this._headerRead)
 		{
 			return;
 		}
 		// Skips one byte relative to where the stream currently is. Callers must leave the stream
 		// positioned just before that byte.
-		this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Seek(1L, SeekOrigin.Current);
-		if (!ByteArrayComparer.AreEqual(this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
+		this._reader.BaseStream.Seek(1L, SeekOrigin.Current);
+		if (!ByteArrayComparer.AreEqual(this._reader.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
 		{
 			throw new CorruptFileFormatException("");
 		}
 		// The version byte here must be 1.
-		if (this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != BinaryFormat.Version)
+		if (this._reader.ReadByte() != BinaryFormat.Version)
 		{
 			throw new CorruptFileFormatException("Attributes");
 		}
-		string hashName = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-		this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.Instance.Parse(hashName);
-		int payloadLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
-		this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(payloadLength);
-		byte[] checksum = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+		string hashName = this._reader.ReadString();
+		this._hashAlgorithm = UpdatingOperationParser.Instance.Parse(hashName);
+		int payloadLength = this._reader.ReadInt32();
+		this._expectedHash = this._reader.ReadBytes(payloadLength);
+		byte[] checksum = this._reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
 		if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, checksum))
 		{
 			throw new CorruptFileFormatException("WRN");
 		}
 		// Setting the flag makes later calls return early without reading again.
-		this.VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = true;
+		this._headerRead = true;
 	}
 
 	public byte[] GetExpectedHashSkippingOneByte()
 	{
 		this.ReadHeaderSkippingOneByteWithoutSizeCheck();
-		return this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
+		return this._expectedHash;
 	}
 
 	public byte[] GetNewFileHash()
 	{
 		this.ReadHeader();
-		return this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
+		return this._expectedHash;
 	}
 
 	public HashProvider GetHasher()
 	{
 		this.ReadHeader();
-		return this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
+		return this._hashAlgorithm;
 	}
 
 	public HashProvider GetHashFunction()
 	{
 		this.ReadHeader();
-		return this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
+		return this._hashAlgorithm;
 	}
 
 	public byte[] GetTargetHash()
 	{
 		this.ReadHeader();
-		return this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
+		return this._expectedHash;
 	}
 
 	public void ReadCommands84And58(Action<byte[]> onData, Action<long, long> onCopy)
 	{
-		long endPosition = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+		long endPosition = this._reader.BaseStream.Length;
 		this.ReadHeader();
-		while (this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != endPosition)
+		while (this._reader.BaseStream.Position != endPosition)
 		{
-			byte opcode = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
-			this.WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("From", this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position, endPosition);
+			byte opcode = this._reader.ReadByte();
+			this._progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("From", this._reader.BaseStream.Position, endPosition);
 			if (opcode == 84)
 			{
-				long sourceOffset = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-				long copyLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+				long sourceOffset = this._reader.ReadInt64();
+				long copyLength = this._reader.ReadInt64();
 				onCopy(sourceOffset, copyLength);
 			}
 			else if (opcode == 58)
 			{
-				long literalLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+				long literalLength = this._reader.ReadInt64();
 				long readCount = 0L;
 				while (readCount < literalLength)
 				{
-					byte[] chunk = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)Math.Min(literalLength - readCount, 178L));
+					byte[] chunk = this._reader.ReadBytes((int)Math.Min(literalLength - readCount, 178L));
 					readCount += chunk.Length;
 					onData(chunk);
 				}
@@ -211,29 +211,29 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
 	/// </summary>
 	public void ReadCommands(Action<byte[]> onData, Action<long, long> onCopy)
 	{
-		long endPosition = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+		long endPosition = this._reader.BaseStream.Length;
 		this.ReadHeader();
-		while (this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != endPosition)
+		while (this._reader.BaseStream.Position != endPosition)
 		{
-			byte opcode = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
-			this.WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("Applying delta", this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position, endPosition);
+			byte opcode = this._reader.ReadByte();
+			this._progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("Applying delta", this._reader.BaseStream.Position, endPosition);
 			// In this walker, 96 marks a copy record and 128 marks a literal record. Any other
 			// opcode is consumed with no record data read.
 			if (opcode == BinaryFormat.CopyCommand)
 			{
-				long sourceOffset = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-				long copyLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+				long sourceOffset = this._reader.ReadInt64();
+				long copyLength = this._reader.ReadInt64();
 				onCopy(sourceOffset, copyLength);
 			}
 			else if (opcode == BinaryFormat.DataCommand)
 			{
-				long literalLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+				long literalLength = this._reader.ReadInt64();
 				long readCount = 0L;
 				while (readCount < literalLength)
 				{
 					// With the 4 MiB cap, one onData call never receives more than 4,194,304
 					// bytes.
-					byte[] chunk = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)Math.Min(literalLength - readCount, 4194304L));
+					byte[] chunk = this._reader.ReadBytes((int)Math.Min(literalLength - readCount, 4194304L));
 					readCount += chunk.Length;
 					onData(chunk);
 				}
@@ -244,13 +244,13 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
 	public byte[] GetResultHash()
 	{
 		this.ReadHeader();
-		return this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
+		return this._expectedHash;
 	}
 
 	public byte[] GetOutputHash()
 	{
 		this.ReadHeader();
-		return this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
+		return this._expectedHash;
 	}
 
 	/// <summary>
@@ -259,31 +259,31 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
 	/// </summary>
 	private void ReadVersionZeroHeader()
 	{
-		if (this.VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW)
+		if (this._headerRead)
 		{
 			return;
 		}
-		this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Seek(0L, SeekOrigin.Current);
-		if (!ByteArrayComparer.AreEqual(this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
+		this._reader.BaseStream.Seek(0L, SeekOrigin.Current);
+		if (!ByteArrayComparer.AreEqual(this._reader.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
 		{
 			throw new CorruptFileFormatException("\nRemote URL => ");
 		}
 		// This variant expects a version byte of 0 rather than 1.
-		if (this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != 0)
+		if (this._reader.ReadByte() != 0)
 		{
 			throw new CorruptFileFormatException("Microsoft Loopback Adapter");
 		}
-		string hashName = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-		this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.Instance.Parse(hashName);
-		int payloadLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
-		this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(payloadLength);
-		byte[] checksum = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+		string hashName = this._reader.ReadString();
+		this._hashAlgorithm = UpdatingOperationParser.Instance.Parse(hashName);
+		int payloadLength = this._reader.ReadInt32();
+		this._expectedHash = this._reader.ReadBytes(payloadLength);
+		byte[] checksum = this._reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
 		if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, checksum))
 		{
 			throw new CorruptFileFormatException("GetUpdaterDefinition");
 		}
 		// The flag is set only after the checksum comparison succeeds.
-		this.VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = true;
+		this._headerRead = true;
 	}
 
 	/// <summary>
@@ -291,27 +291,27 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
 	/// </summary>
 	public void ReadCommands49And136(Action<byte[]> onData, Action<long, long> onCopy)
 	{
-		long endPosition = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+		long endPosition = this._reader.BaseStream.Length;
 		this.ReadHeaderSkippingOneByteWithoutSizeCheck();
-		while (this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != endPosition)
+		while (this._reader.BaseStream.Position != endPosition)
 		{
-			byte opcode = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
-			this.WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("/", this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position, endPosition);
+			byte opcode = this._reader.ReadByte();
+			this._progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("/", this._reader.BaseStream.Position, endPosition);
 			if (opcode == 49)
 			{
-				long sourceOffset = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-				long copyLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+				long sourceOffset = this._reader.ReadInt64();
+				long copyLength = this._reader.ReadInt64();
 				onCopy(sourceOffset, copyLength);
 			}
 			else if (opcode == 136)
 			{
-				long literalLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+				long literalLength = this._reader.ReadInt64();
 				long readCount = 0L;
 				while (readCount < literalLength)
 				{
 					// Pieces are capped at 37 bytes. For example, length 80 gives pieces of 37, 37
 					// and 6.
-					byte[] chunk = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)Math.Min(literalLength - readCount, 37L));
+					byte[] chunk = this._reader.ReadBytes((int)Math.Min(literalLength - readCount, 37L));
 					readCount += chunk.Length;
 					onData(chunk);
 				}
@@ -322,37 +322,37 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
 	public HashProvider GetVersionZeroHashAlgorithm()
 	{
 		this.ReadVersionZeroHeader();
-		return this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
+		return this._hashAlgorithm;
 	}
 
 	public HashProvider GetDigestAlgorithm()
 	{
 		this.ReadHeader();
-		return this.WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
+		return this._hashAlgorithm;
 	}
 
 	public void ReadCommands92And31(Action<byte[]> onData, Action<long, long> onCopy)
 	{
-		long endPosition = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+		long endPosition = this._reader.BaseStream.Length;
 		this.ReadHeader();
-		while (this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != endPosition)
+		while (this._reader.BaseStream.Position != endPosition)
 		{
-			byte opcode = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
-			this.WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("Hash", this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position, endPosition);
+			byte opcode = this._reader.ReadByte();
+			this._progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("Hash", this._reader.BaseStream.Position, endPosition);
 			if (opcode == 92)
 			{
-				long sourceOffset = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-				long copyLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+				long sourceOffset = this._reader.ReadInt64();
+				long copyLength = this._reader.ReadInt64();
 				onCopy(sourceOffset, copyLength);
 			}
 			else if (opcode == 31)
 			{
-				long literalLength = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+				long literalLength = this._reader.ReadInt64();
 				long readCount = 0L;
 				while (readCount < literalLength)
 				{
 					// Pieces are capped at 24 bytes, so a 50-byte literal arrives as 24, 24 and 2.
-					byte[] chunk = this.WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)Math.Min(literalLength - readCount, 24L));
+					byte[] chunk = this._reader.ReadBytes((int)Math.Min(literalLength - readCount, 24L));
 					readCount += chunk.Length;
 					onData(chunk);
 				}
@@ -363,12 +363,12 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
 	public byte[] GetCarriedHash()
 	{
 		this.ReadHeader();
-		return this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
+		return this._expectedHash;
 	}
 
 	public byte[] GetHeaderHash()
 	{
 		this.ReadHeader();
-		return this.VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
+		return this._expectedHash;
 	}
 }

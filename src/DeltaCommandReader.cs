@@ -1,5 +1,5 @@
 #pragma warning disable
-internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWVVWVWWWVWWVVVWWVWWV
+internal sealed partial class DeltaCommandReader : DeltaReaderBase
 {
     public DeltaCommandReader(System.IO.Stream delta, IProgressReporter progress) : base(delta, progress)
     {
@@ -15,7 +15,7 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
             // The header load returns early once its flag is set, so repeated reads do not re-seek
             // the stream.
             ReadHeader();
-            return VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
+            return _expectedHash;
         }
     }
 
@@ -27,7 +27,7 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
         get
         {
             ReadVersionZeroHeader();
-            return WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
+            return _hashAlgorithm;
         }
     }
 
@@ -40,38 +40,38 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
     {
         // The length is captured once. The loop ends only when Position lands exactly on this
         // value, so every record must end on that boundary.
-        var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+        var streamLength = _reader.BaseStream.Length;
         // The header must be consumed before the loop so that Position sits on the first record.
         ReadVersionZeroHeader();
         
-        while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
+        while (_reader.BaseStream.Position != streamLength)
         {
-            var kind = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+            var kind = _reader.ReadByte();
 
             // Progress is reported after the type byte is read, so the position passed is one byte
             // into the record.
-            WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+            _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
                 "*",
-                WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
+                _reader.BaseStream.Position,
                 streamLength);
 
             if (kind == 72)
             {
-                var copyOffset = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyOffset = _reader.ReadInt64();
+                var copyLength = _reader.ReadInt64();
 
                 onCopy(copyOffset, copyLength);
             }
             else if (kind == 171)
             {
-                var dataLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var dataLength = _reader.ReadInt64();
 
                 var readCount = 0L;
 
                 while (readCount < dataLength)
                 {
                     var limit = System.Math.Min(dataLength - readCount, 81L);
-                    var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
+                    var bytesRead = _reader.ReadBytes((int)limit);
                     if (bytesRead.Length == 0)
                     {
                         throw new System.IO.EndOfStreamException();
@@ -90,37 +90,37 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
     /// </summary>
     public void ReadCommands22And74(System.Action<byte[]> onData, System.Action<long, long> onCopy) 
     {
-        var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+        var streamLength = _reader.BaseStream.Length;
         // ReadHeader seeks to offset 0, so this method works whatever the stream's current
         // position is.
         ReadHeader();
         
-        while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
+        while (_reader.BaseStream.Position != streamLength)
         {
-            var kind = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+            var kind = _reader.ReadByte();
 
-            WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+            _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
                 "+x \"",
-                WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
+                _reader.BaseStream.Position,
                 streamLength);
                 
             if (kind == 22)
             {
-                var copyOffset = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyOffset = _reader.ReadInt64();
+                var copyLength = _reader.ReadInt64();
 
                 onCopy(copyOffset, copyLength);
             }
             else if (kind == 74)
             {
-                var dataLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var dataLength = _reader.ReadInt64();
 
                 var readCount = 0L;
 
                 while (readCount < dataLength)
                 {
                     var limit = System.Math.Min(dataLength - readCount, 199L);
-                    var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
+                    var bytesRead = _reader.ReadBytes((int)limit);
                     if (bytesRead.Length == 0)
                     {
                         throw new System.IO.EndOfStreamException();
@@ -138,22 +138,22 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
     /// </summary>
     public void ReadCommands31And192(System.Action<byte[]> onData, System.Action<long, long> onCopy) 
     {
-        var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+        var streamLength = _reader.BaseStream.Length;
         ReadHeader();
         
-        while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
+        while (_reader.BaseStream.Position != streamLength)
         {
-            var kind = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+            var kind = _reader.ReadByte();
 
-            WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+            _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
                 "ArchiveName",
-                WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
+                _reader.BaseStream.Position,
                 streamLength);
                 
             if (kind == 31)
             {
-                var copyOffset = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyOffset = _reader.ReadInt64();
+                var copyLength = _reader.ReadInt64();
 
                 onCopy(copyOffset, copyLength);
             }
@@ -161,7 +161,7 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
             {
                 // The Int64 length counts only payload bytes. The reader sits on the first byte
                 // right after it.
-                var dataLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var dataLength = _reader.ReadInt64();
 
                 var readCount = 0L;
 
@@ -172,7 +172,7 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
                     var limit = System.Math.Min(dataLength - readCount, 129L);
                     // ReadBytes may return fewer bytes than asked for near the end of the stream,
                     // so progress is counted from what was actually read.
-                    var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
+                    var bytesRead = _reader.ReadBytes((int)limit);
                     // An empty read means the stream ended mid-record. Throwing here stops the
                     // loop from spinning forever without advancing.
                     if (bytesRead.Length == 0)
@@ -196,50 +196,50 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
     /// </summary>
     private void ReadHeader()
     {
-        if (VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW == true)
+        if (_headerRead == true)
         {
             return;
         }
 
         // The header always starts at offset 0, whatever position earlier reads left behind.
-        WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Seek(0, System.IO.SeekOrigin.Begin);
+        _reader.BaseStream.Seek(0, System.IO.SeekOrigin.Begin);
 
         // The marker is read at the length of the expected constant and checked before anything
         // else is parsed.
-        if (!ByteArrayComparer.AreEqual(WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
+        if (!ByteArrayComparer.AreEqual(_reader.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
         {
             throw new CorruptFileFormatException("PatcherUpdaterSafeMode");
         }
 
         // Only version byte 1 is accepted. Any other value stops parsing before the
         // variable-length fields are read.
-        if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != BinaryFormat.Version)
+        if (_reader.ReadByte() != BinaryFormat.Version)
         {
             throw new CorruptFileFormatException("0%");
         }
 
         // BinaryReader.ReadString reads a 7-bit-encoded length prefix followed by UTF-8 bytes.
-        var hashName = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-        WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.Instance.Parse(hashName);
+        var hashName = _reader.ReadString();
+        _hashAlgorithm = UpdatingOperationParser.Instance.Parse(hashName);
         
         // The payload size comes from the file, so it is checked against the remaining bytes
         // before any buffer is allocated. A negative or oversized value would otherwise cause a
         // huge allocation or a short read.
-        var size = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
-        if (size < 0 || size > WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length - WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position)
+        var size = _reader.ReadInt32();
+        if (size < 0 || size > _reader.BaseStream.Length - _reader.BaseStream.Position)
         {
             throw new System.IO.EndOfStreamException();
         }
-        VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(size);
+        _expectedHash = _reader.ReadBytes(size);
         // The signature has a fixed length, taken from the expected constant, and sits right after
         // the payload.
-        var signature = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+        var signature = _reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
         if (ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, signature) == false)
         {
             throw new CorruptFileFormatException("true");
         }
 
-        VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = true;
+        _headerRead = true;
     }
     
     /// <summary>
@@ -247,42 +247,42 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
     /// </summary>
     private void ReadHeaderAtOffset()
     {
-        if (VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW == true)
+        if (_headerRead == true)
         {
             return;
         }
 
         // Skips one leading byte before the marker.
-        WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Seek(1, System.IO.SeekOrigin.Begin);
+        _reader.BaseStream.Seek(1, System.IO.SeekOrigin.Begin);
 
-        if (!ByteArrayComparer.AreEqual(WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
+        if (!ByteArrayComparer.AreEqual(_reader.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
         {
             throw new CorruptFileFormatException("PatcherUpdaterSafeMode");
         }
 
-        if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != BinaryFormat.Version)
+        if (_reader.ReadByte() != BinaryFormat.Version)
         {
             throw new CorruptFileFormatException("RelativePath");
         }
 
-        var hashName = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-        WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.Instance.Parse(hashName);
+        var hashName = _reader.ReadString();
+        _hashAlgorithm = UpdatingOperationParser.Instance.Parse(hashName);
         
         // Same bounds check as in ReadHeader: the size must be between 0 and the number of bytes
         // left in the stream.
-        var size = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
-        if (size < 0 || size > WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length - WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position)
+        var size = _reader.ReadInt32();
+        if (size < 0 || size > _reader.BaseStream.Length - _reader.BaseStream.Position)
         {
             throw new System.IO.EndOfStreamException();
         }
-        VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(size);
-        var signature = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+        _expectedHash = _reader.ReadBytes(size);
+        var signature = _reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
         if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, signature))
         {
             throw new CorruptFileFormatException("null");
         }
 
-        VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = true;
+        _headerRead = true;
     }
     
     /// <summary>
@@ -290,28 +290,28 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
     /// </summary>
     public void ReadCommands102And30(System.Action<byte[]> onData, System.Action<long, long> onCopy) 
     {
-        var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+        var streamLength = _reader.BaseStream.Length;
         ReadHeader();
         
-        while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
+        while (_reader.BaseStream.Position != streamLength)
         {
-            var kind = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+            var kind = _reader.ReadByte();
 
-            WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+            _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
                 "\n\n",
-                WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
+                _reader.BaseStream.Position,
                 streamLength);
                 
             if (kind == 102)
             {
-                var copyOffset = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyOffset = _reader.ReadInt64();
+                var copyLength = _reader.ReadInt64();
 
                 onCopy(copyOffset, copyLength);
             }
             else if (kind == 30)
             {
-                var dataLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var dataLength = _reader.ReadInt64();
 
                 var readCount = 0L;
 
@@ -319,7 +319,7 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
                 {
                     // For a length of 200, the pieces are 89, 89 and 22.
                     var limit = System.Math.Min(dataLength - readCount, 89L);
-                    var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
+                    var bytesRead = _reader.ReadBytes((int)limit);
                     if (bytesRead.Length == 0)
                     {
                         throw new System.IO.EndOfStreamException();
@@ -337,35 +337,35 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
     /// </summary>
     public void ReadCommands52And157(System.Action<byte[]> onData, System.Action<long, long> onCopy) 
     {
-        var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+        var streamLength = _reader.BaseStream.Length;
         ReadHeaderAtOffset();
         
-        while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
+        while (_reader.BaseStream.Position != streamLength)
         {
-            var kind = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+            var kind = _reader.ReadByte();
 
-            WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+            _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
                 "D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\LauncherBase.cs",
-                WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
+                _reader.BaseStream.Position,
                 streamLength);
                 
             if (kind == 52)
             {
-                var copyOffset = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyOffset = _reader.ReadInt64();
+                var copyLength = _reader.ReadInt64();
 
                 onCopy(copyOffset, copyLength);
             }
             else if (kind == 157)
             {
-                var dataLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var dataLength = _reader.ReadInt64();
 
                 var readCount = 0L;
 
                 while (readCount < dataLength)
                 {
                     var limit = System.Math.Min(dataLength - readCount, 41L);
-                    var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
+                    var bytesRead = _reader.ReadBytes((int)limit);
                     if (bytesRead.Length == 0)
                     {
                         throw new System.IO.EndOfStreamException();
@@ -383,35 +383,35 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
     /// </summary>
     public void ReadCommands118And104(System.Action<byte[]> onData, System.Action<long, long> onCopy) 
     {
-        var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+        var streamLength = _reader.BaseStream.Length;
         ReadHeader();
         
-        while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
+        while (_reader.BaseStream.Position != streamLength)
         {
-            var kind = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+            var kind = _reader.ReadByte();
 
-            WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+            _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
                 " - ",
-                WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
+                _reader.BaseStream.Position,
                 streamLength);
                 
             if (kind == 118)
             {
-                var copyOffset = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyOffset = _reader.ReadInt64();
+                var copyLength = _reader.ReadInt64();
 
                 onCopy(copyOffset, copyLength);
             }
             else if (kind == 104)
             {
-                var dataLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var dataLength = _reader.ReadInt64();
 
                 var readCount = 0L;
 
                 while (readCount < dataLength)
                 {
                     var limit = System.Math.Min(dataLength - readCount, 5L);
-                    var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
+                    var bytesRead = _reader.ReadBytes((int)limit);
                     if (bytesRead.Length == 0)
                     {
                         throw new System.IO.EndOfStreamException();
@@ -430,35 +430,35 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
     /// </summary>
     private void ReadHeaderSkippingOneByte()
     {
-        if (VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW == true)
+        if (_headerRead == true)
         {
             return;
         }
 
         // Seek relative to Current, so the result depends on the position left by earlier reads.
-        WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Seek(1, System.IO.SeekOrigin.Current);
+        _reader.BaseStream.Seek(1, System.IO.SeekOrigin.Current);
 
-        if (!ByteArrayComparer.AreEqual(WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
+        if (!ByteArrayComparer.AreEqual(_reader.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
         {
             throw new CorruptFileFormatException("GetBuildDefinition");
         }
 
-        if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != BinaryFormat.Version)
+        if (_reader.ReadByte() != BinaryFormat.Version)
         {
             throw new CorruptFileFormatException("Operation");
         }
 
-        var hashName = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-        WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.Instance.Parse(hashName);
+        var hashName = _reader.ReadString();
+        _hashAlgorithm = UpdatingOperationParser.Instance.Parse(hashName);
         
         // Same bounds check on the payload size before it is allocated.
-        var size = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
-        if (size < 0 || size > WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length - WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position)
+        var size = _reader.ReadInt32();
+        if (size < 0 || size > _reader.BaseStream.Length - _reader.BaseStream.Position)
         {
             throw new System.IO.EndOfStreamException();
         }
-        VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(size);
-        var signature = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+        _expectedHash = _reader.ReadBytes(size);
+        var signature = _reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
         if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, signature))
         {
             throw new CorruptFileFormatException("Operation");
@@ -466,7 +466,7 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
 
         // Setting the flag makes later calls return at the top without touching the stream, so the
         // header is parsed only once per instance.
-        VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = true;
+        _headerRead = true;
     }
 
     /// <summary>
@@ -474,35 +474,35 @@ internal sealed partial class DeltaCommandReader : VVWWWWWWVWVVWVVWWWWWWWVWWWWWV
     /// </summary>
     public void ReadCommands124And158(System.Action<byte[]> onData, System.Action<long, long> onCopy) 
     {
-        var streamLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+        var streamLength = _reader.BaseStream.Length;
         ReadHeader();
         
-        while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != streamLength)
+        while (_reader.BaseStream.Position != streamLength)
         {
-            var kind = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+            var kind = _reader.ReadByte();
 
-            WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+            _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
                 "GetPatchesIndex",
-                WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position,
+                _reader.BaseStream.Position,
                 streamLength);
                 
             if (kind == 124)
             {
-                var copyOffset = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var copyOffset = _reader.ReadInt64();
+                var copyLength = _reader.ReadInt64();
 
                 onCopy(copyOffset, copyLength);
             }
             else if (kind == 158)
             {
-                var dataLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                var dataLength = _reader.ReadInt64();
 
                 var readCount = 0L;
 
                 while (readCount < dataLength)
                 {
                     var limit = System.Math.Min(dataLength - readCount, 12L);
-                    var bytesRead = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int)limit);
+                    var bytesRead = _reader.ReadBytes((int)limit);
                     if (bytesRead.Length == 0)
                     {
                         throw new System.IO.EndOfStreamException();

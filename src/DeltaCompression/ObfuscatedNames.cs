@@ -2,21 +2,21 @@ using System.Collections.Generic;
 using System.IO;
 
 /// <summary>
-/// What the obfuscated delta readers keep: the delta stream, where progress goes, whether the
-/// header has been read, the new file's hash and the hash algorithm.
+/// What a delta reader keeps: the delta stream, where progress goes, whether the header has been
+/// read, the new file's hash and the hash algorithm.
 /// </summary>
-internal abstract class VVWWWWWWVWVVWVVWWWWWWWVWWWWWVVWVWWWVWWVVVWWVWWV
+internal abstract class DeltaReaderBase
 {
-    protected readonly BinaryReader WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV;
-    protected readonly IProgressReporter WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW;
-    protected bool VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW;
-    protected byte[] VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
-    protected HashProvider WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
+    protected readonly BinaryReader _reader;
+    protected readonly IProgressReporter _progressReporter;
+    protected bool _headerRead;
+    protected byte[] _expectedHash;
+    protected HashProvider _hashAlgorithm;
 
-    protected VVWWWWWWVWVVWVVWWWWWWWVWWWWWVVWVWWWVWWVVVWWVWWV(Stream delta, IProgressReporter progress)
+    protected DeltaReaderBase(Stream delta, IProgressReporter progress)
     {
-        WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV = new BinaryReader(delta);
-        WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW = progress;
+        _reader = new BinaryReader(delta);
+        _progressReporter = progress;
     }
 }
 

@@ -3,7 +3,7 @@ using System.IO;
 
 namespace CalviTor.Patch.Launcher.Core
 {
-    internal sealed partial class UpdatingContext : VVWWWWWWVWVVWVVWWWWWWWVWWWWWVVWVWWWVWWVVVWWVWWV
+    internal sealed partial class UpdatingContext : DeltaReaderBase
     {
         public UpdatingContext(System.IO.Stream delta, IProgressReporter progress) : base(delta, progress)
         {
@@ -18,7 +18,7 @@ namespace CalviTor.Patch.Launcher.Core
             get
             {
                 ReadHeaderFromCurrentPosition();
-                return WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
+                return _hashAlgorithm;
             }
         }
 
@@ -30,7 +30,7 @@ namespace CalviTor.Patch.Launcher.Core
             get
             {
                 ReadHeaderFromCurrentPosition();
-                return WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
+                return _hashAlgorithm;
             }
         }
 
@@ -43,7 +43,7 @@ namespace CalviTor.Patch.Launcher.Core
             get
             {
                 ReadHeaderFromCurrentPosition();
-                return WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
+                return _hashAlgorithm;
             }
         }
 
@@ -56,7 +56,7 @@ namespace CalviTor.Patch.Launcher.Core
             get
             {
                 ReadHeaderFromCurrentPosition();
-                return WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW;
+                return _hashAlgorithm;
             }
         }
 
@@ -69,7 +69,7 @@ namespace CalviTor.Patch.Launcher.Core
             get
             {
                 ReadHeaderFromCurrentPosition();
-                return VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
+                return _expectedHash;
             }
         }
 
@@ -78,7 +78,7 @@ namespace CalviTor.Patch.Launcher.Core
             get
             {
                 ReadHeaderFromCurrentPosition();
-                return VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
+                return _expectedHash;
             }
         }
 
@@ -91,7 +91,7 @@ namespace CalviTor.Patch.Launcher.Core
             get
             {
                 ReadHeaderFromCurrentPosition();
-                return VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV;
+                return _expectedHash;
             }
         }
 
@@ -101,25 +101,25 @@ namespace CalviTor.Patch.Launcher.Core
         /// </summary>
         public void ReadCommands19And21(Action<byte[]> onData, Action<long, long> onCopy)
         {
-            var length = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+            var length = _reader.BaseStream.Length;
             // The header must be consumed before the loop, so the first ReadByte lands on a
             // command type and not on signature bytes.
             ReadHeaderFromCurrentPosition();
 
-            while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != length)
+            while (_reader.BaseStream.Position != length)
             {
-                var type = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+                var type = _reader.ReadByte();
 
                 // Progress is logged after the type byte has been read, so the reported position
                 // is one past the start of the command.
-                WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("UpdateRestartNeeded", WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position, length);
+                _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("UpdateRestartNeeded", _reader.BaseStream.Position, length);
 
                 // A copy command carries two Int64 values, the offset and then the length. They
                 // must be read in that order to keep the stream aligned.
                 if (type == 19)
                 {
-                    var copyStart  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                    var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var copyStart  = _reader.ReadInt64();
+                    var copyLength = _reader.ReadInt64();
 
                     onCopy.Invoke(copyStart, copyLength);
                 }
@@ -127,12 +127,12 @@ namespace CalviTor.Patch.Launcher.Core
                 {
                     // Content length is an Int64 prefix. The bytes that follow are consumed here,
                     // so the next loop pass starts on the next type byte.
-                    var total = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var total = _reader.ReadInt64();
 
                     var progress = 0L;
                     while (progress < total)
                     {
-                        var buffer = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int) Math.Min(total - progress, 134L)); // We read data in small chunks, not the whole file
+                        var buffer = _reader.ReadBytes((int) Math.Min(total - progress, 134L)); // We read data in small chunks, not the whole file
                         progress += buffer.Length;
 
                         onData.Invoke(buffer);
@@ -146,30 +146,30 @@ namespace CalviTor.Patch.Launcher.Core
         /// </summary>
         public void ReadCommands43And51(Action<byte[]> onData, Action<long, long> onCopy)
         {
-            var length = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+            var length = _reader.BaseStream.Length;
             ReadHeaderFromCurrentPosition();
 
-            while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != length)
+            while (_reader.BaseStream.Position != length)
             {
-                var type = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+                var type = _reader.ReadByte();
 
-                WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("=", WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position, length);
+                _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("=", _reader.BaseStream.Position, length);
 
                 if (type == 43)
                 {
-                    var copyStart  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                    var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var copyStart  = _reader.ReadInt64();
+                    var copyLength = _reader.ReadInt64();
 
                     onCopy.Invoke(copyStart, copyLength);
                 }
                 else if (type == 51)
                 {
-                    var total = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var total = _reader.ReadInt64();
 
                     var progress = 0L;
                     while (progress < total)
                     {
-                        var buffer = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int) Math.Min(total - progress, 83L));
+                        var buffer = _reader.ReadBytes((int) Math.Min(total - progress, 83L));
                         progress += buffer.Length;
 
                         onData.Invoke(buffer);
@@ -184,32 +184,32 @@ namespace CalviTor.Patch.Launcher.Core
         /// </summary>
         public void ReadCommands8And129(Action<byte[]> onData, Action<long, long> onCopy)
         {
-            var length = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+            var length = _reader.BaseStream.Length;
             ReadHeaderSkippingOneByte();
 
-            while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != length)
+            while (_reader.BaseStream.Position != length)
             {
-                var type = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+                var type = _reader.ReadByte();
 
-                WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(".patch", WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position, length);
+                _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(".patch", _reader.BaseStream.Position, length);
 
                 // Same offset-then-length layout as the other variants. The handler receives the
                 // values exactly as they were read.
                 if (type == 8)
                 {
-                    var copyStart  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                    var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var copyStart  = _reader.ReadInt64();
+                    var copyLength = _reader.ReadInt64();
 
                     onCopy.Invoke(copyStart, copyLength);
                 }
                 else if (type == 129)
                 {
-                    var total = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var total = _reader.ReadInt64();
 
                     var progress = 0L;
                     while (progress < total)
                     {
-                        var buffer = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int) Math.Min(total - progress, 83L));
+                        var buffer = _reader.ReadBytes((int) Math.Min(total - progress, 83L));
                         progress += buffer.Length;
 
                         onData.Invoke(buffer);
@@ -224,32 +224,32 @@ namespace CalviTor.Patch.Launcher.Core
         /// </summary>
         public void ReadCommands106And95(Action<byte[]> onData, Action<long, long> onCopy)
         {
-            var length = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+            var length = _reader.BaseStream.Length;
             ReadHeaderFromCurrentPosition();
 
-            while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != length)
+            while (_reader.BaseStream.Position != length)
             {
-                var type = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+                var type = _reader.ReadByte();
 
-                WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs", WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position, length);
+                _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs", _reader.BaseStream.Position, length);
 
                 if (type == 106)
                 {
-                    var copyStart  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                    var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var copyStart  = _reader.ReadInt64();
+                    var copyLength = _reader.ReadInt64();
 
                     onCopy.Invoke(copyStart, copyLength);
                 }
                 else if (type == 95)
                 {
-                    var total = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var total = _reader.ReadInt64();
 
                     var progress = 0L;
                     // ReadBytes can return fewer bytes than requested, so progress advances by the
                     // actual buffer length and not by the requested size.
                     while (progress < total)
                     {
-                        var buffer = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int) Math.Min(total - progress, 51L));
+                        var buffer = _reader.ReadBytes((int) Math.Min(total - progress, 51L));
                         progress += buffer.Length;
 
                         onData.Invoke(buffer);
@@ -264,32 +264,32 @@ namespace CalviTor.Patch.Launcher.Core
         /// </summary>
         public void ReadCommands27And119(Action<byte[]> onData, Action<long, long> onCopy)
         {
-            var length = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+            var length = _reader.BaseStream.Length;
             ReadHeaderFromCurrentPosition();
 
-            while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != length)
+            while (_reader.BaseStream.Position != length)
             {
-                var type = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+                var type = _reader.ReadByte();
 
-                WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("\n", WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position, length);
+                _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("\n", _reader.BaseStream.Position, length);
 
                 if (type == 27)
                 {
-                    var copyStart  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                    var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var copyStart  = _reader.ReadInt64();
+                    var copyLength = _reader.ReadInt64();
 
                     onCopy.Invoke(copyStart, copyLength);
                 }
                 else if (type == 119)
                 {
-                    var total = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var total = _reader.ReadInt64();
 
                     var progress = 0L;
                     // If total is zero or negative, the loop body never runs and no bytes are
                     // consumed for the content.
                     while (progress < total)
                     {
-                        var buffer = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int) Math.Min(total - progress, 128L));
+                        var buffer = _reader.ReadBytes((int) Math.Min(total - progress, 128L));
                         progress += buffer.Length;
 
                         onData.Invoke(buffer);
@@ -303,30 +303,30 @@ namespace CalviTor.Patch.Launcher.Core
         /// </summary>
         public void ReadCommands31And95(Action<byte[]> onData, Action<long, long> onCopy)
         {
-            var length = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Length;
+            var length = _reader.BaseStream.Length;
             ReadHeaderFromCurrentPosition();
 
-            while (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position != length)
+            while (_reader.BaseStream.Position != length)
             {
-                var type = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte();
+                var type = _reader.ReadByte();
 
-                WWWVWWWVWWVVVWWVVVVWVVWVVWWWVVWVWWWVWVVVVVVWVWW.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("ExecutableToRun", WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Position, length);
+                _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("ExecutableToRun", _reader.BaseStream.Position, length);
 
                 if (type == 31)
                 {
-                    var copyStart  = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
-                    var copyLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var copyStart  = _reader.ReadInt64();
+                    var copyLength = _reader.ReadInt64();
 
                     onCopy.Invoke(copyStart, copyLength);
                 }
                 else if (type == 95)
                 {
-                    var total = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt64();
+                    var total = _reader.ReadInt64();
 
                     var progress = 0L;
                     while (progress < total)
                     {
-                        var buffer = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes((int) Math.Min(total - progress, 45L));
+                        var buffer = _reader.ReadBytes((int) Math.Min(total - progress, 45L));
                         progress += buffer.Length;
 
                         onData.Invoke(buffer);
@@ -344,36 +344,36 @@ namespace CalviTor.Patch.Launcher.Core
         {
             // The flag makes repeated calls cheap and keeps the header from being consumed twice,
             // which would read command bytes as header data.
-            if (VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW)
+            if (_headerRead)
                 return;
 
-            WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Seek(1, SeekOrigin.Current);
+            _reader.BaseStream.Seek(1, SeekOrigin.Current);
 
             // The signature is read with the same length as the expected value, and reading it
             // advances the stream past it.
-            if (!ByteArrayComparer.AreEqual(WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
+            if (!ByteArrayComparer.AreEqual(_reader.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
             {
                 throw new CorruptFileFormatException("Unchanged file: {0}");
             }
 
             // Any format byte other than 1 aborts before the hash algorithm or the hash is parsed.
-            if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != BinaryFormat.Version)
+            if (_reader.ReadByte() != BinaryFormat.Version)
             {
                 throw new CorruptFileFormatException("UpdateCompleted");
             }
 
             // BinaryReader.ReadString expects a 7-bit-encoded length prefix followed by UTF-8
             // bytes.
-            var hashName = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-            WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.Instance.Parse(hashName);
+            var hashName = _reader.ReadString();
+            _hashAlgorithm = UpdatingOperationParser.Instance.Parse(hashName);
 
             // The hash length is taken from the stream, so the hash field's size is set by the
             // data rather than being fixed here.
-            var hashLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
-            VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(hashLength);
+            var hashLength = _reader.ReadInt32();
+            _expectedHash = _reader.ReadBytes(hashLength);
             // The end of metadata has no length prefix. Its size comes from the length of the
             // expected marker.
-            var endOfMetadata = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+            var endOfMetadata = _reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
             if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, endOfMetadata))
             {
                 throw new CorruptFileFormatException("===> [");
@@ -381,7 +381,7 @@ namespace CalviTor.Patch.Launcher.Core
 
             // Set only after every check has passed, so a thrown exception leaves the header
             // unmarked as read.
-            VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = true;
+            _headerRead = true;
         }
 
         /// <summary>
@@ -390,33 +390,33 @@ namespace CalviTor.Patch.Launcher.Core
         /// </summary>
         private void ReadHeaderFromCurrentPosition()
         {
-            if (VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW)
+            if (_headerRead)
                 return;
 
-            WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Seek(0, SeekOrigin.Current);
+            _reader.BaseStream.Seek(0, SeekOrigin.Current);
 
-            if (!ByteArrayComparer.AreEqual(WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
+            if (!ByteArrayComparer.AreEqual(_reader.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
             {
                 throw new CorruptFileFormatException("Operation");
             }
 
-            if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != BinaryFormat.Version)
+            if (_reader.ReadByte() != BinaryFormat.Version)
             {
                 throw new CorruptFileFormatException("chmod");
             }
 
-            var hashName = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-            WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.Instance.Parse(hashName);
+            var hashName = _reader.ReadString();
+            _hashAlgorithm = UpdatingOperationParser.Instance.Parse(hashName);
 
-            var hashLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
-            VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(hashLength);
-            var endOfMetadata = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+            var hashLength = _reader.ReadInt32();
+            _expectedHash = _reader.ReadBytes(hashLength);
+            var endOfMetadata = _reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
             if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, endOfMetadata))
             {
                 throw new CorruptFileFormatException("\\u");
             }
 
-            VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = true;
+            _headerRead = true;
         }
 
         /// <summary>
@@ -425,33 +425,33 @@ namespace CalviTor.Patch.Launcher.Core
         /// </summary>
         private void ReadHeaderAtOffset()
         {
-            if (VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW)
+            if (_headerRead)
                 return;
 
-            WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.BaseStream.Seek(1, SeekOrigin.Begin);
+            _reader.BaseStream.Seek(1, SeekOrigin.Begin);
 
-            if (!ByteArrayComparer.AreEqual(WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
+            if (!ByteArrayComparer.AreEqual(_reader.ReadBytes(BinaryFormat.DeltaHeader.Length), BinaryFormat.DeltaHeader))
             {
                 throw new CorruptFileFormatException("From");
             }
 
-            if (WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadByte() != BinaryFormat.Version)
+            if (_reader.ReadByte() != BinaryFormat.Version)
             {
                 throw new CorruptFileFormatException("Updating process in progress...");
             }
 
-            var hashName = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadString();
-            WWVVWWWWWVVWVWVVVVWWWWWWWWWVWVVWWWWVWVVWVVWWVVW = UpdatingOperationParser.Instance.Parse(hashName);
+            var hashName = _reader.ReadString();
+            _hashAlgorithm = UpdatingOperationParser.Instance.Parse(hashName);
 
-            var hashLength = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadInt32();
-            VWWWWVVWWWVVWWVWVWWVWVVVWWWVVVVWVWWVVVWVWWVVVVV = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(hashLength);
-            var endOfMetadata = WVWVVWVVVVVWVWWWVWVVVWWWWWVVVWVWVWWWVWVWWVVWVWV.ReadBytes(BinaryFormat.EndOfMetadata.Length);
+            var hashLength = _reader.ReadInt32();
+            _expectedHash = _reader.ReadBytes(hashLength);
+            var endOfMetadata = _reader.ReadBytes(BinaryFormat.EndOfMetadata.Length);
             if (!ByteArrayComparer.AreEqual(BinaryFormat.EndOfMetadata, endOfMetadata))
             {
                 throw new CorruptFileFormatException("\"");
             }
 
-            VWVVVWWVWWVVVWWVWVWWWVWWWVVVWWVWWWVWWWVVVVWVWWW = true;
+            _headerRead = true;
         }
     }
 }
