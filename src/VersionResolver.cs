@@ -3,7 +3,7 @@ using System.IO;
 
 internal sealed partial class VersionResolver
 {
-    private IProgressReporter er;
+    private IProgressReporter progressReporter;
 
     /// <summary>
     /// Returns the highest VersionNumber through oldVersionNumber and the lowest through
@@ -75,7 +75,7 @@ internal sealed partial class VersionResolver
 
     public IProgressReporter GetProgressReporter()
     {
-        return er;
+        return progressReporter;
     }
 
     private Dictionary<uint, int> BuildDictionary2(IList<ChunkSignature> source, out int oldVersionNumber, out int newVersionNumber)
@@ -119,12 +119,12 @@ internal sealed partial class VersionResolver
 
     public IProgressReporter GetReporter()
     {
-        return er;
+        return progressReporter;
     }
 
     public void SetProgressReporter(IProgressReporter reporter)
     {
-        er = reporter;
+        progressReporter = reporter;
     }
 
     public void UpdateVersionFile(Stream fileStreamSource, SignatureReader versionFileReader, DeltaWriter versionFileSource)

@@ -92,8 +92,8 @@ public class DeltaTests
             .Concat(basis.Take(1000))
             .Concat(basis.Skip(7500))
             .ToArray();
-        WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV twin = new WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV();
-        twin.SetContext(new NoProgress());
+        DeltaCreator twin = new DeltaCreator();
+        twin.SetProgressReporter(new NoProgress());
         VersionResolver resolver = new VersionResolver();
         resolver.SetProgressReporter(new NoProgress());
         var builders = new (string Name, Action<Stream, SignatureReader, DeltaWriter> Build)[]

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
 
-internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
+internal sealed partial class DeltaCreator
 {
-    private IProgressReporter er;
+    private IProgressReporter progressReporter;
 
     /// <summary>
     /// Writes a header with the file hash, then walks the input and emits raw bytes or references
@@ -19,13 +19,13 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
         writer.WriteMetadata(details.GetHashAlgorithm(), fileHash);
         // The chunks must be sorted before the index is built, because the index positions refer
         // to the sorted order.
-        chunks = VVWVWWVVVVVVVVWWVVWVVVVWVVVWWVVVWVVWWVVWWVVWWVW(chunks);
+        chunks = SortChunks(chunks);
         int lastSize, blockSize;
-        Dictionary<uint, int> chunkIndex = VWWWWWVWWVWVWWVVWWWWVWWWVVWVWVWVWVWWWWWVWWVVVVW(chunks, out blockSize, out lastSize);
+        Dictionary<uint, int> chunkIndex = IndexChunksByChecksum(chunks, out blockSize, out lastSize);
         byte[] buffer = new byte[System.Math.Max(bufferSize, 2 * blockSize)];
         long written = 0L;
         long total = input.Length;
-        WVWWWWWVVVWVVVWWWVVWVVVWVVVWWVVVWWVVWVWVVVWVWVV().VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("Update", 0L, total);
+        GetProgressReporter().ReportProgress("Update", 0L, total);
         while (true)
         {
             long chunkStart = input.Position;
@@ -59,7 +59,7 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
                     byte incoming = buffer[offset + length - 1];
                     checksum = rolling.Rotate(checksum, outgoing, incoming, length);
                 }
-                VWVWWWWVWVWVVWVWVVWVVWWVWVWWVWVVVVWVVWVVVWWVVVV().VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("", position, total);
+                GetProgressReporter().ReportProgress("", position, total);
                 // Same as position >= written, so a match never overlaps bytes already emitted.
                 // With written 4096 and length 2048, 4096 - 2048 >= 2048 holds only from position
                 // 4096 on.
@@ -119,6 +119,11 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
         return chunks;
     }
 
+    private Dictionary<uint, int> IndexChunksByChecksum(List<ChunkSignature> chunks, out int blockSize, out int lastSize)
+    {
+        return new DeltaBuilder { ProgressReporter = progressReporter }.IndexChunksByChecksum(chunks, out blockSize, out lastSize);
+    }
+
     private static List<ChunkSignature> SortSignatureChunks(List<ChunkSignature> chunks)
     {
         chunks.Sort(new ChunkSignatureChecksumComparer());
@@ -144,26 +149,26 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
     }
 
     /// <summary>
-    /// SetContext and AssignContext both overwrite er. The last call wins.
+    /// SetProgressReporter and AssignProgressReporter both overwrite progressReporter. The last call wins.
     /// </summary>
-    public void SetContext(IProgressReporter value)
+    public void SetProgressReporter(IProgressReporter value)
     {
-        er = value;
+        progressReporter = value;
     }
 
-    public void AssignContext(IProgressReporter value)
+    public void AssignProgressReporter(IProgressReporter value)
     {
-        er = value;
+        progressReporter = value;
     }
 
-    public IProgressReporter GetContext()
+    public IProgressReporter GetProgressReporter()
     {
-        return er;
+        return progressReporter;
     }
 
     /// <summary>
-    /// Same scan as CreateDelta, but it rewinds the input to the start after hashing and takes its
-    /// chunks and hashes from other accessors.
+    /// Same scan as CreateDelta, with a buffer of at least 139 bytes and each read overlapping the
+    /// one before by blockSize bytes.
     /// </summary>
     public void CreateDeltaFromStart(System.IO.Stream input, SignatureReader signature, DeltaWriter writer)
     {
@@ -173,13 +178,13 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
         // Hashing the whole input moves the stream, so it is rewound before scanning.
         input.Seek(0L, SeekOrigin.Begin);
         writer.WriteMetadata(details.GetHashAlgorithm(), fileHash);
-        chunks = WVVVVVVVWVWWVVWWVWWWWWWVWVVWVVWVVWVWWVVWVWVWWVV(chunks);
+        chunks = SortChunks(chunks);
         int lastSize, blockSize;
-        Dictionary<uint, int> chunkIndex = WWWWWWVVVVVWVVVVWVWWVVWVWWWWVVWWVWWWVWVWVVWWWWV(chunks, out blockSize, out lastSize);
+        Dictionary<uint, int> chunkIndex = IndexChunksByChecksum(chunks, out blockSize, out lastSize);
         byte[] buffer = new byte[System.Math.Max(139, 2 * blockSize)];
         long written = 0L;
         long total = input.Length;
-        WWWWVVWWVVVWWWWWWVWVVVWWVWVWVVVVVWVWWVVWWWVWVVW().VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("null", 0L, total);
+        GetProgressReporter().ReportProgress("null", 0L, total);
         while (true)
         {
             long chunkStart = input.Position;
@@ -210,7 +215,7 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
                     byte incoming = buffer[offset + length - 1];
                     checksum = rolling.Rotate(checksum, outgoing, incoming, length);
                 }
-                VVVWWWWVWWVWWVVWWWWWWVWWWVWVVWVVWVVVWWWVVVWWWVW().VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("ArchiveName", position, total);
+                GetProgressReporter().ReportProgress("ArchiveName", position, total);
                 if (position - (written - length) >= length && chunkIndex.ContainsKey(checksum))
                 {
                     for (int index = chunkIndex[checksum]; index < chunks.Count && chunks[index].RollingChecksum == checksum; index++)
@@ -235,7 +240,7 @@ internal sealed partial class WVVWVVVVWWVVVWWVVVWWWVWVVWWVVVVVWWVWVVWVVWVWWVV
             {
                 break;
             }
-            input.Position = input.Position - blockSize + 0L;
+            input.Position = input.Position - blockSize;
         }
         if (input.Length != written)
         {
