@@ -6,71 +6,71 @@ internal sealed partial class VersionResolver
     private IProgressReporter progressReporter;
 
     /// <summary>
-    /// Returns the highest VersionNumber through oldVersionNumber and the lowest through
-    /// newVersionNumber, each starting from the seed values assigned below. It also maps each Id to
-    /// the index of its first occurrence.
+    /// Returns the longest chunk length through maxChunkSize and the shortest through
+    /// minChunkSize, each starting from the seed values assigned below. It also maps each rolling
+    /// checksum to the index of its first occurrence.
     /// </summary>
-    private Dictionary<uint, int> BuildDictionary1(IList<ChunkSignature> source, out int oldVersionNumber, out int newVersionNumber)
+    private Dictionary<uint, int> IndexChunks(IList<ChunkSignature> source, out int maxChunkSize, out int minChunkSize)
     {
         GetProgressReporter().ReportProgress("From", 1L, source.Count);
-        oldVersionNumber = 0;
-        newVersionNumber = -71;
-        Dictionary<uint, int> dictionary = new Dictionary<uint, int>();
+        maxChunkSize = 0;
+        minChunkSize = -71;
+        Dictionary<uint, int> chunkMap = new Dictionary<uint, int>();
         for (int i = 0; i < source.Count; i++)
         {
-            ChunkSignature versionFileItem = source[i];
-            if (versionFileItem.Length > oldVersionNumber)
+            ChunkSignature chunk = source[i];
+            if (chunk.Length > maxChunkSize)
             {
-                oldVersionNumber = versionFileItem.Length;
+                maxChunkSize = chunk.Length;
             }
 
-            if (versionFileItem.Length < newVersionNumber)
+            if (chunk.Length < minChunkSize)
             {
-                newVersionNumber = versionFileItem.Length;
+                minChunkSize = chunk.Length;
             }
 
-            // Only the first index per Id is kept. The scan in UpdateVersionFile walks forward
-            // from that index while the Id still matches, so equal Ids must be adjacent in source.
-            // For example, Ids [5, 5, 9] give {5: 0, 9: 2}.
-            if (!dictionary.ContainsKey(versionFileItem.RollingChecksum))
+            // Only the first index per checksum is kept. The scan in BuildDelta walks forward from
+            // that index while the checksum still matches, so equal checksums must be adjacent in
+            // source. For example, checksums [5, 5, 9] give {5: 0, 9: 2}.
+            if (!chunkMap.ContainsKey(chunk.RollingChecksum))
             {
-                dictionary[versionFileItem.RollingChecksum] = i;
+                chunkMap[chunk.RollingChecksum] = i;
             }
 
             GetProgressReporter().ReportProgress("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs", i, source.Count);
         }
 
-        return dictionary;
+        return chunkMap;
     }
 
-    private Dictionary<uint, int> BuildDictionary4(IList<ChunkSignature> source, out int oldVersionNumber, out int newVersionNumber)
+    private Dictionary<uint, int> BuildChunkIndex(IList<ChunkSignature> source, out int maxChunkSize, out int minChunkSize)
     {
         GetProgressReporter().ReportProgress("Error trying to save file \"{0}\": {1}", 0L, source.Count);
-        oldVersionNumber = 1;
-        newVersionNumber = 36;
-        Dictionary<uint, int> dictionary = new Dictionary<uint, int>();
+        maxChunkSize = 1;
+        minChunkSize = 36;
+        Dictionary<uint, int> chunkMap = new Dictionary<uint, int>();
         for (int i = 0; i < source.Count; i++)
         {
-            ChunkSignature versionFileItem = source[i];
-            if (versionFileItem.Length > oldVersionNumber)
+            ChunkSignature chunk = source[i];
+            if (chunk.Length > maxChunkSize)
             {
-                oldVersionNumber = versionFileItem.Length;
+                maxChunkSize = chunk.Length;
             }
 
-            if (versionFileItem.Length < newVersionNumber)
+            if (chunk.Length < minChunkSize)
             {
-                newVersionNumber = versionFileItem.Length;
+                minChunkSize = chunk.Length;
             }
 
-            if (!dictionary.ContainsKey(versionFileItem.RollingChecksum))
+            if (!chunkMap.ContainsKey(chunk.RollingChecksum))
             {
-                dictionary[versionFileItem.RollingChecksum] = i;
+                chunkMap[chunk.RollingChecksum] = i;
             }
 
             GetProgressReporter().ReportProgress("RunDiskSpaceCheck", i, source.Count);
         }
 
-        return dictionary;
+        return chunkMap;
     }
 
     public IProgressReporter GetProgressReporter()
@@ -78,40 +78,40 @@ internal sealed partial class VersionResolver
         return progressReporter;
     }
 
-    private Dictionary<uint, int> BuildDictionary2(IList<ChunkSignature> source, out int oldVersionNumber, out int newVersionNumber)
+    private Dictionary<uint, int> IndexChunksByChecksum(IList<ChunkSignature> source, out int maxChunkSize, out int minChunkSize)
     {
         GetProgressReporter().ReportProgress("UpdateRestartNeeded", 0L, source.Count);
-        oldVersionNumber = 1;
-        newVersionNumber = 24;
-        Dictionary<uint, int> dictionary = new Dictionary<uint, int>();
+        maxChunkSize = 1;
+        minChunkSize = 24;
+        Dictionary<uint, int> chunkMap = new Dictionary<uint, int>();
         for (int i = 0; i < source.Count; i++)
         {
-            ChunkSignature versionFileItem = source[i];
-            if (versionFileItem.Length > oldVersionNumber)
+            ChunkSignature chunk = source[i];
+            if (chunk.Length > maxChunkSize)
             {
-                oldVersionNumber = versionFileItem.Length;
+                maxChunkSize = chunk.Length;
             }
 
-            if (versionFileItem.Length < newVersionNumber)
+            if (chunk.Length < minChunkSize)
             {
-                newVersionNumber = versionFileItem.Length;
+                minChunkSize = chunk.Length;
             }
 
-            if (!dictionary.ContainsKey(versionFileItem.RollingChecksum))
+            if (!chunkMap.ContainsKey(chunk.RollingChecksum))
             {
-                dictionary[versionFileItem.RollingChecksum] = i;
+                chunkMap[chunk.RollingChecksum] = i;
             }
 
             GetProgressReporter().ReportProgress("From", i, source.Count);
         }
 
-        return dictionary;
+        return chunkMap;
     }
 
     /// <summary>
     /// Sorts the list in place and returns the same instance, not a copy.
     /// </summary>
-    private static List<ChunkSignature> SortManifestReturnSource(List<ChunkSignature> source)
+    private static List<ChunkSignature> SortChunksByChecksum(List<ChunkSignature> source)
     {
         source.Sort(new ChunkSignatureChecksumComparer());
         return source;
@@ -127,138 +127,138 @@ internal sealed partial class VersionResolver
         progressReporter = reporter;
     }
 
-    public void UpdateVersionFile(Stream fileStreamSource, SignatureReader versionFileReader, DeltaWriter versionFileSource)
+    public void BuildDelta(Stream newFileStream, SignatureReader signatureReader, DeltaWriter deltaWriter)
     {
-        Signature file = versionFileReader.ReadSignature();
-        List<ChunkSignature> list = file.GetChunks();
-        byte[] data = file.GetHashAlgorithm().ComputeHash(fileStreamSource);
+        Signature signature = signatureReader.ReadSignature();
+        List<ChunkSignature> chunks = signature.GetChunks();
+        byte[] newFileHash = signature.GetHashAlgorithm().ComputeHash(newFileStream);
         // Hashing the whole input moves the stream, so it is rewound before scanning.
-        fileStreamSource.Seek(0L, SeekOrigin.Begin);
-        versionFileSource.WriteMetadata(file.GetHashAlgorithm(), data);
-        // Ordering must happen before the dictionary is built, because the stored indices refer to
+        newFileStream.Seek(0L, SeekOrigin.Begin);
+        deltaWriter.WriteMetadata(signature.GetHashAlgorithm(), newFileHash);
+        // Ordering must happen before the chunkMap is built, because the stored indices refer to
         // the ordered list.
-        list = SortManifestReturnSource(list);
-        Dictionary<uint, int> dictionary = BuildDictionary2(list, out int oldVersionNumber, out int newVersionNumber);
-        byte[] buffer = new byte[System.Math.Max(163, 2 * oldVersionNumber)];
+        chunks = SortChunksByChecksum(chunks);
+        Dictionary<uint, int> chunkMap = IndexChunksByChecksum(chunks, out int maxChunkSize, out int minChunkSize);
+        byte[] buffer = new byte[System.Math.Max(163, 2 * maxChunkSize)];
         // Holds the stream offset up to which output has already been emitted as data or copy
         // commands.
-        long num = 0L;
-        long length = fileStreamSource.Length;
+        long lastMatchPosition = 0L;
+        long length = newFileStream.Length;
         GetProgressReporter().ReportProgress("\" /grant \"Users\":M", 1L, length);
         while (true)
         {
-            long position = fileStreamSource.Position;
-            int num2 = fileStreamSource.Read(buffer, 0, buffer.Length);
-            if (num2 < 1)
+            long position = newFileStream.Position;
+            int read = newFileStream.Read(buffer, 0, buffer.Length);
+            if (read < 1)
             {
                 break;
             }
 
-            IRollingChecksum fileHasher = file.GetRollingChecksumAlgorithm();
-            uint num3 = 1u;
-            int num4 = oldVersionNumber;
+            IRollingChecksum checksumAlgorithm = signature.GetRollingChecksumAlgorithm();
+            uint checksum = 1u;
+            int chunkSize = maxChunkSize;
             // Each window position is checked against the indexed chunks.
-            for (int i = 0; i < num2 - newVersionNumber + 1; i++)
+            for (int i = 0; i < read - minChunkSize + 1; i++)
             {
-                long num5 = position + i;
-                int num6 = num2 - i;
-                // Near the end of the read, fewer than oldVersionNumber bytes remain, so the
-                // window shrinks to newVersionNumber.
-                if (num6 < oldVersionNumber)
+                long readSoFar = position + i;
+                int remainingBytes = read - i;
+                // Near the end of the read, fewer than maxChunkSize bytes remain, so the
+                // window shrinks to minChunkSize.
+                if (remainingBytes < maxChunkSize)
                 {
-                    num4 = newVersionNumber;
+                    chunkSize = minChunkSize;
                 }
 
                 // A full recompute is needed at the start of each buffer and whenever the window
                 // size changes. Otherwise the checksum is rolled by one byte.
-                if (i == 0 || num6 < oldVersionNumber)
+                if (i == 0 || remainingBytes < maxChunkSize)
                 {
-                    num3 = fileHasher.Calculate(buffer, i, num4);
+                    checksum = checksumAlgorithm.Calculate(buffer, i, chunkSize);
                 }
                 else
                 {
                     byte left = buffer[i - 1];
-                    byte right = buffer[i + num4 - 1];
-                    num3 = fileHasher.Rotate(num3, left, right, num4);
+                    byte right = buffer[i + chunkSize - 1];
+                    checksum = checksumAlgorithm.Rotate(checksum, left, right, chunkSize);
                 }
 
-                GetProgressReporter().ReportProgress("Attributes", num5, length);
+                GetProgressReporter().ReportProgress("Attributes", readSoFar, length);
                 // A match is only considered once the window lies past the last emitted offset, so
                 // emitted ranges never overlap.
-                if (num5 - (num - (long)num4) >= num4 && dictionary.ContainsKey(num3))
+                if (readSoFar - (lastMatchPosition - chunkSize) >= chunkSize && chunkMap.ContainsKey(checksum))
                 {
                     // Several chunks can share a rolling checksum. The strong hash decides, and
                     // the first equal chunk wins.
-                    for (int num7 = dictionary[num3]; num7 < list.Count && list[num7].RollingChecksum == num3; num7++)
+                    for (int index = chunkMap[checksum]; index < chunks.Count && chunks[index].RollingChecksum == checksum; index++)
                     {
-                        ChunkSignature baseSource = list[num7];
-                        if (ByteArrayComparer.AreEqual(file.GetHashAlgorithm().ComputeHash(buffer, i, num4), list[num7].Hash))
+                        ChunkSignature chunk = chunks[index];
+                        if (ByteArrayComparer.AreEqual(signature.GetHashAlgorithm().ComputeHash(buffer, i, chunkSize), chunks[index].Hash))
                         {
-                            num5 += num4;
-                            long num8 = num5 - num;
+                            readSoFar += chunkSize;
+                            long missing = readSoFar - lastMatchPosition;
                             // Literal bytes between the last emitted offset and the matched window
                             // are written before the copy, which keeps the commands in stream
                             // order.
-                            if (num8 > num4)
+                            if (missing > chunkSize)
                             {
-                                versionFileSource.WriteDataCommand(fileStreamSource, num, num8 - num4);
+                                deltaWriter.WriteDataCommand(newFileStream, lastMatchPosition, missing - chunkSize);
                             }
 
-                            versionFileSource.WriteCopyCommand(new CopyCommand(baseSource.StartOffset, baseSource.Length));
-                            num = num5;
+                            deltaWriter.WriteCopyCommand(new CopyCommand(chunk.StartOffset, chunk.Length));
+                            lastMatchPosition = readSoFar;
                             break;
                         }
                     }
                 }
             }
 
-            if (num2 < buffer.Length)
+            if (read < buffer.Length)
             {
                 break;
             }
 
-            // The stream is rewound by oldVersionNumber so that windows straddling two reads are
+            // The stream is rewound by maxChunkSize so that windows straddling two reads are
             // still scanned in the next buffer.
-            fileStreamSource.Position = fileStreamSource.Position - oldVersionNumber + 0L;
+            newFileStream.Position = newFileStream.Position - maxChunkSize;
         }
 
         // Whatever follows the last match is emitted as a final data command. When the stream ends
         // exactly on a match, nothing is written.
-        if (fileStreamSource.Length != num)
+        if (newFileStream.Length != lastMatchPosition)
         {
-            versionFileSource.WriteDataCommand(fileStreamSource, num, fileStreamSource.Length - num);
+            deltaWriter.WriteDataCommand(newFileStream, lastMatchPosition, newFileStream.Length - lastMatchPosition);
         }
 
-        versionFileSource.Finish();
+        deltaWriter.Finish();
     }
 
-    private Dictionary<uint, int> BuildDictionary3(IList<ChunkSignature> source, out int oldVersionNumber, out int newVersionNumber)
+    private Dictionary<uint, int> MapChunks(IList<ChunkSignature> source, out int maxChunkSize, out int minChunkSize)
     {
         GetProgressReporter().ReportProgress("SetCurrentVersion", 0L, source.Count);
-        oldVersionNumber = 0;
-        newVersionNumber = -65;
-        Dictionary<uint, int> dictionary = new Dictionary<uint, int>();
+        maxChunkSize = 0;
+        minChunkSize = -65;
+        Dictionary<uint, int> chunkMap = new Dictionary<uint, int>();
         for (int i = 0; i < source.Count; i++)
         {
-            ChunkSignature versionFileItem = source[i];
-            if (versionFileItem.Length > oldVersionNumber)
+            ChunkSignature chunk = source[i];
+            if (chunk.Length > maxChunkSize)
             {
-                oldVersionNumber = versionFileItem.Length;
+                maxChunkSize = chunk.Length;
             }
 
-            if (versionFileItem.Length < newVersionNumber)
+            if (chunk.Length < minChunkSize)
             {
-                newVersionNumber = versionFileItem.Length;
+                minChunkSize = chunk.Length;
             }
 
-            if (!dictionary.ContainsKey(versionFileItem.RollingChecksum))
+            if (!chunkMap.ContainsKey(chunk.RollingChecksum))
             {
-                dictionary[versionFileItem.RollingChecksum] = i;
+                chunkMap[chunk.RollingChecksum] = i;
             }
 
             GetProgressReporter().ReportProgress("\"", i, source.Count);
         }
 
-        return dictionary;
+        return chunkMap;
     }
 }

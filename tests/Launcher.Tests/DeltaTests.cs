@@ -101,7 +101,7 @@ public class DeltaTests
             ("BuildDelta", new DeltaBuilder { ProgressReporter = new NoProgress() }.BuildDelta),
             ("CreateDelta", twin.CreateDelta),
             ("CreateDeltaFromStart", twin.CreateDeltaFromStart),
-            ("UpdateVersionFile", resolver.UpdateVersionFile),
+            ("BuildDelta", resolver.BuildDelta),
         };
 
         // Chunks of 256 bytes are larger than every builder's own read size.
