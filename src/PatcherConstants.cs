@@ -7,8 +7,8 @@
 internal sealed class PatcherConstants : PatcherComponent, IRollingChecksum
 {
     // The one pair whose Rotate gives what a fresh checksum over the moved window gives.
-    uint IRollingChecksum.Calculate(byte[] block, int offset, int count) { return Checksum22(block, offset, count); }
-    uint IRollingChecksum.Rotate(uint checksum, byte remove, byte add, int chunkSize) { return Mix30(checksum, remove, add, chunkSize); }
+    uint IRollingChecksum.Calculate(byte[] block, int offset, int count) { return CalculateAdler32(block, offset, count); }
+    uint IRollingChecksum.Rotate(uint checksum, byte remove, byte add, int chunkSize) { return RotateAdler32(checksum, remove, add, chunkSize); }
     [System.Runtime.CompilerServices.SpecialName]
     public string PendingUpdateMessage() {
         return "Pending update!";
@@ -524,7 +524,7 @@ internal sealed class PatcherConstants : PatcherComponent, IRollingChecksum
         low = (ushort)(low - first + second);
         return (uint)(ushort)(high - factor * first + low - 1) << 3 | low;
     }
-    public uint Checksum22(byte[] buffer, int offset, int count)
+    public uint CalculateAdler32(byte[] buffer, int offset, int count)
     {
         int low = 1;
         int high = 0;
@@ -615,7 +615,7 @@ internal sealed class PatcherConstants : PatcherComponent, IRollingChecksum
         // A shift of 24 keeps only the low 8 bits of the sum, in bits 24-31.
         return (uint)(ushort)(high - factor * first + low - 1) << 24 | low;
     }
-    public uint Mix30(uint value, byte first, byte second, int factor)
+    public uint RotateAdler32(uint value, byte first, byte second, int factor)
     {
         // The masks take the full upper and lower 16-bit halves of value. This is the one Mix
         // whose parts are unmasked halves.
