@@ -9,7 +9,7 @@ public class FrameRange
     #region RANGE VARIABLES
     public readonly long Start;
     public readonly long End;
-    public readonly VWVVWVVVWWVWWVVWWWVWWVWVWVWWVWWVVVVVVWVWVWVVWWW Owner;
+    public readonly FrameRangeOwner Owner;
     #endregion
 
     #region MOUTH FRAMES
@@ -130,7 +130,7 @@ public class FrameRange
     /// <summary>
     /// Stores the values as given, with no ordering check, so Start may exceed End.
     /// </summary>
-    public FrameRange(long start, long end, VWVVWVVVWWVWWVVWWWVWWVWVWVWWVWWVVVVVVWVWVWVVWWW owner)
+    public FrameRange(long start, long end, FrameRangeOwner owner)
     {
         Start = start;
         End = end;
@@ -212,11 +212,11 @@ public class FrameRange
 /// </summary>
 public readonly struct FrameCallbacks
 {
-    public readonly Action<VWVVWVVVWWVWWVVWWWVWWVWVWVWWVWWVVVVVVWVWVWVVWWW> OnBegin;
-    public readonly Action<VWVVWVVVWWVWWVVWWWVWWVWVWVWWVWWVVVVVVWVWVWVVWWW> OnEnd;
+    public readonly Action<FrameRangeOwner> OnBegin;
+    public readonly Action<FrameRangeOwner> OnEnd;
     public readonly Action<long> OnFrame;
 
-    public FrameCallbacks(Action<VWVVWVVVWWVWWVVWWWVWWVWVWVWWVWWVVVVVVWVWVWVVWWW> onBegin, Action<VWVVWVVVWWVWWVVWWWVWWVWVWVWWVWWVVVVVVWVWVWVVWWW> onEnd, Action<long> onFrame)
+    public FrameCallbacks(Action<FrameRangeOwner> onBegin, Action<FrameRangeOwner> onEnd, Action<long> onFrame)
     {
         OnFrame = onFrame;
         OnEnd = onEnd;
