@@ -3,73 +3,73 @@ using System.IO;
 
 public class FileStreamStore
     {
-        private StorageContext ds;
-        private Dictionary<FileEntry, Stream> dt;
-        private byte[] du;
+        private StorageContext context;
+        private Dictionary<DownloadFile, Stream> streams;
+        private byte[] buffer;
 
         public FileStreamStore(StorageContext context, byte[] buffer)
         {
             Context = context;
             Buffer = buffer;
-            Streams = new Dictionary<FileEntry, Stream>();
+            Streams = new Dictionary<DownloadFile, Stream>();
         }
 
         public StorageContext Context
         {
-            get { return ds; }
-            private set { ds = value; }
+            get { return context; }
+            private set { context = value; }
         }
 
         public byte[] Buffer
         {
-            get { return du; }
-            private set { du = value; }
+            get { return buffer; }
+            private set { buffer = value; }
         }
 
-        public Dictionary<FileEntry, Stream> Streams
+        public Dictionary<DownloadFile, Stream> Streams
         {
-            get { return dt; }
-            private set { dt = value; }
+            get { return streams; }
+            private set { streams = value; }
         }
 
         public StorageContext GetContext()
         {
-            return ds;
+            return context;
         }
 
         public StorageContext GetStorageContext()
         {
-            return ds;
+            return context;
         }
 
         public byte[] GetBuffer()
         {
-            return du;
+            return buffer;
         }
 
         public byte[] GetBufferBytes()
         {
-            return du;
+            return buffer;
         }
 
         public byte[] GetRawBuffer()
         {
-            return du;
+            return buffer;
         }
 
         public byte[] GetBufferData()
         {
-            return du;
+            return buffer;
         }
 
-        public Dictionary<FileEntry, Stream> GetStreams()
+        public Dictionary<DownloadFile, Stream> GetStreams()
         {
-            return dt;
+            return streams;
         }
 
-        public Dictionary<FileEntry, Stream> GetOpenStreams()
+        public Dictionary<DownloadFile, Stream> GetOpenStreams()
         {
-            return dt;
+            return streams;
         }
 
         public void CloseAll()
@@ -140,15 +140,15 @@ public class FileStreamStore
             return GetOpenStreams()[request.File];
         }
 
-        public Stream GetRelativeStream(ByteRange request, FileSystemBase fileSystem)
+        public Stream GetAppendStream(ByteRange request, FileSystemBase fileSystem)
         {
-            EnsureRelativeStream(request, fileSystem);
+            EnsureAppendStream(request, fileSystem);
             return GetOpenStreams()[request.File];
         }
 
-        public Stream GetRelativeStreamFromStore(ByteRange request, FileSystemBase fileSystem)
+        public Stream GetAppendStreamFromStore(ByteRange request, FileSystemBase fileSystem)
         {
-            EnsureRelativeStream(request, fileSystem);
+            EnsureAppendStream(request, fileSystem);
             return Streams[request.File];
         }
 
@@ -186,7 +186,7 @@ public class FileStreamStore
             Streams.Add(request.File, stream);
         }
 
-        private void EnsureRelativeStream(ByteRange request, FileSystemBase fileSystem)
+        private void EnsureAppendStream(ByteRange request, FileSystemBase fileSystem)
         {
             if (GetStreams().ContainsKey(request.File))
             {

@@ -103,7 +103,7 @@ public class FileSystemTests : IDisposable
         Assert.Same(streams[0], streams[1]);
         Assert.Single(store.Streams);
         DownloadFile appended = new DownloadFile { Name = At("out", "appended.bin").FullPath, Info = new FileBrowser.FileEntry { Size = 6 } };
-        Assert.Equal(6, store.GetRelativeStream(new ByteRange(0, 5, appended), fileSystem).Length);
+        Assert.Equal(6, store.GetAppendStream(new ByteRange(0, 5, appended), fileSystem).Length);
         File.WriteAllText(At("out", "short.bin").FullPath, "abc");
         DownloadFile shorter = new DownloadFile { Name = At("out", "short.bin").FullPath, Info = new FileBrowser.FileEntry { Size = 6 } };
         Assert.Equal(3, store.GetReadStream(new ByteRange(0, 5, shorter), fileSystem).Length);
