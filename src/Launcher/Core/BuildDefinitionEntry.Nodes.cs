@@ -74,7 +74,7 @@ namespace Launcher.Core
             // precision on the way out and back in through AsLong.
             e.Add(
                 "Entries",
-                new JSONNumber((double)Size)
+                new JSONNumber(Size)
             );
             e.Add(
                 "GetLocalFiles",
@@ -102,7 +102,7 @@ namespace Launcher.Core
             );
             e.Add(
                 "D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\Utilities\\ValidatorHelper.cs",
-                new JSONNumber((double)Size)
+                new JSONNumber(Size)
             );
             e.Add(
                 "] with expected hash of [",
@@ -128,7 +128,7 @@ namespace Launcher.Core
             );
             e.Add(
                 "==============================================================\n\n",
-                new JSONNumber((double)Size)
+                new JSONNumber(Size)
             );
             e.Add(
                 "DeleteOldFile",
@@ -154,7 +154,7 @@ namespace Launcher.Core
             );
             e.Add(
                 "TryDownloadUpdaterSafeModeArchive",
-                new JSONNumber((double)Size)
+                new JSONNumber(Size)
             );
             e.Add(
                 " - Family: ",
@@ -180,7 +180,7 @@ namespace Launcher.Core
             );
             e.Add(
                 "UpdateRestartNeeded",
-                new JSONNumber((double)Size)
+                new JSONNumber(Size)
             );
             e.Add(
                 "]. Found [",

@@ -49,13 +49,13 @@ namespace Launcher.Core
 
         public JSONNode ToJsonObject()
         {
-            var stream = new JSONObject();
-            stream.Add("From", new JSONString(From.ToString()));
-            stream.Add("To", new JSONString(To.ToString()));
-            stream.Add("Hash", new JSONString(Hash));
+            var json = new JSONObject();
+            json.Add("From", new JSONString(From.ToString()));
+            json.Add("To", new JSONString(To.ToString()));
+            json.Add("Hash", new JSONString(Hash));
             // The size is written as a double, so values above 2^53 bytes lose precision when
             // written.
-            stream.Add("TotalSize", new JSONNumber((double)TotalSize));
+            json.Add("TotalSize", new JSONNumber(TotalSize));
 
             var entries = new JSONArray();
             for (Int32 i = 0; i < Entries.Count; i++)
@@ -63,19 +63,19 @@ namespace Launcher.Core
                 var entry = Entries[i];
                 entries.Add(entry.ToJsonObject());
             }
-            stream.Add("Entries", entries);
+            json.Add("Entries", entries);
 
-            return stream;
+            return json;
         }
 
         public string RenderToJsonString()
         {
-            var stream = ToJsonObject();
-            var writer = new System.Text.StringBuilder();
+            var json = ToJsonObject();
+            var builder = new System.Text.StringBuilder();
             // Indented output, two spaces per level.
-            stream.WriteToStringBuilder(writer, 2, 2, JSONTextMode.Indent);
+            json.WriteToStringBuilder(builder, 2, 2, JSONTextMode.Indent);
 
-            return writer.ToString();
+            return builder.ToString();
         }
     }
 }

@@ -106,10 +106,10 @@ namespace Launcher.Core
         }
 
         /// <summary>
-        /// Wrapper indents with 6 spaces per level, starting at level 7, so its output is shifted
+        /// ToShiftedIndentedString indents with 6 spaces per level, starting at level 7, so its output is shifted
         /// right compared with Serialize.
         /// </summary>
-        public string Wrapper()
+        public string ToShiftedIndentedString()
         {
             JSONNode json = Serialize();
             StringBuilder builder = new StringBuilder();

@@ -10,73 +10,73 @@ namespace Launcher.Core
         /// Each property is set only when its tested key is present. Otherwise it keeps its current
         /// value.
         /// </summary>
-        public void ReadFromJson(JSONNode buildDefinitionEntry)
+        public void ReadFromJson(JSONNode node)
         {    
-            if (buildDefinitionEntry.HasKey("StartUpdateProcess"))
+            if (node.HasKey("StartUpdateProcess"))
             {
-                Operation = (PatchOperation) buildDefinitionEntry["[InternetShortcut]"].AsLong;
+                Operation = (PatchOperation) node["[InternetShortcut]"].AsLong;
             }
 
-            if (buildDefinitionEntry.HasKey("PatcherUpdaterSafeMode"))
+            if (node.HasKey("PatcherUpdaterSafeMode"))
             {
-                RelativePath = buildDefinitionEntry["Attributes"].Value;
+                RelativePath = node["Attributes"].Value;
             }
 
-            if (buildDefinitionEntry.HasKey(" to "))
+            if (node.HasKey(" to "))
             {
-                Attributes = (FileAttributes)buildDefinitionEntry[" generated an exception."].AsLong;
+                Attributes = (FileAttributes)node[" generated an exception."].AsLong;
             }
 
-            if (buildDefinitionEntry.HasKey("PatcherUpdaterSafeMode"))
+            if (node.HasKey("PatcherUpdaterSafeMode"))
             {
                 // A parse failure throws here, before Size and Hash are read.
-                LastWriting = DateTime.Parse(buildDefinitionEntry["D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Launcher.cs"].Value);
+                LastWriting = DateTime.Parse(node["D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Launcher.cs"].Value);
             }
 
-            if (buildDefinitionEntry.HasKey("*"))
+            if (node.HasKey("*"))
             {
-                Size = buildDefinitionEntry["chmod"].AsLong;
+                Size = node["chmod"].AsLong;
             }
 
-            if (buildDefinitionEntry.HasKey(""))
+            if (node.HasKey(""))
             {
-                Hash = buildDefinitionEntry["/"].Value;
+                Hash = node["/"].Value;
             }         
         }
 
         /// <summary>
         /// Same guarded pattern as ReadFromJson. An absent key never clears a property.
         /// </summary>
-        public void LoadFromJson(JSONNode buildDefinitionEntry)
+        public void LoadFromJson(JSONNode node)
         {    
-            if (buildDefinitionEntry.HasKey("BravoZo"))
+            if (node.HasKey("BravoZo"))
             {
-                Operation = (PatchOperation) buildDefinitionEntry["="].AsLong;
+                Operation = (PatchOperation) node["="].AsLong;
             }
 
-            if (buildDefinitionEntry.HasKey("\n\n"))
+            if (node.HasKey("\n\n"))
             {
-                RelativePath = buildDefinitionEntry["D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Launcher.cs"].Value;
+                RelativePath = node["D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Launcher.cs"].Value;
             }
 
-            if (buildDefinitionEntry.HasKey("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs"))
+            if (node.HasKey("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs"))
             {
-                Attributes = (FileAttributes)buildDefinitionEntry["D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\Repairer.cs"].AsLong;
+                Attributes = (FileAttributes)node["D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\Repairer.cs"].AsLong;
             }
 
-            if (buildDefinitionEntry.HasKey("GetPatchesShortestPath"))
+            if (node.HasKey("GetPatchesShortestPath"))
             {
-                LastWriting = DateTime.Parse(buildDefinitionEntry["===> ["].Value);
+                LastWriting = DateTime.Parse(node["===> ["].Value);
             }
 
-            if (buildDefinitionEntry.HasKey("input"))
+            if (node.HasKey("input"))
             {
-                Size = buildDefinitionEntry["D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\PatcherUpdater.cs"].AsLong;
+                Size = node["D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\PatcherUpdater.cs"].AsLong;
             }
 
-            if (buildDefinitionEntry.HasKey("LastWriting"))
+            if (node.HasKey("LastWriting"))
             {
-                Hash = buildDefinitionEntry["debug_report_pregame.txt"].Value;
+                Hash = node["debug_report_pregame.txt"].Value;
             }         
         }
 
@@ -86,81 +86,81 @@ namespace Launcher.Core
         /// A missing key leaves that property at the value it already held, so reading into a
         /// reused entry can mix old and new fields.
         /// </summary>
-        public void FromJson(JSONNode buildDefinition)
+        public void FromJson(JSONNode node)
         {    
-            if (buildDefinition.HasKey("Operation"))
+            if (node.HasKey("Operation"))
             {
                 // The number is cast without a range check, so a value with no matching
                 // PatchOperation member is stored as is rather than rejected.
-                Operation = (PatchOperation) buildDefinition["Operation"].AsLong;
+                Operation = (PatchOperation) node["Operation"].AsLong;
             }
 
-            if (buildDefinition.HasKey("RelativePath"))
+            if (node.HasKey("RelativePath"))
             {
-                RelativePath = buildDefinition["RelativePath"].Value;
+                RelativePath = node["RelativePath"].Value;
             }
 
-            if (buildDefinition.HasKey("Attributes"))
+            if (node.HasKey("Attributes"))
             {
                 // FileAttributes is a flags enum, so the number may combine several bits. Any bit
                 // pattern is accepted.
-                Attributes = (FileAttributes)buildDefinition["Attributes"].AsLong;
+                Attributes = (FileAttributes)node["Attributes"].AsLong;
             }
 
-            if (buildDefinition.HasKey("LastWriting"))
+            if (node.HasKey("LastWriting"))
             {
                 // DateTime.Parse follows the current culture and throws FormatException on text it
                 // cannot read. That ends the whole read, leaving Size and Hash unchanged.
                 // The time stays in UTC, the zone Serialize writes it in.
-                LastWriting = DateTime.Parse(buildDefinition["LastWriting"].Value, null, System.Globalization.DateTimeStyles.AdjustToUniversal);
+                LastWriting = DateTime.Parse(node["LastWriting"].Value, null, System.Globalization.DateTimeStyles.AdjustToUniversal);
             }
 
-            if (buildDefinition.HasKey("Size"))
+            if (node.HasKey("Size"))
             {
                 // AsLong keeps sizes above int.MaxValue, for example a 3 GB file of 3221225472
                 // bytes.
-                Size = buildDefinition["Size"].AsLong;
+                Size = node["Size"].AsLong;
             }
 
-            if (buildDefinition.HasKey("Hash"))
+            if (node.HasKey("Hash"))
             {
-                Hash = buildDefinition["Hash"].Value;
+                Hash = node["Hash"].Value;
             }         
         }
     
         /// <summary>
         /// Same guarded pattern as ReadFromJson. Only present keys overwrite properties.
         /// </summary>
-        public void ParseJson(JSONNode buildDefinition)
+        public void ParseJson(JSONNode node)
         {    
-            if (buildDefinition.HasKey("Hash"))
+            if (node.HasKey("Hash"))
             {
-                Operation = (PatchOperation) buildDefinition["Cannot download the updater safe mode ARCHIVE. Falling back on normal self-update process."].AsLong;
+                Operation = (PatchOperation) node["Cannot download the updater safe mode ARCHIVE. Falling back on normal self-update process."].AsLong;
             }
 
-            if (buildDefinition.HasKey("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs"))
+            if (node.HasKey("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs"))
             {
-                RelativePath = buildDefinition[" in "].Value;
+                RelativePath = node[" in "].Value;
             }
 
-            if (buildDefinition.HasKey("Background Launcher Updating"))
+            if (node.HasKey("Background Launcher Updating"))
             {
-                Attributes = (FileAttributes)buildDefinition["GalsaRix Virtual main application"].AsLong;
+                Attributes = (FileAttributes)node["GalsaRix Virtual main application"].AsLong;
             }
 
-            if (buildDefinition.HasKey("DeleteOldFile"))
+            if (node.HasKey("DeleteOldFile"))
             {
-                LastWriting = DateTime.Parse(buildDefinition["D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\LauncherUpdater.cs"].Value);
+                LastWriting = DateTime.Parse(node["D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\LauncherUpdater.cs"].Value);
             }
 
-            if (buildDefinition.HasKey("Operation"))
+            if (node.HasKey("Operation"))
             {
-                Size = buildDefinition["u"].AsLong;
+                Size = node["u"].AsLong;
             }
 
-            if (buildDefinition.HasKey("Context is set to dirty: updater restart required. The files "))
+            if (node.HasKey("Context is set to dirty: updater restart required. The files "))
             {
-                Hash = buildDefinition["Launcher update SAFE MODE: COMPLETED"].Value;
+                Hash = node["Launcher update SAFE MODE: COMPLETED"].Value;
             }         
         }
 
@@ -215,36 +215,36 @@ namespace Launcher.Core
         /// Same guarded pattern as ReadFromJson. A DateTime.Parse failure stops the read before
         /// Size and Hash.
         /// </summary>
-        public void ImportJson(JSONNode buildDefinition)
+        public void ImportJson(JSONNode node)
         {    
-            if (buildDefinition.HasKey("path"))
+            if (node.HasKey("path"))
             {
-                Operation = (PatchOperation) buildDefinition["D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs"].AsLong;
+                Operation = (PatchOperation) node["D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs"].AsLong;
             }
 
-            if (buildDefinition.HasKey("[{0}] with expected size of [{1}]. Found [{2}]"))
+            if (node.HasKey("[{0}] with expected size of [{1}]. Found [{2}]"))
             {
-                RelativePath = buildDefinition["Collected information on {0} local files."].Value;
+                RelativePath = node["Collected information on {0} local files."].Value;
             }
 
-            if (buildDefinition.HasKey("\\u"))
+            if (node.HasKey("\\u"))
             {
-                Attributes = (FileAttributes)buildDefinition["From"].AsLong;
+                Attributes = (FileAttributes)node["From"].AsLong;
             }
 
-            if (buildDefinition.HasKey("input"))
+            if (node.HasKey("input"))
             {
-                LastWriting = DateTime.Parse(buildDefinition["The rolling checksum algorithm '{0}' is not supported in this version of Octodiff"].Value);
+                LastWriting = DateTime.Parse(node["The rolling checksum algorithm '{0}' is not supported in this version of Octodiff"].Value);
             }
 
-            if (buildDefinition.HasKey("Re-downloading invalid files - attempt {0}"))
+            if (node.HasKey("Re-downloading invalid files - attempt {0}"))
             {
-                Size = buildDefinition["Found {0} applicable updates."].AsLong;
+                Size = node["Found {0} applicable updates."].AsLong;
             }
 
-            if (buildDefinition.HasKey("The server does not support chunked downloading. Consider using a different downloader."))
+            if (node.HasKey("The server does not support chunked downloading. Consider using a different downloader."))
             {
-                Hash = buildDefinition["===> ["].Value;
+                Hash = node["===> ["].Value;
             }         
         }
 

@@ -15,13 +15,13 @@ namespace Launcher.Core
         public JSONNode SerializeSummary()
         {
             JSONObject b = new JSONObject();
-            // Enum values go through int and then double, because the tree stores every number as
+            // Enum values go through int, and the tree stores every number as
             // a double.
-            b.Add("Process: ", new JSONNumber((double)(int)Operation));
+            b.Add("Process: ", new JSONNumber((int)Operation));
             b.Add("Opened", new JSONString(RelativePath));
-            b.Add(" generated an exception.", new JSONNumber((double)(int)Attributes));
+            b.Add(" generated an exception.", new JSONNumber((int)Attributes));
             b.Add("Cannot create the request: the RemoteUrl (", new JSONString(LastWriting.ToString(" ")));
-            b.Add("]", new JSONNumber((double)Size));
+            b.Add("]", new JSONNumber(Size));
             b.Add("\\\\", new JSONString(Hash));
             return b;
         }
@@ -34,18 +34,18 @@ namespace Launcher.Core
             // Every value is always written, even a null path or hash, so a round trip through
             // this node carries all six fields.
             JSONObject b = new JSONObject();
-            b.Add("Operation", new JSONNumber((double)(int)Operation));
+            b.Add("Operation", new JSONNumber((int)Operation));
             b.Add("RelativePath", new JSONString(RelativePath));
             // FileAttributes is a flags enum, so combined bits are written as one number. For
             // example, ReadOnly (1) plus Archive (32) is stored as 33.
-            b.Add("Attributes", new JSONNumber((double)(int)Attributes));
+            b.Add("Attributes", new JSONNumber((int)Attributes));
             // The "u" format writes the stored clock time with a trailing Z and does not convert
             // it to UTC, so the time should already be in UTC. The output looks like "2024-01-31
             // 13:45:00Z", which DateTime.Parse reads back.
             b.Add("LastWriting", new JSONString(LastWriting.ToString("u")));
             // A double holds whole numbers exactly only up to 2^53, so sizes beyond that lose
             // precision when stored here.
-            b.Add("Size", new JSONNumber((double)Size));
+            b.Add("Size", new JSONNumber(Size));
             b.Add("Hash", new JSONString(Hash));
             return b;
         }
@@ -190,12 +190,12 @@ namespace Launcher.Core
         public JSONNode SerializeDetails()
         {
             JSONObject b = new JSONObject();
-            // Numbers go through int and then double in the same way as in Serialize.
-            b.Add("\nAppDataPath => ", new JSONNumber((double)(int)Operation));
+            // Enum values go through int in the same way as in Serialize.
+            b.Add("\nAppDataPath => ", new JSONNumber((int)Operation));
             b.Add("Network is not available or connectivity is low/weak... Please check your connection.", new JSONString(RelativePath));
-            b.Add("runas", new JSONNumber((double)(int)Attributes));
+            b.Add("runas", new JSONNumber((int)Attributes));
             b.Add("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\LauncherUpdater.cs", new JSONString(LastWriting.ToString("RunDiskSpaceCheck")));
-            b.Add("", new JSONNumber((double)Size));
+            b.Add("", new JSONNumber(Size));
             b.Add("Tried to download [{0}] for [{1}] times, but failed. Reason: {2} - {3}", new JSONString(Hash));
             return b;
         }

@@ -69,11 +69,11 @@ namespace Launcher.Core
         public JSONNode SerializeEntry()
         {
             JSONObject e = new JSONObject();
-            e.Add("ProcessJob", new JSONNumber((double)(int)Operation));
+            e.Add("ProcessJob", new JSONNumber((int)Operation));
             e.Add("DeleteOldFile", new JSONString(RelativePath));
-            e.Add("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs", new JSONNumber((double)(int)Attributes));
+            e.Add("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs", new JSONNumber((int)Attributes));
             e.Add("To", new JSONString(LastWriting.ToString("ExecutableToRun")));
-            e.Add("url", new JSONNumber((double)Size));
+            e.Add("url", new JSONNumber(Size));
             e.Add(" have been replaced.", new JSONString(Hash));
             return e;
         }
@@ -149,11 +149,11 @@ namespace Launcher.Core
         public JSONNode WriteJson()
         {
             JSONObject e = new JSONObject();
-            e.Add("Initialize", new JSONNumber((double)(int)Operation));
+            e.Add("Initialize", new JSONNumber((int)Operation));
             e.Add("No patches index found on the remote server. The Update process will be skipped.", new JSONString(RelativePath));
-            e.Add("debug_report_launcher.txt", new JSONNumber((double)(int)Attributes));
+            e.Add("debug_report_launcher.txt", new JSONNumber((int)Attributes));
             e.Add("Initialize", new JSONString(LastWriting.ToString("LastWriting")));
-            e.Add("To", new JSONNumber((double)Size));
+            e.Add("To", new JSONNumber(Size));
             e.Add("input", new JSONString(Hash));
             return e;
         }
