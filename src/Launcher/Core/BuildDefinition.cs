@@ -24,8 +24,7 @@ namespace Launcher.Core
             // FromJson which always sets it.
             foreach (var entry in Entries)
             {
-                JSONNode entryNode = entry.ToJson();
-                entries.Add(entryNode);
+                entries.Add(entry.ToJson());
             }
 
             node.Add("Entries", entries);

@@ -60,8 +60,7 @@ namespace Launcher.Core
             var entries = new JSONArray();
             for (Int32 i = 0; i < Entries.Count; i++)
             {
-                var entry = Entries[i];
-                entries.Add(entry.ToJsonObject());
+                entries.Add(Entries[i].ToJsonObject());
             }
             json.Add("Entries", entries);
 

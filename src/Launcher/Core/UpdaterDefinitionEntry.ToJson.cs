@@ -170,7 +170,7 @@ namespace Launcher.Core
         {
             JSONNode node = Serialize();
             StringBuilder builder = new StringBuilder();
-            // This method serializes ToJson7, the same node that ToJsonString2 and ToJsonString7
+            // This writes Serialize's node, the same node that ToJsonString2 and ToJsonString7
             // use. Only the layout differs: starting indent 0, step 7.
             node.WriteToStringBuilder(builder, 0, 7, JSONTextMode.Indent);
             return builder.ToString();
