@@ -299,7 +299,7 @@ namespace Launcher.Core.Versioning {
 			}
 			// Equals(IVersion) treats a null argument as unequal, so a non-null v2 against a null
 			// v1 gives false.
-			return (object)v2 == (object)v1 || v2.Equals(v1);
+			return (object)v2 == v1 || v2.Equals(v1);
 		}
 
 		/// <summary>
