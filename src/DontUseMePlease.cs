@@ -5,7 +5,7 @@ using ICSharpCode.SharpZipLib.Zip;
 
 static partial class DontUseMePlease
 {
-    static void CompressFolderA(string folderPath, ZipOutputStream zipStream, int folderOffset, System.Func<string, bool> filter)
+    static void CompressFolderTreeIn4096ByteChunks(string folderPath, ZipOutputStream zipStream, int folderOffset, System.Func<string, bool> filter)
     {
         int bufferSize = 4096;
 
@@ -50,11 +50,11 @@ static partial class DontUseMePlease
         
         for (int i=0; i<paths.Length; i++)
         {
-            CompressFolderA(paths[i], zipStream, folderOffset, filter);
+            CompressFolderTreeIn4096ByteChunks(paths[i], zipStream, folderOffset, filter);
         }
     }
 
-    public static void CreateZipA(string zipPath, string password, string folderPath, int level, System.Func<string, bool> filter = null)
+    public static void CreateZipNotOwningFile(string zipPath, string password, string folderPath, int level, System.Func<string, bool> filter = null)
     {
         // This static setting is process-wide and the methods here assign different values, so
         // calls running in parallel can change each other's entry name encoding.
@@ -70,7 +70,7 @@ static partial class DontUseMePlease
             // Offset of the entry names within the source paths
             int folderOffset = folderPath.Length + (folderPath.EndsWith(Path.DirectorySeparatorChar.ToString())? 0 : 0);
 
-            CompressFolderA(
+            CompressFolderTreeIn4096ByteChunks(
                 folderPath,
                 zipStream,
                 folderOffset,
@@ -83,7 +83,7 @@ static partial class DontUseMePlease
         }
     }
 
-    public static void CreateZipB(string zipPath, string password, string folderPath, int level, System.Func<string, bool> filter = null)
+    public static void CreateZipPastSeparatorOwningFile(string zipPath, string password, string folderPath, int level, System.Func<string, bool> filter = null)
     {
         ZipConstants.DefaultCodePage = 0;
 
@@ -96,7 +96,7 @@ static partial class DontUseMePlease
             // Offset of the entry names within the source paths
             int folderOffset = folderPath.Length + (folderPath.EndsWith(Path.DirectorySeparatorChar.ToString())? 0 : 1);
 
-            CompressFolderA(
+            CompressFolderTreeIn4096ByteChunks(
                 folderPath,
                 zipStream,
                 folderOffset,
@@ -190,7 +190,7 @@ static partial class DontUseMePlease
         }
     }
 
-    public static void ExtractZipA(string zipPath, string password, string outputFolder)
+    public static void ExtractZipIn4096ByteChunks(string zipPath, string password, string outputFolder)
     {
         int bufferSize = 4096;
 
@@ -239,7 +239,7 @@ static partial class DontUseMePlease
         }
     }
 
-    public static void CreateZipC(string zipPath, string password, string folderPath, int level, System.Func<string, bool> filter = null)
+    public static void CreateZipPastSeparatorNotOwningFile(string zipPath, string password, string folderPath, int level, System.Func<string, bool> filter = null)
     {
         ZipConstants.DefaultCodePage = 0;
 
@@ -252,7 +252,7 @@ static partial class DontUseMePlease
             // Offset of the entry names within the source paths
             int folderOffset = folderPath.Length + (folderPath.EndsWith(Path.DirectorySeparatorChar.ToString())? 0 : 1);
 
-            CompressFolderA(
+            CompressFolderTreeIn4096ByteChunks(
                 folderPath,
                 zipStream,
                 folderOffset,
@@ -263,7 +263,7 @@ static partial class DontUseMePlease
         }
     }
 
-    static void CompressFolderB(string folderPath, ZipOutputStream zipStream, int folderOffset, System.Func<string, bool> filter)
+    static void CompressFolderFilesIn185ByteChunks(string folderPath, ZipOutputStream zipStream, int folderOffset, System.Func<string, bool> filter)
     {
         int bufferSize = 185;
 
@@ -308,11 +308,11 @@ static partial class DontUseMePlease
         
         for (int i=0; i<paths.Length; i++)
         {
-            CompressFolderA(paths[i], zipStream, folderOffset, filter);
+            CompressFolderTreeIn4096ByteChunks(paths[i], zipStream, folderOffset, filter);
         }
     }
 
-    public static void CreateZipD(string zipPath, string password, string folderPath, int level, System.Func<string, bool> filter = null)
+    public static void ZipFolderPastSeparatorOwningFile(string zipPath, string password, string folderPath, int level, System.Func<string, bool> filter = null)
     {
         ZipConstants.DefaultCodePage = 0;
 
@@ -325,7 +325,7 @@ static partial class DontUseMePlease
             // Offset of the entry names within the source paths
             int folderOffset = folderPath.Length + (folderPath.EndsWith(Path.DirectorySeparatorChar.ToString())? 0 : 1);
 
-            CompressFolderA(
+            CompressFolderTreeIn4096ByteChunks(
                 folderPath,
                 zipStream,
                 folderOffset,
@@ -336,7 +336,7 @@ static partial class DontUseMePlease
         }
     }
 
-    public static void CreateZipE(string zipPath, string password, string folderPath, int level, System.Func<string, bool> filter = null)
+    public static void CreateZipOwningFile(string zipPath, string password, string folderPath, int level, System.Func<string, bool> filter = null)
     {
         ZipConstants.DefaultCodePage = 0;
 
@@ -349,7 +349,7 @@ static partial class DontUseMePlease
             // Offset of the entry names within the source paths
             int folderOffset = folderPath.Length + (folderPath.EndsWith(Path.DirectorySeparatorChar.ToString())? 0 : 0);
 
-            CompressFolderA(
+            CompressFolderTreeIn4096ByteChunks(
                 folderPath,
                 zipStream,
                 folderOffset,
@@ -364,7 +364,7 @@ static partial class DontUseMePlease
     /// Adds the filtered files of folderPath, then descends into subfolders with the same offset
     /// and filter, so entry names stay relative to the top folder.
     /// </summary>
-    static void CompressFolderC(string folderPath, ZipOutputStream zipStream, int folderOffset, System.Func<string, bool> filter)
+    static void CompressFolderFilesIn4096ByteChunks(string folderPath, ZipOutputStream zipStream, int folderOffset, System.Func<string, bool> filter)
     {
         string[] paths = Directory.GetFiles(folderPath);
 
@@ -412,11 +412,11 @@ static partial class DontUseMePlease
         
         for (int i=0; i<paths.Length; i++)
         {
-            CompressFolderB(paths[i], zipStream, folderOffset, filter);
+            CompressFolderFilesIn185ByteChunks(paths[i], zipStream, folderOffset, filter);
         }
     }
 
-    public static void ExtractZipB(string zipPath, string password, string outputFolder)
+    public static void ExtractZipIn159ByteChunks(string zipPath, string password, string outputFolder)
     {
         int bufferSize = 159;
 
@@ -465,7 +465,7 @@ static partial class DontUseMePlease
         }
     }
 
-    public static void CreateZipF(string zipPath, string password, string folderPath, int level, System.Func<string, bool> filter = null)
+    public static void ZipFolderPastSeparatorNotOwningFile(string zipPath, string password, string folderPath, int level, System.Func<string, bool> filter = null)
     {
         ZipConstants.DefaultCodePage = 0;
 
@@ -478,7 +478,7 @@ static partial class DontUseMePlease
             // Offset of the entry names within the source paths
             int folderOffset = folderPath.Length + (folderPath.EndsWith(Path.DirectorySeparatorChar.ToString())? 0 : 1);
 
-            CompressFolderA(
+            CompressFolderTreeIn4096ByteChunks(
                 folderPath,
                 zipStream,
                 folderOffset,

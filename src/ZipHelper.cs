@@ -5,7 +5,7 @@ internal partial class ZipHelper {
     /// The filter sees full file paths and only decides which files are written. Subfolders are
     /// always visited, and a folder whose files are all filtered out adds no entry.
     /// </summary>
-    private static void CompressFolder1(string folderPath, ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream, int pathOffset, System.Func<string, bool> filter) {
+    private static void CompressFolderFilesIn104ByteChunks(string folderPath, ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream, int pathOffset, System.Func<string, bool> filter) {
         string[] files = System.IO.Directory.GetFiles(folderPath);
         // A null filter keeps every file.
         if ((object)filter != null) {
@@ -39,10 +39,10 @@ internal partial class ZipHelper {
         paths = System.IO.Directory.GetDirectories(folderPath);
         index = 0;
         for (; index < paths.Length; index++) {
-            CompressFolder4(paths[index], zipStream, pathOffset, filter);
+            CompressFolderTreeIn155ByteChunks(paths[index], zipStream, pathOffset, filter);
         }
     }
-    public static void ExtractZip1(string zipPath, string password, string targetFolder) {
+    public static void ExtractZipOemCodePageIn195ByteChunks(string zipPath, string password, string targetFolder) {
         // Set before ZipFile is opened, because entry names are decoded with the code page in
         // effect. It must match the one used when the archive was written, or non-ASCII names come
         // out differently.
@@ -91,7 +91,7 @@ internal partial class ZipHelper {
             }
         }
     }
-    private static void CompressFolder2(string folderPath, ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream, int pathOffset, System.Func<string, bool> filter) {
+    private static void CompressFolderFilesIn126ByteChunks(string folderPath, ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream, int pathOffset, System.Func<string, bool> filter) {
         int bufferSize = 126;
         string[] files = System.IO.Directory.GetFiles(folderPath);
         if ((object)filter != null) {
@@ -115,17 +115,17 @@ internal partial class ZipHelper {
         paths = System.IO.Directory.GetDirectories(folderPath);
         index = 0;
         for (; index < paths.Length; index++) {
-            CompressFolder4(paths[index], zipStream, pathOffset, filter);
+            CompressFolderTreeIn155ByteChunks(paths[index], zipStream, pathOffset, filter);
         }
     }
-    private static void CompressFolder3(string folderPath, ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream, int pathOffset, System.Func<string, bool> filter) {
+    private static void CompressFolderFilesIn90ByteChunks(string folderPath, ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream, int pathOffset, System.Func<string, bool> filter) {
         string[] files = System.IO.Directory.GetFiles(folderPath);
         if ((object)filter != null) {
             files = System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Where<string>((System.Collections.Generic.IEnumerable<string>)files, filter));
         }
         string[] paths;
         int index;
-        // Same order as CompressFolder1: this folder's files first, then each subfolder.
+        // Same order as CompressFolderFilesIn104ByteChunks: this folder's files first, then each subfolder.
         foreach (string filePath in files) {
             System.IO.FileInfo fileInfo = new System.IO.FileInfo(filePath);
             ICSharpCode.SharpZipLib.Zip.ZipEntry entry = new ICSharpCode.SharpZipLib.Zip.ZipEntry(ICSharpCode.SharpZipLib.Zip.ZipEntry.CleanName(filePath.Substring(pathOffset)));
@@ -140,10 +140,10 @@ internal partial class ZipHelper {
         }
         paths = System.IO.Directory.GetDirectories(folderPath);
         for (index = 0; index < paths.Length; index++) {
-            CompressFolder4(paths[index], zipStream, pathOffset, filter);
+            CompressFolderTreeIn155ByteChunks(paths[index], zipStream, pathOffset, filter);
         }
     }
-    public static void ExtractZip2(string zipPath, string password, string targetFolder) {
+    public static void ExtractZipIn181ByteChunks(string zipPath, string password, string targetFolder) {
         ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage = 0;
         ICSharpCode.SharpZipLib.Zip.ZipFile zipFile = null;
         try {
@@ -177,7 +177,7 @@ internal partial class ZipHelper {
             }
         }
     }
-    public static void ExtractZip3(string zipPath, string password, string targetFolder) {
+    public static void ExtractZipOemCodePageIn190ByteChunks(string zipPath, string password, string targetFolder) {
         int bufferSize = 190;
         ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage = 1;
         ICSharpCode.SharpZipLib.Zip.ZipFile zipFile = null;
@@ -212,7 +212,7 @@ internal partial class ZipHelper {
             }
         }
     }
-    public static void ExtractZip4(string zipPath, string password, string targetFolder) {
+    public static void ExtractZipIn139ByteChunks(string zipPath, string password, string targetFolder) {
         int bufferSize = 139;
         ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage = 0;
         ICSharpCode.SharpZipLib.Zip.ZipFile zipFile = null;
@@ -247,7 +247,7 @@ internal partial class ZipHelper {
             }
         }
     }
-    private static void CompressFolder4(string folderPath, ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream, int pathOffset, System.Func<string, bool> filter) {
+    private static void CompressFolderTreeIn155ByteChunks(string folderPath, ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream, int pathOffset, System.Func<string, bool> filter) {
         string[] files = System.IO.Directory.GetFiles(folderPath);
         if ((object)filter != null) {
             files = System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Where<string>((System.Collections.Generic.IEnumerable<string>)files, filter));
@@ -270,10 +270,10 @@ internal partial class ZipHelper {
         paths = System.IO.Directory.GetDirectories(folderPath);
         index = 0;
         for (; index < paths.Length; index++) {
-            CompressFolder4(paths[index], zipStream, pathOffset, filter);
+            CompressFolderTreeIn155ByteChunks(paths[index], zipStream, pathOffset, filter);
         }
     }
-    private static void CompressFolder5(string folderPath, ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream, int pathOffset, System.Func<string, bool> filter) {
+    private static void CompressFolderFilesIn6ByteChunks(string folderPath, ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream, int pathOffset, System.Func<string, bool> filter) {
         int bufferSize = 6;
         string[] files = System.IO.Directory.GetFiles(folderPath);
         if ((object)filter != null) {
@@ -295,10 +295,10 @@ internal partial class ZipHelper {
         }
         paths = System.IO.Directory.GetDirectories(folderPath);
         for (index = 0; index < paths.Length; index++) {
-            CompressFolder4(paths[index], zipStream, pathOffset, filter);
+            CompressFolderTreeIn155ByteChunks(paths[index], zipStream, pathOffset, filter);
         }
     }
-    public static void CreateZip1(string zipPath, string password, string sourceFolder, int compressionLevel, System.Func<string, bool> filter = null) {
+    public static void CreateZipDefaultCodePage(string zipPath, string password, string sourceFolder, int compressionLevel, System.Func<string, bool> filter = null) {
         // DefaultCodePage is process-wide static state. It must be set before the stream is
         // created, and it also applies to any later zip work in the process until changed.
         ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage = 0;
@@ -314,7 +314,7 @@ internal partial class ZipHelper {
                 // "Assets/Data/a.txt" becomes "a.txt". With "Assets/Data/" it stays 12. The offset
                 // is only correct for file paths that start with sourceFolder exactly as written.
                 int pathOffset = sourceFolder.Length + (sourceFolder.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()) ? 0 : 1);
-                CompressFolder4(sourceFolder, zipStream, pathOffset, filter);
+                CompressFolderTreeIn155ByteChunks(sourceFolder, zipStream, pathOffset, filter);
                 ((ICSharpCode.SharpZipLib.Zip.Compression.Streams.DeflaterOutputStream)zipStream).IsStreamOwner = false;
                 ((System.IO.Stream)zipStream).Close();
                 // Close has already finished the archive here. IsStreamOwner was set false, so the
@@ -323,14 +323,14 @@ internal partial class ZipHelper {
             }
         }
     }
-    public static void CreateZip2(string zipPath, string password, string sourceFolder, int compressionLevel, System.Func<string, bool> filter = null) {
+    public static void CreateZipOemCodePage(string zipPath, string password, string sourceFolder, int compressionLevel, System.Func<string, bool> filter = null) {
         ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage = 1;
         using (System.IO.FileStream fileStream = System.IO.File.Create(zipPath)) {
             using (ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream((System.IO.Stream)fileStream)) {
                 zipStream.SetLevel(compressionLevel);
                 zipStream.Password = password;
                 int pathOffset = sourceFolder.Length + (sourceFolder.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()) ? 0 : 1);
-                CompressFolder4(sourceFolder, zipStream, pathOffset, filter);
+                CompressFolderTreeIn155ByteChunks(sourceFolder, zipStream, pathOffset, filter);
                 ((ICSharpCode.SharpZipLib.Zip.Compression.Streams.DeflaterOutputStream)zipStream).IsStreamOwner = true;
                 ((System.IO.Stream)zipStream).Close();
                 // IsStreamOwner was set true, so Close also closed the FileStream. The outer using

@@ -175,7 +175,7 @@ internal partial class ZipUtility
     /// <param name="inputFile">The input zip file path.</param>
     /// <param name="password">The optional zip password.</param>
     /// <param name="outputDirectory">The output directory path.</param>
-    public static void ExtractZipOemCodePage(string inputFile, 
+    public static void ExtractZipIn197ByteChunks(string inputFile, 
         string password, 
         string outputDirectory)
     {

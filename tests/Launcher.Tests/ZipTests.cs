@@ -15,18 +15,18 @@ public class ZipTests
     public static IEnumerable<object[]> Pairs() => new[]
     {
         new object[] { (Create)ZipUtility.CreateZip, (Extract)ZipUtility.ExtractZip, null },
-        new object[] { (Create)ZipHelper.CreateZip1, (Extract)ZipHelper.ExtractZip2, "secret" },
-        new object[] { (Create)DontUseMePlease.CreateZipA, (Extract)DontUseMePlease.ExtractZip, "secret" },
+        new object[] { (Create)ZipHelper.CreateZipDefaultCodePage, (Extract)ZipHelper.ExtractZipIn181ByteChunks, "secret" },
+        new object[] { (Create)DontUseMePlease.CreateZipNotOwningFile, (Extract)DontUseMePlease.ExtractZip, "secret" },
         new object[] { (Create)EasyMobile.Internal.ZipHelper.CompressFolder, (Extract)EasyMobile.Internal.ZipHelper.ExtractZipFile, null },
-        new object[] { (Create)ZipUtility.CreateZipArchive, (Extract)ZipUtility.ExtractZipOemCodePage, null },
+        new object[] { (Create)ZipUtility.CreateZipArchive, (Extract)ZipUtility.ExtractZipIn197ByteChunks, null },
         new object[] { (Create)ZipUtility.CompressDirectory, (Extract)EasyMobile.Internal.ZipHelper.ExtractZip, null },
         new object[] { (Create)EasyMobile.Internal.ZipHelper.CompressFolderTo, (Extract)EasyMobile.Internal.ZipHelper.UncompressZip, null },
         new object[] { (Create)ZipUtility.CreateZip, (Extract)EasyMobile.Internal.ZipHelper.UnzipArchive, null },
-        new object[] { (Create)DontUseMePlease.CreateZipB, (Extract)DontUseMePlease.ExtractZipA, "secret" },
-        new object[] { (Create)DontUseMePlease.CreateZipC, (Extract)DontUseMePlease.ExtractZipB, null },
-        new object[] { (Create)DontUseMePlease.CreateZipD, (Extract)DontUseMePlease.ExtractZipA, null },
-        new object[] { (Create)DontUseMePlease.CreateZipE, (Extract)DontUseMePlease.ExtractZipB, null },
-        new object[] { (Create)DontUseMePlease.CreateZipF, (Extract)DontUseMePlease.ExtractZip, null },
+        new object[] { (Create)DontUseMePlease.CreateZipPastSeparatorOwningFile, (Extract)DontUseMePlease.ExtractZipIn4096ByteChunks, "secret" },
+        new object[] { (Create)DontUseMePlease.CreateZipPastSeparatorNotOwningFile, (Extract)DontUseMePlease.ExtractZipIn159ByteChunks, null },
+        new object[] { (Create)DontUseMePlease.ZipFolderPastSeparatorOwningFile, (Extract)DontUseMePlease.ExtractZipIn4096ByteChunks, null },
+        new object[] { (Create)DontUseMePlease.CreateZipOwningFile, (Extract)DontUseMePlease.ExtractZipIn159ByteChunks, null },
+        new object[] { (Create)DontUseMePlease.ZipFolderPastSeparatorNotOwningFile, (Extract)DontUseMePlease.ExtractZip, null },
     };
 
     [Theory]
