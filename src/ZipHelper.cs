@@ -8,8 +8,8 @@ internal partial class ZipHelper {
     private static void CompressFolderFilesIn104ByteChunks(string folderPath, ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream, int pathOffset, System.Func<string, bool> filter) {
         string[] files = System.IO.Directory.GetFiles(folderPath);
         // A null filter keeps every file.
-        if ((object)filter != null) {
-            files = System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Where<string>((System.Collections.Generic.IEnumerable<string>)files, filter));
+        if (filter != null) {
+            files = System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Where<string>(files, filter));
         }
         string[] paths = files;
         int index = 0;
@@ -21,14 +21,14 @@ internal partial class ZipHelper {
             ICSharpCode.SharpZipLib.Zip.ZipEntry entry = new ICSharpCode.SharpZipLib.Zip.ZipEntry(ICSharpCode.SharpZipLib.Zip.ZipEntry.CleanName(filePath.Substring(pathOffset)));
             // The local last-write time is stored with the entry. On extraction, ExtractZip only
             // writes file contents, so the time is not restored.
-            entry.DateTime = ((System.IO.FileSystemInfo)fileInfo).LastWriteTime;
+            entry.DateTime = fileInfo.LastWriteTime;
             // The size is known up front and is given before PutNextEntry, so the entry header
             // carries it.
             entry.Size = fileInfo.Length;
             zipStream.PutNextEntry(entry);
             byte[] buffer = new byte[104];
             using (System.IO.FileStream fileStream = System.IO.File.OpenRead(filePath)) {
-                ICSharpCode.SharpZipLib.Core.StreamUtils.Copy((System.IO.Stream)fileStream, (System.IO.Stream)zipStream, buffer);
+                ICSharpCode.SharpZipLib.Core.StreamUtils.Copy(fileStream, zipStream, buffer);
             }
             // Each entry must be closed before the next PutNextEntry. The subfolder recursion
             // below relies on the stream having no entry open.
@@ -77,13 +77,12 @@ internal partial class ZipHelper {
                     // File.Create overwrites an existing file of the same name. The stored
                     // modification time is not applied to the extracted file.
                     using (System.IO.FileStream outputStream = System.IO.File.Create(outputPath)) {
-                        ICSharpCode.SharpZipLib.Core.StreamUtils.Copy(entryStream, (System.IO.Stream)outputStream, buffer);
+                        ICSharpCode.SharpZipLib.Core.StreamUtils.Copy(entryStream, outputStream, buffer);
                     }
                 }
             }
-            return;
         } finally {
-            if ((object)zipFile != null) {
+            if (zipFile != null) {
                 // Set here so that Close also closes the FileStream from File.OpenRead. That
                 // FileStream was never assigned to a variable of its own.
                 zipFile.IsStreamOwner = true;
@@ -94,8 +93,8 @@ internal partial class ZipHelper {
     private static void CompressFolderFilesIn126ByteChunks(string folderPath, ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream, int pathOffset, System.Func<string, bool> filter) {
         int bufferSize = 126;
         string[] files = System.IO.Directory.GetFiles(folderPath);
-        if ((object)filter != null) {
-            files = System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Where<string>((System.Collections.Generic.IEnumerable<string>)files, filter));
+        if (filter != null) {
+            files = System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Where<string>(files, filter));
         }
         string[] paths = files;
         int index = 0;
@@ -103,12 +102,12 @@ internal partial class ZipHelper {
             string filePath = paths[index];
             System.IO.FileInfo fileInfo = new System.IO.FileInfo(filePath);
             ICSharpCode.SharpZipLib.Zip.ZipEntry entry = new ICSharpCode.SharpZipLib.Zip.ZipEntry(ICSharpCode.SharpZipLib.Zip.ZipEntry.CleanName(filePath.Substring(pathOffset)));
-            entry.DateTime = ((System.IO.FileSystemInfo)fileInfo).LastWriteTime;
+            entry.DateTime = fileInfo.LastWriteTime;
             entry.Size = fileInfo.Length;
             zipStream.PutNextEntry(entry);
             byte[] buffer = new byte[bufferSize];
             using (System.IO.FileStream fileStream = System.IO.File.OpenRead(filePath)) {
-                ICSharpCode.SharpZipLib.Core.StreamUtils.Copy((System.IO.Stream)fileStream, (System.IO.Stream)zipStream, buffer);
+                ICSharpCode.SharpZipLib.Core.StreamUtils.Copy(fileStream, zipStream, buffer);
             }
             zipStream.CloseEntry();
         }
@@ -120,8 +119,8 @@ internal partial class ZipHelper {
     }
     private static void CompressFolderFilesIn90ByteChunks(string folderPath, ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream, int pathOffset, System.Func<string, bool> filter) {
         string[] files = System.IO.Directory.GetFiles(folderPath);
-        if ((object)filter != null) {
-            files = System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Where<string>((System.Collections.Generic.IEnumerable<string>)files, filter));
+        if (filter != null) {
+            files = System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Where<string>(files, filter));
         }
         string[] paths;
         int index;
@@ -129,12 +128,12 @@ internal partial class ZipHelper {
         foreach (string filePath in files) {
             System.IO.FileInfo fileInfo = new System.IO.FileInfo(filePath);
             ICSharpCode.SharpZipLib.Zip.ZipEntry entry = new ICSharpCode.SharpZipLib.Zip.ZipEntry(ICSharpCode.SharpZipLib.Zip.ZipEntry.CleanName(filePath.Substring(pathOffset)));
-            entry.DateTime = ((System.IO.FileSystemInfo)fileInfo).LastWriteTime;
+            entry.DateTime = fileInfo.LastWriteTime;
             entry.Size = fileInfo.Length;
             zipStream.PutNextEntry(entry);
             byte[] buffer = new byte[90];
             using (System.IO.FileStream fileStream = System.IO.File.OpenRead(filePath)) {
-                ICSharpCode.SharpZipLib.Core.StreamUtils.Copy((System.IO.Stream)fileStream, (System.IO.Stream)zipStream, buffer);
+                ICSharpCode.SharpZipLib.Core.StreamUtils.Copy(fileStream, zipStream, buffer);
             }
             zipStream.CloseEntry();
         }
@@ -165,13 +164,12 @@ internal partial class ZipHelper {
                         System.IO.Directory.CreateDirectory(directoryName);
                     }
                     using (System.IO.FileStream outputStream = System.IO.File.Create(outputPath)) {
-                        ICSharpCode.SharpZipLib.Core.StreamUtils.Copy(entryStream, (System.IO.Stream)outputStream, buffer);
+                        ICSharpCode.SharpZipLib.Core.StreamUtils.Copy(entryStream, outputStream, buffer);
                     }
                 }
             }
-            return;
         } finally {
-            if ((object)zipFile != null) {
+            if (zipFile != null) {
                 zipFile.IsStreamOwner = true;
                 zipFile.Close();
             }
@@ -200,13 +198,12 @@ internal partial class ZipHelper {
                         System.IO.Directory.CreateDirectory(directoryName);
                     }
                     using (System.IO.FileStream outputStream = System.IO.File.Create(outputPath)) {
-                        ICSharpCode.SharpZipLib.Core.StreamUtils.Copy(entryStream, (System.IO.Stream)outputStream, buffer);
+                        ICSharpCode.SharpZipLib.Core.StreamUtils.Copy(entryStream, outputStream, buffer);
                     }
                 }
             }
-            return;
         } finally {
-            if ((object)zipFile != null) {
+            if (zipFile != null) {
                 zipFile.IsStreamOwner = true;
                 zipFile.Close();
             }
@@ -235,13 +232,12 @@ internal partial class ZipHelper {
                         System.IO.Directory.CreateDirectory(directoryName);
                     }
                     using (System.IO.FileStream outputStream = System.IO.File.Create(outputPath)) {
-                        ICSharpCode.SharpZipLib.Core.StreamUtils.Copy(entryStream, (System.IO.Stream)outputStream, buffer);
+                        ICSharpCode.SharpZipLib.Core.StreamUtils.Copy(entryStream, outputStream, buffer);
                     }
                 }
             }
-            return;
         } finally {
-            if ((object)zipFile != null) {
+            if (zipFile != null) {
                 zipFile.IsStreamOwner = true;
                 zipFile.Close();
             }
@@ -249,8 +245,8 @@ internal partial class ZipHelper {
     }
     private static void CompressFolderTreeIn155ByteChunks(string folderPath, ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream, int pathOffset, System.Func<string, bool> filter) {
         string[] files = System.IO.Directory.GetFiles(folderPath);
-        if ((object)filter != null) {
-            files = System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Where<string>((System.Collections.Generic.IEnumerable<string>)files, filter));
+        if (filter != null) {
+            files = System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Where<string>(files, filter));
         }
         string[] paths = files;
         int index = 0;
@@ -258,12 +254,12 @@ internal partial class ZipHelper {
             string filePath = paths[index];
             System.IO.FileInfo fileInfo = new System.IO.FileInfo(filePath);
             ICSharpCode.SharpZipLib.Zip.ZipEntry entry = new ICSharpCode.SharpZipLib.Zip.ZipEntry(ICSharpCode.SharpZipLib.Zip.ZipEntry.CleanName(filePath.Substring(pathOffset)));
-            entry.DateTime = ((System.IO.FileSystemInfo)fileInfo).LastWriteTime;
+            entry.DateTime = fileInfo.LastWriteTime;
             entry.Size = fileInfo.Length;
             zipStream.PutNextEntry(entry);
             byte[] buffer = new byte[155];
             using (System.IO.FileStream fileStream = System.IO.File.OpenRead(filePath)) {
-                ICSharpCode.SharpZipLib.Core.StreamUtils.Copy((System.IO.Stream)fileStream, (System.IO.Stream)zipStream, buffer);
+                ICSharpCode.SharpZipLib.Core.StreamUtils.Copy(fileStream, zipStream, buffer);
             }
             zipStream.CloseEntry();
         }
@@ -276,20 +272,20 @@ internal partial class ZipHelper {
     private static void CompressFolderFilesIn6ByteChunks(string folderPath, ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream, int pathOffset, System.Func<string, bool> filter) {
         int bufferSize = 6;
         string[] files = System.IO.Directory.GetFiles(folderPath);
-        if ((object)filter != null) {
-            files = System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Where<string>((System.Collections.Generic.IEnumerable<string>)files, filter));
+        if (filter != null) {
+            files = System.Linq.Enumerable.ToArray<string>(System.Linq.Enumerable.Where<string>(files, filter));
         }
         string[] paths;
         int index;
         foreach (string filePath in files) {
             System.IO.FileInfo fileInfo = new System.IO.FileInfo(filePath);
             ICSharpCode.SharpZipLib.Zip.ZipEntry entry = new ICSharpCode.SharpZipLib.Zip.ZipEntry(ICSharpCode.SharpZipLib.Zip.ZipEntry.CleanName(filePath.Substring(pathOffset)));
-            entry.DateTime = ((System.IO.FileSystemInfo)fileInfo).LastWriteTime;
+            entry.DateTime = fileInfo.LastWriteTime;
             entry.Size = fileInfo.Length;
             zipStream.PutNextEntry(entry);
             byte[] buffer = new byte[bufferSize];
             using (System.IO.FileStream fileStream = System.IO.File.OpenRead(filePath)) {
-                ICSharpCode.SharpZipLib.Core.StreamUtils.Copy((System.IO.Stream)fileStream, (System.IO.Stream)zipStream, buffer);
+                ICSharpCode.SharpZipLib.Core.StreamUtils.Copy(fileStream, zipStream, buffer);
             }
             zipStream.CloseEntry();
         }
@@ -303,7 +299,7 @@ internal partial class ZipHelper {
         // created, and it also applies to any later zip work in the process until changed.
         ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage = 0;
         using (System.IO.FileStream fileStream = System.IO.File.Create(zipPath)) {
-            using (ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream((System.IO.Stream)fileStream)) {
+            using (ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(fileStream)) {
                 // Deflate level, 0 (store) to 9 (smallest). It applies to every entry written
                 // below.
                 zipStream.SetLevel(compressionLevel);
@@ -315,27 +311,25 @@ internal partial class ZipHelper {
                 // is only correct for file paths that start with sourceFolder exactly as written.
                 int pathOffset = sourceFolder.Length + (sourceFolder.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()) ? 0 : 1);
                 CompressFolderTreeIn155ByteChunks(sourceFolder, zipStream, pathOffset, filter);
-                ((ICSharpCode.SharpZipLib.Zip.Compression.Streams.DeflaterOutputStream)zipStream).IsStreamOwner = false;
-                ((System.IO.Stream)zipStream).Close();
+                zipStream.IsStreamOwner = false;
+                zipStream.Close();
                 // Close has already finished the archive here. IsStreamOwner was set false, so the
                 // FileStream stays open until the outer using disposes it.
-                return;
             }
         }
     }
     public static void CreateZipOemCodePage(string zipPath, string password, string sourceFolder, int compressionLevel, System.Func<string, bool> filter = null) {
         ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage = 1;
         using (System.IO.FileStream fileStream = System.IO.File.Create(zipPath)) {
-            using (ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream((System.IO.Stream)fileStream)) {
+            using (ICSharpCode.SharpZipLib.Zip.ZipOutputStream zipStream = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(fileStream)) {
                 zipStream.SetLevel(compressionLevel);
                 zipStream.Password = password;
                 int pathOffset = sourceFolder.Length + (sourceFolder.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()) ? 0 : 1);
                 CompressFolderTreeIn155ByteChunks(sourceFolder, zipStream, pathOffset, filter);
-                ((ICSharpCode.SharpZipLib.Zip.Compression.Streams.DeflaterOutputStream)zipStream).IsStreamOwner = true;
-                ((System.IO.Stream)zipStream).Close();
+                zipStream.IsStreamOwner = true;
+                zipStream.Close();
                 // IsStreamOwner was set true, so Close also closed the FileStream. The outer using
                 // then disposes it a second time.
-                return;
             }
         }
     }
