@@ -56,8 +56,8 @@ static partial class DontUseMePlease
 
     public static void CreateZipNotOwningFile(string zipPath, string password, string folderPath, int level, System.Func<string, bool> filter = null)
     {
-        // This static setting is process-wide and the methods here assign different values, so
-        // calls running in parallel can change each other's entry name encoding.
+        // This static setting is process-wide; every method here assigns the same value, so
+        // calls running in parallel leave each other's entry name encoding as it is.
         ZipConstants.DefaultCodePage = 0;
 
         using (FileStream fileStream = File.Create(zipPath))
