@@ -71,7 +71,7 @@ internal sealed partial class DeltaCommandReader : DeltaReaderBase
 		{
 			byte opcode = this._reader.ReadByte();
 			// Progress is reported after the opcode byte, as position against total length.
-			this._progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("Attributes", this._reader.BaseStream.Position, endPosition);
+			this._progressReporter.ReportProgress("Attributes", this._reader.BaseStream.Position, endPosition);
 			if (opcode == 71)
 			{
 				// A copy record is two Int64 values, offset then length, with no data bytes of its
@@ -184,7 +184,7 @@ internal sealed partial class DeltaCommandReader : DeltaReaderBase
 		while (this._reader.BaseStream.Position != endPosition)
 		{
 			byte opcode = this._reader.ReadByte();
-			this._progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("From", this._reader.BaseStream.Position, endPosition);
+			this._progressReporter.ReportProgress("From", this._reader.BaseStream.Position, endPosition);
 			if (opcode == 84)
 			{
 				long sourceOffset = this._reader.ReadInt64();
@@ -216,7 +216,7 @@ internal sealed partial class DeltaCommandReader : DeltaReaderBase
 		while (this._reader.BaseStream.Position != endPosition)
 		{
 			byte opcode = this._reader.ReadByte();
-			this._progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("Applying delta", this._reader.BaseStream.Position, endPosition);
+			this._progressReporter.ReportProgress("Applying delta", this._reader.BaseStream.Position, endPosition);
 			// In this walker, 96 marks a copy record and 128 marks a literal record. Any other
 			// opcode is consumed with no record data read.
 			if (opcode == BinaryFormat.CopyCommand)
@@ -296,7 +296,7 @@ internal sealed partial class DeltaCommandReader : DeltaReaderBase
 		while (this._reader.BaseStream.Position != endPosition)
 		{
 			byte opcode = this._reader.ReadByte();
-			this._progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("/", this._reader.BaseStream.Position, endPosition);
+			this._progressReporter.ReportProgress("/", this._reader.BaseStream.Position, endPosition);
 			if (opcode == 49)
 			{
 				long sourceOffset = this._reader.ReadInt64();
@@ -338,7 +338,7 @@ internal sealed partial class DeltaCommandReader : DeltaReaderBase
 		while (this._reader.BaseStream.Position != endPosition)
 		{
 			byte opcode = this._reader.ReadByte();
-			this._progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("Hash", this._reader.BaseStream.Position, endPosition);
+			this._progressReporter.ReportProgress("Hash", this._reader.BaseStream.Position, endPosition);
 			if (opcode == 92)
 			{
 				long sourceOffset = this._reader.ReadInt64();

@@ -50,7 +50,7 @@ internal sealed partial class DeltaCommandReader : DeltaReaderBase
 
             // Progress is reported after the type byte is read, so the position passed is one byte
             // into the record.
-            _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+            _progressReporter.ReportProgress(
                 "*",
                 _reader.BaseStream.Position,
                 streamLength);
@@ -99,7 +99,7 @@ internal sealed partial class DeltaCommandReader : DeltaReaderBase
         {
             var kind = _reader.ReadByte();
 
-            _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+            _progressReporter.ReportProgress(
                 "+x \"",
                 _reader.BaseStream.Position,
                 streamLength);
@@ -145,7 +145,7 @@ internal sealed partial class DeltaCommandReader : DeltaReaderBase
         {
             var kind = _reader.ReadByte();
 
-            _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+            _progressReporter.ReportProgress(
                 "ArchiveName",
                 _reader.BaseStream.Position,
                 streamLength);
@@ -297,7 +297,7 @@ internal sealed partial class DeltaCommandReader : DeltaReaderBase
         {
             var kind = _reader.ReadByte();
 
-            _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+            _progressReporter.ReportProgress(
                 "\n\n",
                 _reader.BaseStream.Position,
                 streamLength);
@@ -344,7 +344,7 @@ internal sealed partial class DeltaCommandReader : DeltaReaderBase
         {
             var kind = _reader.ReadByte();
 
-            _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+            _progressReporter.ReportProgress(
                 "D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\LauncherBase.cs",
                 _reader.BaseStream.Position,
                 streamLength);
@@ -390,7 +390,7 @@ internal sealed partial class DeltaCommandReader : DeltaReaderBase
         {
             var kind = _reader.ReadByte();
 
-            _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+            _progressReporter.ReportProgress(
                 " - ",
                 _reader.BaseStream.Position,
                 streamLength);
@@ -481,7 +481,7 @@ internal sealed partial class DeltaCommandReader : DeltaReaderBase
         {
             var kind = _reader.ReadByte();
 
-            _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(
+            _progressReporter.ReportProgress(
                 "GetPatchesIndex",
                 _reader.BaseStream.Position,
                 streamLength);

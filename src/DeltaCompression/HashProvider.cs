@@ -24,7 +24,6 @@ namespace DeltaCompression
     internal interface IProgressReporter
     {
         void ReportProgress(string operation, long currentPosition, long total);
-        void VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(string operation, long currentPosition, long total) { ReportProgress(operation, currentPosition, total); }
     }
 
     internal static class ByteArrayComparer

@@ -112,7 +112,7 @@ namespace CalviTor.Patch.Launcher.Core
 
                 // Progress is logged after the type byte has been read, so the reported position
                 // is one past the start of the command.
-                _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("UpdateRestartNeeded", _reader.BaseStream.Position, length);
+                _progressReporter.ReportProgress("UpdateRestartNeeded", _reader.BaseStream.Position, length);
 
                 // A copy command carries two Int64 values, the offset and then the length. They
                 // must be read in that order to keep the stream aligned.
@@ -153,7 +153,7 @@ namespace CalviTor.Patch.Launcher.Core
             {
                 var type = _reader.ReadByte();
 
-                _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("=", _reader.BaseStream.Position, length);
+                _progressReporter.ReportProgress("=", _reader.BaseStream.Position, length);
 
                 if (type == 43)
                 {
@@ -191,7 +191,7 @@ namespace CalviTor.Patch.Launcher.Core
             {
                 var type = _reader.ReadByte();
 
-                _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW(".patch", _reader.BaseStream.Position, length);
+                _progressReporter.ReportProgress(".patch", _reader.BaseStream.Position, length);
 
                 // Same offset-then-length layout as the other variants. The handler receives the
                 // values exactly as they were read.
@@ -231,7 +231,7 @@ namespace CalviTor.Patch.Launcher.Core
             {
                 var type = _reader.ReadByte();
 
-                _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs", _reader.BaseStream.Position, length);
+                _progressReporter.ReportProgress("D:\\UnityProjects\\Git\\Z2\\Z2-Launcher\\Assets\\CalviTor\\Patch\\Launcher\\Scripts\\Core\\UpdatingContext.cs", _reader.BaseStream.Position, length);
 
                 if (type == 106)
                 {
@@ -271,7 +271,7 @@ namespace CalviTor.Patch.Launcher.Core
             {
                 var type = _reader.ReadByte();
 
-                _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("\n", _reader.BaseStream.Position, length);
+                _progressReporter.ReportProgress("\n", _reader.BaseStream.Position, length);
 
                 if (type == 27)
                 {
@@ -310,7 +310,7 @@ namespace CalviTor.Patch.Launcher.Core
             {
                 var type = _reader.ReadByte();
 
-                _progressReporter.VVVVWWWVWWVWVVWWWVWWVVVWWWWVVVWWVVVWWWVWVVVVVWW("ExecutableToRun", _reader.BaseStream.Position, length);
+                _progressReporter.ReportProgress("ExecutableToRun", _reader.BaseStream.Position, length);
 
                 if (type == 31)
                 {
