@@ -204,7 +204,7 @@ internal sealed partial class VersionResolver
                                 deltaWriter.WriteDataCommand(newFileStream, lastMatchPosition, missing - chunkSize);
                             }
 
-                            deltaWriter.WriteCopyCommand(new CopyCommand(chunk.StartOffset, chunk.Length));
+                            deltaWriter.WriteCopyCommand(new DataRange(chunk.StartOffset, chunk.Length));
                             lastMatchPosition = readSoFar;
                             break;
                         }
