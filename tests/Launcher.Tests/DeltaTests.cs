@@ -92,16 +92,16 @@ public class DeltaTests
             .Concat(basis.Take(1000))
             .Concat(basis.Skip(7500))
             .ToArray();
-        DeltaCreator twin = new DeltaCreator();
-        twin.SetProgressReporter(new NoProgress());
+        DeltaCreator creator = new DeltaCreator();
+        creator.SetProgressReporter(new NoProgress());
         VersionResolver resolver = new VersionResolver();
         resolver.SetProgressReporter(new NoProgress());
         var builders = new (string Name, Action<Stream, SignatureReader, DeltaWriter> Build)[]
         {
-            ("BuildDelta", new DeltaBuilder { ProgressReporter = new NoProgress() }.BuildDelta),
-            ("CreateDelta", twin.CreateDelta),
-            ("CreateDeltaFromStart", twin.CreateDeltaFromStart),
-            ("BuildDelta", resolver.BuildDelta),
+            ("DeltaBuilder.BuildDelta", new DeltaBuilder { ProgressReporter = new NoProgress() }.BuildDelta),
+            ("DeltaCreator.CreateDelta", creator.CreateDelta),
+            ("DeltaCreator.CreateDeltaFromStart", creator.CreateDeltaFromStart),
+            ("VersionResolver.BuildDelta", resolver.BuildDelta),
         };
 
         // Chunks of 256 bytes are larger than every builder's own read size.

@@ -113,12 +113,12 @@ public class PatchingTests : IDisposable
     }
 
     [Fact]
-    public void ObfuscatedTwinAnswersAsTheUpdaterAndSumsTheSizes()
+    public void PatchInstallerAnswersAsTheUpdaterAndSumsTheSizes()
     {
         using FolderServer server = new FolderServer(FolderServer.Sample);
         UpdatingContext context = Context(server.Url);
         Updater updater = new Updater(context);
-        PatchInstaller twin = new PatchInstaller(context);
+        PatchInstaller installer = new PatchInstaller(context);
 
         long expected = 1;
         foreach (PatchDefinition definition in context.PatchDefinitions)
@@ -126,13 +126,13 @@ public class PatchingTests : IDisposable
             expected += definition.TotalSize;
             definition.Entries.ForEach(entry => expected += entry.Size);
         }
-        Assert.Equal(expected, twin.GetTotalSize());
+        Assert.Equal(expected, installer.GetTotalSize());
 
         foreach (bool available in new[] { true, false })
         {
             Assert.Equal(available, updater.IsUpdateAvailable());
-            Assert.Equal(available, twin.IsUpdateAvailable());
-            Assert.Equal(available, twin.HasPatchFromCurrentVersion());
+            Assert.Equal(available, installer.IsUpdateAvailable());
+            Assert.Equal(available, installer.HasPatchFromCurrentVersion());
             if (available)
                 updater.Update();
         }
